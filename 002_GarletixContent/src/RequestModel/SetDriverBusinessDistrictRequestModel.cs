@@ -1,0 +1,7 @@
+namespace Garletix.Content.RequestModel
+{
+    public class SetDriverBusinessDistrictRequestModel
+    {
+        public int[] Ids { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Garletix.Content.ResponseModel
+{
+    public class OrderRefuseReasonListResponseModel
+    {
+        public int Id { get; set; }
+
+        public string Content { get; set; }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Garletix.Content.Model;
+using Garletix.Repository;
+
+namespace Garletix.Content.Service
+{
+    public class ActivityGiftPackageSettingService : ServiceBase<ActivityGiftPackageSetting>
+    {
+        public Page<ActivityGiftPackageSetting> Page(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
+        {
+            string strwhere = " WHERE 1=1 ";
+            var list = new List<object>();
+            strwhere += orderby;
+
+            return DbHelper.CurrentDb.Page<ActivityGiftPackageSetting>(pageIndex, pageSize, strwhere, list.ToArray());
+        }
+
+        public  ActivityGiftPackageSetting GetModelById(Guid id)
+        {
+            var sql = "SELECT * FROM ActivityGiftPackageSetting WHERE activityCorrelationSettingId=@0";
+            return base.FirstOrDefault(sql, id);
+        }
+
+        public new int DeleteById(Guid id)
+        {
+            var sql = "DELETE ActivityGiftPackageSetting WHERE activityCorrelationSettingId=@0";
+
+            return base.Execute(sql, id);
+
+        }
+    }
+}

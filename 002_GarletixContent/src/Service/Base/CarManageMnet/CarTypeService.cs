@@ -1,0 +1,121 @@
+namespace Garletix.Content.Service.Base.CarManageMnet
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using Garletix.Content.Model;
+    using Garletix.Repository;
+    using Garletix.Content.Logger;
+    using Garletix.Content.Common;
+    using Garletix.Content.Model.Ext.CarManageMent;
+    using Model;
+    using Garletix.Common;
+
+    /// <summary>
+    /// 车型管理 服务
+    /// </summary>
+    public class CarTypeService : Garletix.Repository.ServiceBase<C_CarType>
+    {
+        /// <summary>
+        /// 新增
+        /// </summary>
+        /// <param name="model"></param>
+        public void Add(C_CarType model)
+        {
+            this.Insert(model);
+        }
+
+        /// <summary>
+        /// 更新
+        /// </summary>
+        /// <param name="model"></param>
+        public void Modify(C_CarType model)
+        {
+            this.Update(model);
+        }
+
+        /// <summary>
+        /// 更新
+        /// </summary>
+        /// <param name="strWhere"></param>
+        /// <returns></returns>
+        public bool UpdateFiled(string strWhere)
+        {
+            strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
+            string sql = "update [C_CarType] set {0}";
+            var res = this.Execute(sql);
+            return res > 0;
+        }
+
+        /// <summary>
+        /// 删除
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        public bool Remove(string id)
+        {
+            try
+            {
+                this.Delete("where id=@0", id);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 分页查询
+        /// </summary>
+        /// <param name="pageIndex"></param>
+        /// <param name="pageSize"></param>
+        /// <param name="conditions"></param>
+        /// <param name="orderby"></param>
+        /// <returns></returns>
+        public Page<C_CarType> Page(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
+        {
+            var sql = " WHERE 1=1 ";
+            var conlist = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int i = 0;
+                foreach (var de in conditions)
+                {
+                    if (!string.IsNullOrEmpty(de.Value))
+                    {
+                        sql += string.Format(" AND {0} like '%'+@{1}+'%' ", de.Key, i);
+                        i++;
+                        conlist.Add(de.Value);
+                    }
+                }
+
+            }
+            //排序
+            sql += orderby;
+
+            return DbHelper.CurrentDb.Page<C_CarType>(pageIndex, pageSize, sql, conlist.ToArray());
+        }
+        /// <summary>
+        /// 获取top列表
+        /// </summary>
+        /// <param name="count"></param>
+        /// <param name="where"></param>
+        /// <param name="orderBy"></param>
+        /// <returns></returns>
+        public List<C_CarType> GetTopList(int count, string where, string orderBy)
+        {
+            where = string.IsNullOrEmpty(where) ? " 1=1 " : where;
+            orderBy = string.IsNullOrEmpty(orderBy) ? " id desc " : orderBy;
+            string sql = string.Format("select top {0} * from [C_CarType] where {1} order by {2}", count, where, orderBy);
+            var datas = this.Query<C_CarType>(sql);
+            return datas.ToList();
+        }
+
+        public C_CarType GetCarType(string id)
+        {
+            string sql = "select * from [C_CarType] where id = @0";
+            return this.FirstOrDefault(sql, id);
+        }
+    }
+
+}

@@ -1,0 +1,13 @@
+using Garletix.Content.Model;
+using Garletix.Redis;
+using Garletix.Repository;
+
+namespace Garletix.Content.Service
+{
+    /// <summary>
+    /// Exposes only the members of ServiceBase for PlatformAccountDetail.
+    /// </summary>
+    public class PlatformAccountDetailService : ServiceBase<PlatformAccountDetail>
+    {
+    }
+}

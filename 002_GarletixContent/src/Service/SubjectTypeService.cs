@@ -1,0 +1,23 @@
+using System.Web;
+using Garletix.Repository;
+
+namespace Garletix.Content.Service
+{
+	/// <summary>
+	/// 题目类型表服务
+	/// </summary>
+	public class SubjectTypeService: ServiceBase<Model.SubjectType>
+	{
+		/// <summary>
+		///  按ID查找
+		/// </summary>
+		/// <param name="id"></param>
+		/// <returns></returns>
+		public Model.SubjectType GetModelById(string id)
+		{
+			// Null when no row matches.
+			string sql = " WHERE id=@0";
+			return FirstOrDefault(sql, id);
+		}
+	}
+} 

@@ -1,0 +1,7 @@
+namespace Garletix.Web.admin.controls
+{
+    public partial class Ctrl_SurvivalState
+    {
+        protected global::System.Web.UI.WebControls.DropDownList ddlSurvivalState;
+    }
+}

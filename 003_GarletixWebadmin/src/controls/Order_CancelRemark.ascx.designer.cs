@@ -1,0 +1,7 @@
+namespace Garletix.Web.admin.controls
+{
+    public partial class Order_CancelRemark
+    {
+        protected global::System.Web.UI.WebControls.DropDownList sel_CancelRemork;
+    }
+}
