@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Repository;
 
 namespace Garletix.Content.Dto

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Dto
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Dto
 {

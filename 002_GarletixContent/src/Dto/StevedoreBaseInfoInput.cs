@@ -1,5 +1,5 @@
 using System.ComponentModel.DataAnnotations;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Dto
 {

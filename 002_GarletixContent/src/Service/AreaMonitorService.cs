@@ -6,7 +6,7 @@ using System.Web;
 using Garletix.Common;
 using Garletix.Common.Aliyun.OSS;
 using Garletix.Common.AliPay.app;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Common.Cyvaria;
 using Garletix.Common.Redis;
 using Garletix.Content.Model;

@@ -7,8 +7,8 @@ using Garletix.Repository;
 using Garletix.Common;
 using Garletix.Content.Model;
 using Garletix.Content.Dto;
-using Garletix.Common.DTEnums;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnum;
 using WxPayAPI;
 
 namespace Garletix.Content.Service

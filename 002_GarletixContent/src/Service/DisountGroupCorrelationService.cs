@@ -4,7 +4,7 @@ using System.Linq;
 using System;
 using Garletix.Common.DTO;
 using Garletix.Common.DTO.output;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Common;
 namespace Garletix.Content.Service

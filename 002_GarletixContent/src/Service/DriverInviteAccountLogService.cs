@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 using WxPayAPI;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnums;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 

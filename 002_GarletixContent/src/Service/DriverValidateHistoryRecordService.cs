@@ -1,5 +1,5 @@
 using Garletix.Common;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Content.Model;
 using Garletix.Redis;
 using Garletix.Repository;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Common.Umeng;
 using Garletix.Content.Model;
 using Garletix.Repository;

@@ -6,7 +6,7 @@ using Garletix.Common;
 using Garletix.Content.Model;
 using Garletix.Content.Dto;
 using Aop.Api.Response;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 
 namespace Garletix.Content.Service
 {

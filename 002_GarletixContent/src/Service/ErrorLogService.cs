@@ -7,7 +7,7 @@ using System.Web;
 using Garletix.Repository;
 using Garletix.Common;
 using Garletix.Content.Model;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Service
 {

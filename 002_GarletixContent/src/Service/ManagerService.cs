@@ -1,4 +1,4 @@
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using System;

@@ -5,7 +5,7 @@ using System.Text;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Common;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Common.Redis;
 using Garletix.Repository;
 

@@ -1,5 +1,5 @@
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using System.Collections.Generic;

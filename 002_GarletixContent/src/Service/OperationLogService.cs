@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Garletix.Repository;
 using Garletix.Content.Dto;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Common;
 

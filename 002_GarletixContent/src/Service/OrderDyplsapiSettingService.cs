@@ -1,5 +1,5 @@
 using Garletix.Common;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Common.YiKeTongDyplsapi.AXB;
 using Garletix.Common.YiKeTongDyplsapi.AXB.Response;
 using Garletix.Content.Model;

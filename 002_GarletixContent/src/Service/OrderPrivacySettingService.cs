@@ -1,6 +1,6 @@
 using Garletix.Common;
 using Garletix.Common.AliyunDyplsapi.AXB;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Content.Model;
 using Garletix.Redis;
 using Garletix.Repository;

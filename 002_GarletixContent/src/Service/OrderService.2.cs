@@ -11,7 +11,7 @@ using Garletix.Common.Web;
 using Garletix.Common.Cyvaria;
 using System.Security.Cryptography;
 using Garletix.Common.Aliyun.OSS;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Common.Aliyun.Sms;
@@ -21,7 +21,7 @@ using Garletix.Common.Dyplsapi.Model;
 
 namespace Garletix.Content.Service
 {
-    public class OrderService : ServiceBase<Order>
+    public partial class OrderService : ServiceBase<Order>
     {
         public void PushOrderMsgByDistance(Guid shipperId, string orderNo, int rang)
         {

@@ -4,7 +4,7 @@ using Garletix.Content.Model;
 using Garletix.Common;
 using Garletix.Repository;
 using Garletix.Content.Model.Ext;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Common.Cyvaria;
 using Garletix.Common.Aliyun.OSS;
 using WxPayAPI;

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Common.Message;
 using Garletix.Content.Common.Remotes;
 using Garletix.Content.Common.TianjinUtils;

@@ -4,7 +4,7 @@ using System.Web;
 using Garletix.Repository;
 using Garletix.Common;
 using Garletix.Common.DTO;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 namespace Garletix.Content.Service
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using Garletix.Common;
 using Garletix.Common.AliPay.app;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Linq.Expressions;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 
 namespace Garletix.Content.Service
 {

@@ -5,7 +5,7 @@ using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using System.Text;
 using System.Text.RegularExpressions;
 

@@ -5,7 +5,7 @@ using Garletix.Common;
 using Garletix.Repository;
 using Garletix.Common;
 using Garletix.Content.Model;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Dto;
 
 namespace Garletix.Content.Service

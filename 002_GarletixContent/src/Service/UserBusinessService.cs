@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Garletix.Content.Model;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Common;
 using System.Data.SqlTypes;
 using Garletix.Common.Sms;

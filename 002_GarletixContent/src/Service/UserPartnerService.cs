@@ -6,7 +6,7 @@ using Garletix.Repository;
 using Garletix.Common;
 using WxPayAPI;
 using Garletix.Common.Dto;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using Garletix.Common.Constant;
 
 namespace Garletix.Content.Service

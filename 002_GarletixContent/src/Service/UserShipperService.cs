@@ -3,7 +3,7 @@ using System.Linq;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;

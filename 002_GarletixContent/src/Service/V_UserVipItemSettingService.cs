@@ -4,7 +4,7 @@ using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Garletix.Common;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Service
 {

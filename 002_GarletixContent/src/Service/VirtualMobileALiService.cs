@@ -6,7 +6,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Garletix.Common;
 using Garletix.Common.Aliyun.OSS;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Common.Extensions;
 using Garletix.Common.Cyvaria;
 using Garletix.Common.Redis;

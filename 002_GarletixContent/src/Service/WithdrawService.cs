@@ -13,8 +13,8 @@ using WxPayAPI;
 using Garletix.Content.Dto;
 using Garletix.Common;
 using Garletix.Common.Sms;
-using Garletix.Common.DTEnums;
-using Garletix.Common.DTEnum;
+using static Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnum;
 
 namespace Garletix.Content.Service
 {

@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Garletix.Common;
 using Garletix.Common.Aliyun.OSS;
-using Garletix.Common.DTEnums;
+using static Garletix.Common.DTEnums;
 using Garletix.Content.Model;
 using Garletix.Content.Service;
 using Garletix.Repository;
