@@ -31,11 +31,16 @@ wait_for() { # name, command: waits up to 60 s
 
 start_services() {
   mkdir -p "$RUN" "$LOG" "$DATA/redis"
+  for f in "$RUN"/*.pid; do
+    if [ -f "$f" ] && kill -0 "$(cat "$f")" 2>/dev/null; then
+      echo "already running ($f): ./start.sh --stop first" >&2; exit 1
+    fi
+  done
   if [ ! -d "$DATA/mysql/mysql" ]; then
     mariadb-install-db --no-defaults --user=root --datadir="$DATA/mysql" --auth-root-authentication-method=normal \
       --skip-test-db --lower-case-table-names=1 >"$LOG/mariadb-install.log" 2>&1
   fi
-  mariadbd --no-defaults --user=root --datadir="$DATA/mysql" --socket="$SOCKET" --pid-file="$RUN/mariadbd.pid" \
+  mariadbd --no-defaults --user=root --datadir="$DATA/mysql" --socket="$SOCKET" --pid-file="$RUN/mariadbd.pid.own" \
     --bind-address=127.0.0.1 --port="$DB_PORT" --skip-name-resolve --sql-mode=MSSQL --lower-case-table-names=1 \
     --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci --log-error="$LOG/mariadb.err" >>"$LOG/mariadb.out" 2>&1 &
   echo $! >"$RUN/mariadb.pid"
