@@ -29,14 +29,19 @@ wait_for() { # name, command: waits up to 60 s
   echo "$1 did not start; see $LOG" >&2; exit 1
 }
 
-start_services() {
-  mkdir -p "$RUN" "$LOG" "$DATA/redis"
+not_running() {
   for f in "$RUN"/*.pid; do
     if [ -f "$f" ] && kill -0 "$(cat "$f")" 2>/dev/null; then
       echo "already running ($f): ./start.sh --stop first" >&2; exit 1
     fi
   done
+}
+
+start_services() {
+  mkdir -p "$RUN" "$LOG" "$DATA/redis"
+  local fresh=0
   if [ ! -d "$DATA/mysql/mysql" ]; then
+    fresh=1
     mariadb-install-db --no-defaults --user=root --datadir="$DATA/mysql" --auth-root-authentication-method=normal \
       --skip-test-db --lower-case-table-names=1 >"$LOG/mariadb-install.log" 2>&1
   fi
@@ -49,28 +54,30 @@ start_services() {
   echo $! >"$RUN/redis.pid"
   wait_for MariaDB "mariadb-admin --socket='$SOCKET' -uroot ping"
   wait_for Redis "redis-cli -p $REDIS_PORT ping"
-  if [ ! -d "$DATA/mysql/garletix" ]; then
-    # first start: root gets its password over TCP, then the schema and first data go
-    # through the SQL Server stand-in
+  if [ "$fresh" = 1 ]; then # root, with a password, over TCP too
     mariadb --socket="$SOCKET" -uroot -e "
       CREATE USER IF NOT EXISTS root@'127.0.0.1'; GRANT ALL ON *.* TO root@'127.0.0.1' WITH GRANT OPTION;
-      SET PASSWORD FOR root@'127.0.0.1' = PASSWORD('$DB_PASSWORD'); SET PASSWORD FOR root@localhost = PASSWORD('$DB_PASSWORD');
-      CREATE DATABASE garletix;"
+      SET PASSWORD FOR root@'127.0.0.1' = PASSWORD('$DB_PASSWORD'); SET PASSWORD FOR root@localhost = PASSWORD('$DB_PASSWORD');"
+  fi
+  if [ ! -d "$DATA/mysql/garletix" ]; then # the schema and first data go through the SQL Server stand-in
+    mariadb --socket="$SOCKET" -uroot -p"$DB_PASSWORD" -e "CREATE DATABASE garletix"
     if ! mono "$ROOT/db/SqlRun/bin/SqlRun.exe" "$CONNECTION" "$ROOT/db/schema.sql" "$ROOT/db/seed.sql"; then
-      mariadb --socket="$SOCKET" -uroot -p$DB_PASSWORD -e "DROP DATABASE garletix"
-      echo "db/schema.sql or db/seed.sql failed to load" >&2; exit 1
+      mariadb --socket="$SOCKET" -uroot -p"$DB_PASSWORD" -e "DROP DATABASE garletix"
+      echo "db/schema.sql or db/seed.sql failed to load (built? dotnet build Garletix.sln)" >&2; exit 1
     fi
   fi
 }
 
 case "${1:-}" in
   --stop) stop; exit 0 ;;
-  --services) trap 'stop' ERR; start_services; echo "MariaDB on 127.0.0.1:$DB_PORT, Redis on 127.0.0.1:$REDIS_PORT"; exit 0 ;;
+  --services) not_running; trap 'stop' EXIT; start_services; trap - EXIT
+    echo "MariaDB on 127.0.0.1:$DB_PORT, Redis on 127.0.0.1:$REDIS_PORT"; exit 0 ;;
 esac
 
+[ -f "$SITE/bin/Garletix.Web.admin.dll" ] || { echo "build first: dotnet build Garletix.sln" >&2; exit 1; }
+not_running
 trap 'stop' EXIT
 trap 'exit 0' INT TERM
-[ -f "$SITE/bin/Garletix.Web.admin.dll" ] || { echo "build first: dotnet build Garletix.sln" >&2; exit 1; }
 start_services
 mkdir -p "$DATA/nginx"
 cat >"$DATA/nginx/nginx.conf" <<EOF
