@@ -38,3 +38,20 @@ CREATE TABLE [ManagerLog] (
     [contnet_category] int NOT NULL DEFAULT 0
 )
 GO
+
+-- 司机会员购买记录 (UserVIPSnapBuyLogService)
+CREATE TABLE [UserVIPSnapBuyLog] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [orderTradeNo] nvarchar(100) NULL,
+    [userVIPSettingCorrelationId] uniqueidentifier NULL,
+    [serviceDays] int NOT NULL DEFAULT 0,
+    [userId] uniqueidentifier NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [city] nvarchar(50) NULL,
+    [remorks] nvarchar(500) NULL,
+    [createTime] datetime NOT NULL DEFAULT GETDATE(),
+    [payType] int NOT NULL DEFAULT 0,
+    [orderTypes] int NOT NULL DEFAULT 0
+)
+GO
