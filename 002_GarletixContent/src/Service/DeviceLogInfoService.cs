@@ -1,4 +1,3 @@
-using Garletix.Common.DTO;
 using Garletix.Content.Dto;
 using Garletix.Repository;
 using System;

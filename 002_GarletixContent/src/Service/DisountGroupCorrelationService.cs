@@ -2,8 +2,6 @@ using Garletix.Repository;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Garletix.Common.DTO;
-using Garletix.Common.DTO.output;
 using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Common;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using WxPayAPI;
 using Garletix.Common;
-using Garletix.Common.DTO;
 using static Garletix.Common.DTEnum;
 using static Garletix.Common.DTEnums;
 using Garletix.Content.Dto;

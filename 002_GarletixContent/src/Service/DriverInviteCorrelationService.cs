@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Garletix.Common;
-using Garletix.Common.DTO;
-using Garletix.Common.DTO.output;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 

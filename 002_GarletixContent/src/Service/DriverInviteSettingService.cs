@@ -2,8 +2,6 @@ using Garletix.Repository;
 using System.Collections.Generic;
 using Garletix.Common;
 using Garletix.Content.Model;
-using Garletix.Common.DTO.output;
-using Garletix.Common.DTO;
 //司机邀请设置数据服务类
 namespace Garletix.Content.Service
 {

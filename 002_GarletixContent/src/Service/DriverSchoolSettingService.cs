@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Garletix.Common;
-using Garletix.Common.DataCache;
 using Garletix.Common.Redis;
 using Garletix.Content.Model;
 using Garletix.Repository;

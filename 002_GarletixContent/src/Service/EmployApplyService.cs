@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Garletix.Common;
 using static Garletix.Common.DTEnum;
-using Garletix.Common.Umeng;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using WxPayAPI;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Garletix.Common;
-using Garletix.Common.DataCache;
 using Garletix.Content.Model;
 using Garletix.Repository;
 

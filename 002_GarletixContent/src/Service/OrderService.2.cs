@@ -7,17 +7,12 @@ using System.Data;
 using Garletix.Repository;
 using ThoughtWorks.QRCode.Codec;
 using System.IO;
-using Garletix.Common.Web;
 using Garletix.Common.Cyvaria;
 using System.Security.Cryptography;
 using Garletix.Common.Aliyun.OSS;
 using static Garletix.Common.DTEnum;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
-using Garletix.Common.Aliyun.Sms;
-using Garletix.Common.Alipays;
-using Garletix.Common.Aliyun.Dyplsapi;
-using Garletix.Common.Dyplsapi.Model;
 
 namespace Garletix.Content.Service
 {

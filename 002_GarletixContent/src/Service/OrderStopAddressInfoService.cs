@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using Garletix.Repository;
 using Garletix.Common;
-using Garletix.Common.DTO;
 using static Garletix.Common.DTEnum;
 namespace Garletix.Content.Service
 {

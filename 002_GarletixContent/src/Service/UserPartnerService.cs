@@ -5,9 +5,7 @@ using Garletix.Content.Model;
 using Garletix.Repository;
 using Garletix.Common;
 using WxPayAPI;
-using Garletix.Common.Dto;
 using static Garletix.Common.DTEnum;
-using Garletix.Common.Constant;
 
 namespace Garletix.Content.Service
 {

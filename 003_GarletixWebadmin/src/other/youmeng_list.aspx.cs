@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 using System.Web.UI;
-using Garletix.Common.com;
-using Garletix.Common.Model;
 using Garletix.Content.Model;
 using Garletix.Content.Service;
 using Garletix.Repository;
