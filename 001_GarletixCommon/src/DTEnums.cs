@@ -41,7 +41,17 @@ namespace Garletix.Common
             Replace = 17,
             Copy = 18,
             Work = 19,   //上下工日志
-            IsCanGetVoice=20
+            IsCanGetVoice=20,
+            Car = 21,      //只看一种车型
+            SFCar = 22,    //只看一种车型的订单
+            B_S = 23,      //微商用户
+            OrderEdit = 24,   //修改订单
+            GetAudioList = 25,   //查看通话录音
+            Modify = 26,
+            Update = 27,
+            edit = 28,
+            update = 29,
+            查看 = 30
         }
         public enum CodeEnum
         {
