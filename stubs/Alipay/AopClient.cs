@@ -48,6 +48,13 @@ namespace Aop.Api
             return response;
         }
 
+        /// <summary>The signed order string that the app would pay with: here it is empty, so nothing can be paid.</summary>
+        public T SdkExecute<T>(IAopRequest<T> request) where T : AopResponse, new()
+        {
+            Outbox.Append("alipay", serverUrl + "\t" + appId + "\t" + request.GetApiName() + "\t" + JsonConvert.SerializeObject(request));
+            return new T { IsError = true, SubMsg = Refused, Body = string.Empty };
+        }
+
         /// <summary>The page that the browser would be sent to pay on: here it only says that nothing is paid.</summary>
         public T pageExecute<T>(IAopRequest<T> request) where T : AopResponse, new()
         {
@@ -86,6 +93,10 @@ namespace Aop.Api.Response
     }
 
     public class AlipayTradeCreateResponse : AopResponse
+    {
+    }
+
+    public class AlipayTradeAppPayResponse : AopResponse
     {
     }
 
@@ -129,5 +140,15 @@ namespace Aop.Api.Request
     public class AlipayTradeCreateRequest : AopTradeRequest, IAopRequest<AlipayTradeCreateResponse>
     {
         public string GetApiName() { return "alipay.trade.create"; }
+    }
+
+    public class AlipayTradeAppPayRequest : AopTradeRequest, IAopRequest<AlipayTradeAppPayResponse>
+    {
+        public string GetApiName() { return "alipay.trade.app.pay"; }
+    }
+
+    public class AlipayFundTransUniTransferRequest : AopTradeRequest, IAopRequest<AlipayFundTransUniTransferResponse>
+    {
+        public string GetApiName() { return "alipay.fund.trans.uni.transfer"; }
     }
 }
