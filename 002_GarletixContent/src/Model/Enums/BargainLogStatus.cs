@@ -1,0 +1,13 @@
+namespace Garletix.Content.Model.Enums
+{
+    /// <summary>
+    /// 余额流水状态（BargainLog.status）
+    /// </summary>
+    public enum BargainLogStatus
+    {
+        /// <summary>
+        /// 失败
+        /// </summary>
+        fail = 0,
+    }
+}

@@ -1,0 +1,17 @@
+namespace Garletix.Content.Model.Enums
+{
+    /// <summary>
+    /// 余额流水类型（BargainLog.bargainType）
+    /// </summary>
+    public enum BargainType
+    {
+        /// <summary>
+        /// 保证金缴纳（司机端查同一条流水时写 0）
+        /// </summary>
+        bond_in = 0,
+        /// <summary>
+        /// 保证金提取
+        /// </summary>
+        bond_out = 1,
+    }
+}

@@ -1,0 +1,5 @@
+// 以下命名空间只被 using 引用，其中没有被调用的成员；每个命名空间放一个公开类型，使其存在。
+namespace Garletix.Content.Model.Common { public static class CommonNamespace { } }
+namespace Garletix.Content.Model.Promotion { public static class PromotionNamespace { } }
+namespace Garletix.Content.Model.Product { public static class ProductNamespace { } }
+namespace Garletix.Content.Model.QueryModel { public static class QueryModelNamespace { } }
