@@ -4,7 +4,7 @@ using Garletix.Repository;
 namespace Garletix.Content.Model
 {
     /// <summary>
-    /// 用户表（用户、职人共用一张表，type 区分）
+    /// 用户表（type 为用户类型）
     /// </summary>
     [TableName("Usertbl")]
     [Serializable]

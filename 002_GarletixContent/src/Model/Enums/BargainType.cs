@@ -6,7 +6,7 @@ namespace Garletix.Content.Model.Enums
     public enum BargainType
     {
         /// <summary>
-        /// 保证金缴纳（司机端查同一条流水时写 0）
+        /// 保证金缴纳（BondWithdrawService 查同一笔缴纳流水时传 0）
         /// </summary>
         bond_in = 0,
         /// <summary>
