@@ -1,7 +1,6 @@
 using Garletix.Common;
 using static Garletix.Common.DTEnums;
 using Garletix.Content.Model;
-using Garletix.Redis;
 using Garletix.Repository;
 using System;
 using System.Collections.Generic;

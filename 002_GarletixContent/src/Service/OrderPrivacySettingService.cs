@@ -2,7 +2,6 @@ using Garletix.Common;
 using Garletix.Common.AliyunDyplsapi.AXB;
 using static Garletix.Common.DTEnums;
 using Garletix.Content.Model;
-using Garletix.Redis;
 using Garletix.Repository;
 using System;
 using System.Collections.Generic;

@@ -19,9 +19,6 @@ using Garletix.Common;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Content.Service.Ext;
-using Garletix.Content.Service.Ext.Check;
-using Garletix.Content.Service.Ext.Enum;
-using Garletix.Content.Service.Ext.Util;
 using Garletix.Repository;
 using WxPayAPI;
 namespace Garletix.Content.Service

@@ -8,30 +8,17 @@ using System.Text;
 using System.Threading.Tasks;
 using Garletix.Common;
 using static Garletix.Common.DTEnum;
-using Garletix.Content.Common.Message;
 using Garletix.Content.Common.Remotes;
-using Garletix.Content.Common.TianjinUtils;
 using Garletix.Content.Model;
 using Garletix.Content.Service;
-using Garletix.Content.Common.Remotes.SmsResponse;
-using Garletix.Content.Common.Socket;
-using Garletix.Content.Common.EasyFin;
-using Garletix.Content.Chat.Model;
-using Garletix.Content.Chat;
-using Garletix.Content.Common.AliHi;
-using Garletix.Content.Service.RedisService;
 using Garletix.Repository;
 using Garletix.Repository.Attributes;
 using Garletix.Repository.Convert;
 using DbType = Garletix.Repository.DbType;
 using Newtonsoft.Json;
-using Garletix.Content.OrderBill;
-using Garletix.Content.Common.Remotes.JuheApi;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using Garletix.Content.Common.Alipay;
 using WxPayAPI;
-using Garletix.Content.Common.YinLian;
 namespace Garletix.Content.Service
 {
     public partial class OrderService : ServiceBase<Model.Order>

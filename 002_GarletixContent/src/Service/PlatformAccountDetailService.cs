@@ -1,5 +1,4 @@
 using Garletix.Content.Model;
-using Garletix.Redis;
 using Garletix.Repository;
 
 namespace Garletix.Content.Service

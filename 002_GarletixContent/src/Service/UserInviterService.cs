@@ -4,11 +4,9 @@ using System.Linq;
 using Garletix.Common;
 using Garletix.Common.Redis;
 using Garletix.Repository;
-using Garletix.Protocol.Result.UserInviter;
 using Garletix.Content.Model;
 using Garletix.Protocol.Result;
 using System.Transactions;
-using Garletix.Content.Service.Cache;
 using Garletix.Repository.Kit;
 
 namespace Garletix.Content.Service

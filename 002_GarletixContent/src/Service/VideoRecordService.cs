@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using Garletix.Common;
-using Garletix.Content.Helper;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using ThoughtWorks.QRCode.Codec;

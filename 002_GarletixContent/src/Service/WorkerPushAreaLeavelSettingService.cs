@@ -4,7 +4,6 @@ using System.Linq;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Garletix.Common;
-using Garletix.Content.Utilities;
 
 
 namespace Garletix.Content.Service

@@ -1,5 +1,4 @@
 using Garletix.Content.Model;
-using Garletix.Content.Model.QueryModel;
 using Garletix.Repository;
 using System;
 using System.Collections.Generic;
