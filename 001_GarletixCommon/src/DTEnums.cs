@@ -41,7 +41,24 @@ namespace Garletix.Common
             Replace = 17,
             Copy = 18,
             Work = 19,   //上下工日志
-            IsCanGetVoice=20
+            IsCanGetVoice=20,
+            查看 = View,
+            Modify = Edit,
+            Update = Edit,
+            update = Edit,
+            edit = Edit,
+            /// <summary>
+            /// 页面权限：司机查看
+            /// </summary>
+            Car = 21,
+            /// <summary>
+            /// 页面权限：订单派给司机
+            /// </summary>
+            SFCar = 22,
+            /// <summary>
+            /// 页面权限：跟进订单派单
+            /// </summary>
+            B_S = 23
         }
         public enum CodeEnum
         {
@@ -127,7 +144,196 @@ namespace Garletix.Common
             /// <summary>
             /// Worker is 3 and Sale is 4, despite the order they are listed in.
             /// </summary>
-            Worker = 3
+            Worker = 3,
+            SHIPPER = Shipper,
+            User = Shipper,
+            用户 = Shipper,
+            司机 = Driver,
+            WORKER = Worker,
+            工人 = Worker,
+            Enterprise = 5,
+            LogisticsCompany = 6,
+            Partner = 7,
+            PlatformUser = 8
+        }
+
+        /// <summary>
+        /// 账户记录类型
+        /// </summary>
+        public enum AccountLogType
+        {
+            PromoteIn = 1,
+            Withdrawals = 3
+        }
+
+        /// <summary>
+        /// 账户记录类型 3提现
+        /// </summary>
+        public enum AccountLogTypeEnum
+        {
+            Withdraw = 3
+        }
+
+        /// <summary>
+        /// 账户记录类型 3提现
+        /// </summary>
+        public enum AccountType
+        {
+            Withdraw = 3
+        }
+
+        /// <summary>
+        /// 账户记录来源(giveby) 1收入 2自己
+        /// </summary>
+        public enum GiveByType
+        {
+            Income = 1
+        }
+
+        /// <summary>
+        /// 账户记录来源(giveby) 2自己
+        /// </summary>
+        public enum GiveType
+        {
+            Withdraw = 2
+        }
+
+        /// <summary>
+        /// 账户记录用户类型
+        /// </summary>
+        public enum UserType
+        {
+            Endorser = 9
+        }
+
+        /// <summary>
+        /// 账户记录用户类型
+        /// </summary>
+        public enum WalletSetupTypeEnum
+        {
+            PartnerInviter = 10,
+            CoperativeInviter = 11
+        }
+
+        /// <summary>
+        /// 提现账户的用户类型(UserBank.userType)
+        /// </summary>
+        public enum BankType
+        {
+            AliPay = 1,
+            WeixinPay = 2
+        }
+
+        /// <summary>
+        /// 保证金状态 0待缴纳 1已缴纳 2缴纳失败 3申请提取中
+        /// </summary>
+        public enum BondPayStatus
+        {
+            NoPay = 0,
+            PayFinish = 1,
+            ApplyForOut = 3
+        }
+
+        /// <summary>
+        /// 保证金支付方式
+        /// </summary>
+        public enum BondPayType
+        {
+            NUll = 0
+        }
+
+        /// <summary>
+        /// 保证金提取审核状态 1待审核 2同意 3拒绝
+        /// </summary>
+        public enum BondWithdrawStatus
+        {
+            Waiting = 1,
+            Agree = 2,
+            Refuse = 3
+        }
+
+        /// <summary>
+        /// 保证金提取处理状态 1未转账 2已转账
+        /// </summary>
+        public enum BondDealStatus
+        {
+            Waiting = 1,
+            Finish = 2
+        }
+
+        /// <summary>
+        /// 提现处理状态 1未转账 2已转账 3转账失败
+        /// </summary>
+        public enum TradRecordDealStatus
+        {
+            NotApply = 1,
+            Finish = 2,
+            TransferError = 3
+        }
+
+        /// <summary>
+        /// 交易记录状态
+        /// </summary>
+        public enum TradRecordStatus
+        {
+            Normal = 0
+        }
+
+        /// <summary>
+        /// 提现审核状态 1待审核 2同意
+        /// </summary>
+        public enum PartnerApplyStatus
+        {
+            Wait = 1,
+            Success = 2
+        }
+
+        /// <summary>
+        /// 提现处理状态 1未转账 2已转账 3转账失败
+        /// </summary>
+        public enum PartnerDealStatus
+        {
+            Wait = 1,
+            Success = 2,
+            Fail = 3
+        }
+
+        /// <summary>
+        /// 提现处理状态 2已转账
+        /// </summary>
+        public enum DealStatus
+        {
+            Success = 2
+        }
+
+        /// <summary>
+        /// 订单取消状态 0未取消
+        /// </summary>
+        public enum CancelStatusEnum
+        {
+            DEFAULT = 0,
+            WeiWan = 1,
+            YinWan = 2,
+            YiWan = 3
+        }
+
+        /// <summary>
+        /// 订单类型(Order.OrderTypes) 1搬家 2货运 3师傅
+        /// </summary>
+        public enum OrderTypeEnum
+        {
+            LocalCommon = 1,
+            CityTwoCommon = 2,
+            Convey = 3
+        }
+
+        /// <summary>
+        /// 隐私号绑定状态
+        /// </summary>
+        public enum OrderPrivacySettingStatus
+        {
+            初始状态 = 0,
+            失效 = 1
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Garletix.Common;
+using static Garletix.Common.DTEnum;
 using Garletix.Content.Model;
 using Garletix.Repository;
 

@@ -2654,7 +2654,7 @@ namespace Garletix.Content.Service
                             userId = userid.ToGuid(),
                             createTime = DateTime.Now,
                             amount = pm.amount,
-                            status = (int)DTEnum.UserDiscount.unused,
+                            status = (int)DTEnum.DiscountStatus.NoUse,
                             area = OrderModel.city,
                             getType = 8,
                             timeOutDate = DateTime.Now.AddYears(1000),
