@@ -173,7 +173,7 @@ namespace Garletix.Common
             点对点 = App,
             System = App,
             司机 = App,
-            More = AppAndPhone,
+            More = Phone,
             All = AppAndPhone,
             AllSend = AppAndPhone
         }

@@ -8,7 +8,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Garletix.Common;
 using static Garletix.Common.DTEnum;
-using Garletix.Content.Common.Remotes;
 using Garletix.Content.Model;
 using Garletix.Content.Service;
 using Garletix.Repository;

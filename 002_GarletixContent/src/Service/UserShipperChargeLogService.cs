@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Garletix.Content.Common;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;

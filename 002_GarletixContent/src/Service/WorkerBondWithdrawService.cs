@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Garletix.Common;
-using Garletix.Content.Common;
 using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;

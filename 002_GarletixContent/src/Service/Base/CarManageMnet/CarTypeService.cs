@@ -4,7 +4,6 @@ namespace Garletix.Content.Service.Base.CarManageMnet
     using System.Linq;
     using Garletix.Content.Model;
     using Garletix.Repository;
-    using Garletix.Content.Common;
     using Garletix.Content.Model.Ext.CarManageMent;
     using Model;
     using Garletix.Common;

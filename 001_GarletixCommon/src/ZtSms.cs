@@ -2,7 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 
-namespace Garletix.Content.Common.Remotes
+namespace Garletix.Common
 {
     /// <summary>
     /// 短信群发。短信通道在此不可达，要发出的短信按行追加到 appSettings OutboxFolder
