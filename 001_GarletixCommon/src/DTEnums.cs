@@ -42,23 +42,16 @@ namespace Garletix.Common
             Copy = 18,
             Work = 19,   //上下工日志
             IsCanGetVoice=20,
-            查看 = View,
-            Modify = Edit,
-            Update = Edit,
-            update = Edit,
-            edit = Edit,
-            /// <summary>
-            /// 页面权限：司机查看
-            /// </summary>
-            Car = 21,
-            /// <summary>
-            /// 页面权限：订单派给司机
-            /// </summary>
-            SFCar = 22,
-            /// <summary>
-            /// 页面权限：跟进订单派单
-            /// </summary>
-            B_S = 23
+            Car = 21,      //只看一种车型
+            SFCar = 22,    //只看一种车型的订单
+            B_S = 23,      //微商用户
+            OrderEdit = 24,   //修改订单
+            GetAudioList = 25,   //查看通话录音
+            Modify = 26,
+            Update = 27,
+            edit = 28,
+            update = 29,
+            查看 = 30
         }
         public enum CodeEnum
         {
