@@ -7,12 +7,22 @@ namespace Garletix.Common
     /// </summary>
     public class BybExecptionExt : Exception
     {
+        /// <summary>
+        /// 错误码
+        /// </summary>
+        public string Code { get; }
+
         public BybExecptionExt(string message) : base(message)
         {
         }
 
         public BybExecptionExt(string message, Exception innerException) : base(message, innerException)
         {
+        }
+
+        public BybExecptionExt(string message, string code) : base(message)
+        {
+            Code = code;
         }
     }
 }

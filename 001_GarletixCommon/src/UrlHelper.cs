@@ -10,7 +10,7 @@ namespace Garletix.Common
         /// <summary>
         /// 是否为http或https开头的完整网址
         /// </summary>
-        public static bool IsURL(string str)
+        public static bool IsURL(this string str)
         {
             Uri uri;
             return Uri.TryCreate(str, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);

@@ -9,6 +9,11 @@ namespace Garletix.Content.Model
     public class Log_Api
     {
         /// <summary>
+        /// 编号
+        /// </summary>
+        public long Id { get; set; }
+
+        /// <summary>
         /// 客户端 IP
         /// </summary>
         public string ClientIp { get; set; }
