@@ -25,5 +25,24 @@ namespace Garletix.Repository
                 return db;
             }
         }
+
+        /// <summary>
+        /// 请求结束时关闭该请求的连接，未完成的事务回滚（Web.config 中注册）
+        /// </summary>
+        public class RequestModule : IHttpModule
+        {
+            public void Init(HttpApplication application)
+            {
+                application.EndRequest += (sender, e) =>
+                {
+                    var db = ((HttpApplication)sender).Context.Items[ItemKey] as Database;
+                    if (db != null) db.Dispose();
+                };
+            }
+
+            public void Dispose()
+            {
+            }
+        }
     }
 }
