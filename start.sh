@@ -1,11 +1,13 @@
 #!/usr/bin/env bash
-# Starts the web admin here: MariaDB (standing in for SQL Server), Redis, fastcgi-mono-server4
-# and nginx; prints the login URL; stops them all on Ctrl-C. Builds and installs nothing:
-# build first with `dotnet build Garletix.sln`.
+# Starts the web admin here: MariaDB (standing in for SQL Server), Redis, the outside servers'
+# stand-in (stubs/OutsideServers), fastcgi-mono-server4 and nginx; prints the login URL; stops them
+# all on Ctrl-C. Builds and installs nothing: build first with `dotnet build Garletix.sln`.
 #   ./start.sh             everything, in the foreground
 #   ./start.sh --services  only MariaDB and Redis, left running (for tests and CI)
-#   ./start.sh --stop      stops what --services left running
-# Ports: DB_PORT (3306), REDIS_PORT (6379). Data: .data/ (delete it to start afresh).
+#   ./start.sh --site      everything, left running (for tests and CI)
+#   ./start.sh --stop      stops what --services or --site left running
+# Ports: DB_PORT (3306), REDIS_PORT (6379), 8080 (site), 9000 (fastcgi), 8090 (outside servers).
+# Data: .data/ (delete it to start afresh).
 set -euo pipefail
 ROOT=$(cd "$(dirname "$0")" && pwd)
 DATA=$ROOT/.data RUN=$ROOT/.data/run LOG=$ROOT/.data/log
@@ -16,7 +18,7 @@ CONNECTION="Data Source=127.0.0.1,$DB_PORT;Initial Catalog=garletix;User ID=root
 SOCKET=$RUN/mysqld.sock
 
 stop() {
-  for f in nginx fastcgi redis mariadb; do
+  for f in nginx fastcgi outside redis mariadb; do
     [ -f "$RUN/$f.pid" ] || continue
     pid=$(cat "$RUN/$f.pid"); rm -f "$RUN/$f.pid"
     kill "$pid" 2>/dev/null || continue
@@ -68,19 +70,15 @@ start_services() {
   fi
 }
 
-case "${1:-}" in
-  --stop) stop; exit 0 ;;
-  --services) not_running; trap 'stop' EXIT; start_services; trap - EXIT
-    echo "MariaDB on 127.0.0.1:$DB_PORT, Redis on 127.0.0.1:$REDIS_PORT"; exit 0 ;;
-esac
-
-[ -f "$SITE/bin/Garletix.Web.admin.dll" ] || { echo "build first: dotnet build Garletix.sln" >&2; exit 1; }
-not_running
-trap 'stop' EXIT
-trap 'exit 0' INT TERM
-start_services
-mkdir -p "$DATA/nginx"
-cat >"$DATA/nginx/nginx.conf" <<EOF
+start_site() {
+  [ -f "$SITE/bin/Garletix.Web.admin.dll" ] || { echo "build first: dotnet build Garletix.sln" >&2; exit 1; }
+  start_services
+  # the outside HTTP servers' stand-in; what would be sent goes to the site's outbox folder
+  mono "$ROOT/stubs/OutsideServers/bin/OutsideServers.exe" "$SITE/App_Data/outbox" http://127.0.0.1:8090/ \
+    >"$LOG/outside.log" 2>&1 &
+  echo $! >"$RUN/outside.pid"
+  mkdir -p "$DATA/nginx"
+  cat >"$DATA/nginx/nginx.conf" <<EOF
 worker_processes 1;
 user root;
 daemon off;
@@ -108,15 +106,29 @@ http {
   }
 }
 EOF
-MONO_IOMAP=all fastcgi-mono-server4 /applications=/admin:"$SITE" /socket=tcp:127.0.0.1:9000 \
-  >"$LOG/fastcgi.log" 2>&1 &
-echo $! >"$RUN/fastcgi.pid"
-nginx -c "$DATA/nginx/nginx.conf" >>"$LOG/nginx.out" 2>&1 &
-echo $! >"$RUN/nginx.pid"
-wait_for nginx "(exec 3<>/dev/tcp/127.0.0.1/8080)"
-echo
-echo "Garletix web admin: http://127.0.0.1:8080/admin/login.aspx"
-echo "Account: admin / (password: see README, once the sign-in issue seeds it)"
-echo "Messages that would be sent (login codes): $SITE/App_Data/outbox"
+  MONO_IOMAP=all fastcgi-mono-server4 /applications=/admin:"$SITE" /socket=tcp:127.0.0.1:9000 \
+    >"$LOG/fastcgi.log" 2>&1 &
+  echo $! >"$RUN/fastcgi.pid"
+  nginx -c "$DATA/nginx/nginx.conf" >>"$LOG/nginx.out" 2>&1 &
+  echo $! >"$RUN/nginx.pid"
+  wait_for nginx "(exec 3<>/dev/tcp/127.0.0.1/8080)"
+  wait_for "outside servers" "(exec 3<>/dev/tcp/127.0.0.1/8090)"
+  echo
+  echo "Garletix web admin: http://127.0.0.1:8080/admin/login.aspx"
+  echo "Account: admin / admin888 (login code: see README; it goes to the outbox below)"
+  echo "Messages that would be sent (login codes): $SITE/App_Data/outbox"
+}
+
+case "${1:-}" in
+  --stop) stop; exit 0 ;;
+  --services) not_running; trap 'stop' EXIT; start_services; trap - EXIT
+    echo "MariaDB on 127.0.0.1:$DB_PORT, Redis on 127.0.0.1:$REDIS_PORT"; exit 0 ;;
+  --site) not_running; trap 'stop' EXIT; start_site; trap - EXIT; exit 0 ;;
+esac
+
+not_running
+trap 'stop' EXIT
+trap 'exit 0' INT TERM
+start_site
 echo "Ctrl-C stops everything."
 wait

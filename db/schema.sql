@@ -25,6 +25,15 @@ CREATE TABLE [manager] (
 )
 GO
 
+-- 角色权限 (ManagerRoleService.Exists, ManagePage.ChkUserRole)
+CREATE TABLE [RoleValue] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [role_id] int NOT NULL,
+    [nav_name] nvarchar(100) NOT NULL,
+    [action_type] nvarchar(100) NOT NULL
+)
+GO
+
 -- 管理员操作日志 (ManagerLogService)
 CREATE TABLE [ManagerLog] (
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
