@@ -29,43 +29,7 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
-            <h3>订单</h3>
-            <a href="order/order_list.aspx" target="mainframe">订单列表</a>
-            <a href="other/orderFollow_list.aspx" target="mainframe">跟进订单</a>
-            <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
-            <a href="cyvaria/order/OrderRefuse.aspx" target="mainframe">拒单记录</a>
-            <h3>工人与会员</h3>
-            <a href="user/worker_list.aspx" target="mainframe">工人列表</a>
-            <a href="other/memberCenter/WorkermemberNoOrder_list.aspx" target="mainframe">未接单会员</a>
-            <a href="other/memberCenter/UserVipSnapBuyMember_list.aspx" target="mainframe">会员购买记录</a>
-            <a href="cyvaria/workerclothes.aspx" target="mainframe">工服照片审核</a>
-            <h3>财务</h3>
-            <a href="other/withdraw_list.aspx" target="mainframe">提现列表</a>
-            <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
-            <h3>区域长</h3>
-            <a href="cyvaria/AreaMonitor_Config.aspx" target="mainframe">城市配置</a>
-            <a href="AreaMonitor/AreaMonitorUserList.aspx" target="mainframe">申请与区域长</a>
-            <a href="AreaMonitor/AreaMonitorAreaList.aspx" target="mainframe">区域与范围</a>
-            <a href="AreaMonitor/AreaMonitorMap.aspx" target="mainframe">区域长地图</a>
-            <a href="AreaMonitor/AreaMonitorUserData.aspx" target="mainframe">区域统计</a>
-            <h3>线索与反馈</h3>
-            <a href="cyvaria/BigMoveLog.aspx" target="mainframe">大搬家需求</a>
-            <a href="cyvaria/BusinessCooperation.aspx" target="mainframe">商务合作</a>
-            <a href="cyvaria/UserDialog.aspx" target="mainframe">用户对话</a>
-            <a href="cyvaria/OrderViolationLog.aspx" target="mainframe">聊天违规</a>
-            <a href="other/wxmsg.aspx" target="mainframe">公众号消息</a>
-            <h3>聊天</h3>
-            <a href="cyvaria/im/Config.aspx" target="mainframe">聊天设置</a>
-            <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
-            <a href="cyvaria/im/Reports.aspx" target="mainframe">聊天举报</a>
-            <h3>其他</h3>
-            <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
-            <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广告渠道用户</a>
-            <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
-            <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
-            <h3>系统</h3>
-            <a href="manager/sys_set.aspx" target="mainframe">系统设置</a>
-            <a href="manager/sysRubbishWords_Edit.aspx" target="mainframe">敏感词</a>
+            <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
         <div id="waterstream" runat="server" visible="false" class="waterstream">测试环境</div>

@@ -124,7 +124,7 @@ namespace Garletix.Tests
             Assert.EndsWith("/admin/index.aspx", b.Location);
             Assert.Equal(logs + 1, DbHelper.CurrentDb.ExecuteScalar<int>("select count(*) from ManagerLog where user_name='admin' and action_type='Login'"));
             Assert.Contains("（admin）", b.Get("index.aspx").Html);
-            Assert.Contains("order/order_list.aspx", b.Html);
+            Assert.Contains("center.aspx", b.Html);
         }
 
         [Fact]
