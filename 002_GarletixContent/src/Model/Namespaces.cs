@@ -3,3 +3,5 @@ namespace Garletix.Content.Model.Common { public static class CommonNamespace { 
 namespace Garletix.Content.Model.Promotion { public static class PromotionNamespace { } }
 namespace Garletix.Content.Model.Product { public static class ProductNamespace { } }
 namespace Garletix.Content.Model.QueryModel { public static class QueryModelNamespace { } }
+namespace Garletix.Content.Filter { public static class FilterNamespace { } }
+namespace Garletix.Content.Principal { public static class PrincipalNamespace { } }

@@ -3,7 +3,7 @@ using Garletix.Common;
 using Garletix.Content;
 using Garletix.Content.Model.Common;
 using Garletix.Content.Service;
-using Garletix.Content.Service.AppService;
+using static Garletix.Content.Service.AppService;
 
 namespace Garletix.Web.admin.manager
 {

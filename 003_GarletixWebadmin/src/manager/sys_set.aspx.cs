@@ -4,7 +4,7 @@ using Garletix.Content;
 using Garletix.Content.Model.Common;
 using Garletix.Content.Service;
 using System.Collections.Generic;
-using Garletix.Content.Service.AppService;
+using static Garletix.Content.Service.AppService;
 
 namespace Garletix.Web.admin.manager
 {
