@@ -347,6 +347,7 @@ CREATE TABLE [UserBusiness] (
     [city] nvarchar(max) NULL,
     [workStatus] int NOT NULL DEFAULT 0,
     [acceptOrderType] int NOT NULL DEFAULT 0,
+    [DrivingRegTime] nvarchar(max) NULL, [DrivingCarName] nvarchar(max) NULL, [BrandName] nvarchar(max) NULL, [DriverCardEndTime] nvarchar(max) NULL, [DriverCarLevel] nvarchar(max) NULL, [FaceImg] nvarchar(max) NULL,
     [sex] int NOT NULL DEFAULT 0,
     [status] int NOT NULL DEFAULT 0,
     [baseInfoStatus] int NOT NULL DEFAULT 0,
@@ -443,3 +444,77 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+
+CREATE TABLE [OrderTransactionLog] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [transactionNo] nvarchar(max) NULL,
+    [orderNo] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [flag] nvarchar(max) NULL,
+    [cartypeIds] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [ordertypes] int NOT NULL DEFAULT 0,
+    [sku] nvarchar(max) NULL,
+    [payAmount] decimal(18,2) NULL,
+    [isRefund] bit NOT NULL DEFAULT 0,
+    [refundTime] datetime NULL,
+    [outno] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [picture2] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [SLoganConfig] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [ScanOrder] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [no] nvarchar(max) NULL,
+    [userId] uniqueidentifier NULL,
+    [starAddress] nvarchar(max) NULL,
+    [endAddress] nvarchar(max) NULL,
+    [tel] nvarchar(max) NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [payCount] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [AccountLog] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [userId] uniqueidentifier NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [giveby] int NOT NULL DEFAULT 0,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [fromUser] nvarchar(max) NULL,
+    [remark] nvarchar(max) NULL,
+    [brokerage] decimal(18,2) NOT NULL DEFAULT 0,
+    [parentId] uniqueidentifier NULL,
+    [fromName] nvarchar(max) NULL,
+    [parentName] nvarchar(max) NULL,
+    [onAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [offAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [outTransNo] nvarchar(max) NULL,
+    [userType] int NOT NULL DEFAULT 0
+)
+GO

@@ -30,6 +30,7 @@
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
             <%-- 其它页面的链接随各页面加入 --%>
+            <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
         <div id="waterstream" runat="server" visible="false" class="waterstream">测试环境</div>

@@ -12,7 +12,7 @@ using System.Web.Script.Serialization;
 
 namespace Garletix.Stubs.OutsideServers
 {
-    public static class Program
+    public static partial class Program
     {
         private static string outbox;
         private static readonly object locker = new object();
@@ -23,6 +23,8 @@ namespace Garletix.Stubs.OutsideServers
             new Dictionary<string, Func<HttpListenerRequest, string, object>>(StringComparer.OrdinalIgnoreCase)
             {
                 { "POST /robot/send", DingTalkRobotSend },
+                { "POST /api/apps/ecpay/v1/create_refund", DouyinCreateRefund },
+                { "POST /douyin/accept", DouyinAccept },
             };
 
         public static int Main(string[] args)

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="DyOrder.ashx.cs" Class="Garletix.Web.admin.ajax.DyOrder" %>
