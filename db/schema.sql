@@ -443,3 +443,104 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+
+-- 区域班长城市配置 (AreaMonitorService: cyvaria/AreaMonitor_Config.aspx)
+CREATE TABLE [AreaMonitor_Config] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [City] nvarchar(max) NULL,
+    [Deposit] decimal(18,2) NOT NULL DEFAULT 0,
+    [OperationMobile] nvarchar(max) NULL,
+    [OperationQrUrl] nvarchar(max) NULL,
+    [DefaultRange] decimal(18,2) NOT NULL DEFAULT 0,
+    [IsEnable] bit NOT NULL DEFAULT 0,
+    [Pool] nvarchar(max) NULL
+)
+GO
+
+-- 区域班长申请人与班长 (UserId = UserWorker.id; 区域中心点 AreaLng/AreaLat, 范围 DistributionRange 公里)
+CREATE TABLE [AreaMonitor_User] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [Area] nvarchar(max) NULL,
+    [AreaLat] decimal(18,6) NOT NULL DEFAULT 0,
+    [AreaLng] decimal(18,6) NOT NULL DEFAULT 0,
+    [Name] nvarchar(max) NULL,
+    [Mobile] nvarchar(max) NULL,
+    [Notice] nvarchar(max) NULL,
+    [IsPayCost] bit NOT NULL DEFAULT 0,
+    [FriendCount] int NOT NULL DEFAULT 0,
+    [AreaOrderCount] int NOT NULL DEFAULT 0,
+    [HomeAddress] nvarchar(max) NULL,
+    [HomeLat] decimal(18,6) NOT NULL DEFAULT 0,
+    [HomeLng] decimal(18,6) NOT NULL DEFAULT 0,
+    [Status] int NOT NULL DEFAULT 0,
+    [DistributionRange] decimal(18,2) NOT NULL DEFAULT 0,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL,
+    [PassTime] datetime NULL,
+    [IsEnable] bit NOT NULL DEFAULT 0,
+    [Remark] nvarchar(max) NULL,
+    [Balance] decimal(18,2) NOT NULL DEFAULT 0,
+    [DisableWithdraw] bit NOT NULL DEFAULT 0
+)
+GO
+
+-- 分到区域班长的订单 (Status 2 = 已派单)
+CREATE TABLE [AreaMonitor_Orders] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [AreaUserId] nvarchar(max) NULL,
+    [Status] int NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+-- 区域班长的团队成员 (Status 2 = 已加入)
+CREATE TABLE [AreaMonitor_User_Member] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [MonitorUserId] nvarchar(max) NULL,
+    [Status] int NOT NULL DEFAULT 0,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+-- 扫码下单记录 (没有模型: AreaMonitorService.StaticList 按推广码的主人 UserId 统计)
+CREATE TABLE [QrOrderLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+-- 评价 (区域班长面板的评分与好评率)
+CREATE TABLE [Comment] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [shipperId] uniqueidentifier NULL,
+    [driverId] uniqueidentifier NULL,
+    [createTime] datetime NULL,
+    [content] nvarchar(max) NULL,
+    [pics] nvarchar(max) NULL,
+    [labels] nvarchar(max) NULL,
+    [star] decimal(18,2) NOT NULL DEFAULT 0,
+    [enabled] bit NOT NULL DEFAULT 0,
+    [operateUser] nvarchar(max) NULL,
+    [reason] nvarchar(max) NULL,
+    [evaluateSouce] decimal(18,2) NOT NULL DEFAULT 0,
+    [CanReceiveGoodsCommentRedPacket] bit NOT NULL DEFAULT 0
+)
+GO
+
+-- 两点间的距离，公里 (AreaMonitorService: 订单落在哪个区域班长的范围内、区域是否冲突)
+CREATE FUNCTION [dbo].[GetDistance] (@lng1 float, @lat1 float, @lng2 float, @lat2 float)
+RETURNS float
+AS
+BEGIN
+    RETURN 6378.137 * 2 * ASIN(SQRT(POWER(SIN(RADIANS(@lat1 - @lat2) / 2), 2)
+        + COS(RADIANS(@lat1)) * COS(RADIANS(@lat2)) * POWER(SIN(RADIANS(@lng1 - @lng2) / 2), 2)))
+END
+GO

@@ -22,9 +22,11 @@ namespace Garletix.Stubs.SqlServer
         static Regex R(string p) => new Regex(p, O | RegexOptions.Compiled);
 
         static readonly Regex Literal = R(@"'(?:[^']|'')*'"), Hole = R("\u0001(\\d+)\u0001");
-        static readonly Regex IsDdl = R(@"\b(CREATE|ALTER)\s+TABLE\b");
+        static readonly Regex IsDdl = R(@"\b(CREATE|ALTER)\s+(TABLE|FUNCTION)\b");
+        /// <summary>CREATE FUNCTION f(@a type, …) RETURNS type AS BEGIN RETURN expr END: MariaDB's one-statement body, parameters without '@'.</summary>
+        static readonly Regex IsFunction = R(@"\bCREATE\s+FUNCTION\b"), FunctionBody = R(@"\bAS\s+BEGIN\s+(RETURN\b.*?);?\s*END\s*;?\s*$");
 
-        /// <summary>Column types of CREATE/ALTER TABLE. A type word is never bracketed, so a [name] is left alone.</summary>
+        /// <summary>Column types of CREATE/ALTER TABLE (and of a function's parameters). A type word is never bracketed, so a [name] is left alone.</summary>
         static readonly (Regex, string)[] Ddl =
         {
             // SQL Server generates the Guid key: MariaDB does the same with UUID()
@@ -163,6 +165,7 @@ namespace Garletix.Stubs.SqlServer
             var literals = new List<string>();
             var s = Literal.Replace(sql, m => { literals.Add(m.Value); return "\u0001" + (literals.Count - 1) + "\u0001"; });
             if (IsDdl.IsMatch(s)) foreach (var (re, to) in Ddl) s = re.Replace(s, to);
+            if (IsFunction.IsMatch(s)) s = FunctionBody.Replace(s, "$1").Replace("@", "");
             foreach (var (re, to) in Rules) s = re.Replace(s, to);
             for (string before = null; before != s;)
             {

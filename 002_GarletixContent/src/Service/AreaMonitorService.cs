@@ -400,7 +400,7 @@ namespace Garletix.Content.Service
             }
             // Approving (status 2) stamps PassTime; any other status writes null. The cache entry
             // is removed so the next IsPassAreaMonitorUser call reads the new status.
-            var result = Database.ExecuteScalar<int>("update AreaMonitor_User set [Status]=@Status,PassTime=@PassTime where UserId=@UserId", new
+            var result = Database.Execute("update AreaMonitor_User set [Status]=@Status,PassTime=@PassTime where UserId=@UserId", new
             {
                 UserId = userId,
                 Status = status,
@@ -414,7 +414,7 @@ namespace Garletix.Content.Service
 
         public bool ChangeUserRemark(string userId, string remark)
         {
-            var result = Database.ExecuteScalar<int>("update AreaMonitor_User set [Remark]=@Remark where UserId=@UserId", new
+            var result = Database.Execute("update AreaMonitor_User set [Remark]=@Remark where UserId=@UserId", new
             {
                 UserId = userId,
                 Remark = remark
@@ -424,7 +424,7 @@ namespace Garletix.Content.Service
 
         public bool ChangeAreaRange(string userId, decimal range)
         {
-            var result = Database.ExecuteScalar<int>("update AreaMonitor_User set [DistributionRange]=@DistributionRange where UserId=@UserId", new
+            var result = Database.Execute("update AreaMonitor_User set [DistributionRange]=@DistributionRange where UserId=@UserId", new
             {
                 UserId = userId,
                 DistributionRange = range

@@ -206,6 +206,16 @@ namespace Garletix.Web.admin.AreaMonitor
         }
         public void Del()
         {
+            int id = DTRequest.GetInt("id", 0);
+            var b = new AreaMonitorService().Delete<AreaMonitor_Config>(id) > 0;
+            var result = new TableResult()
+            {
+                data = b,
+                code = b ? 0 : 500,
+                dataCount = 0,
+                msg = "ok"
+            };
+            _context.Response.Write(result.ToJson());
         }
         public void Info()
         {
