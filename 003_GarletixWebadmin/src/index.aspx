@@ -30,6 +30,12 @@
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
             <%-- 其它页面的链接随各页面加入 --%>
+            <h3>区域班长</h3>
+            <a href="cyvaria/AreaMonitor_Config.aspx" target="mainframe">城市配置</a>
+            <a href="AreaMonitor/AreaMonitorUserList.aspx" target="mainframe">申请与班长</a>
+            <a href="AreaMonitor/AreaMonitorAreaList.aspx" target="mainframe">区域列表</a>
+            <a href="AreaMonitor/AreaMonitorMap.aspx" target="mainframe">班长分布</a>
+            <a href="AreaMonitor/AreaMonitorUserData.aspx" target="mainframe">区域统计</a>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
         <div id="waterstream" runat="server" visible="false" class="waterstream">测试环境</div>
