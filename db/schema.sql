@@ -531,7 +531,8 @@ CREATE TABLE [Comment] (
     [operateUser] nvarchar(max) NULL,
     [reason] nvarchar(max) NULL,
     [evaluateSouce] decimal(18,2) NOT NULL DEFAULT 0,
-    [CanReceiveGoodsCommentRedPacket] bit NOT NULL DEFAULT 0
+    [CanReceiveGoodsCommentRedPacket] bit NOT NULL DEFAULT 0,
+    [dealTime] datetime NULL
 )
 GO
 
