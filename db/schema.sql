@@ -443,3 +443,180 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+
+-- issue 14: car-type package groups, ad-channel users, chat (cyvaria/carpackage, gdt, im)
+CREATE TABLE [CarTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [length] decimal(18,2) NOT NULL DEFAULT 0,
+    [width] decimal(18,2) NOT NULL DEFAULT 0,
+    [height] decimal(18,2) NOT NULL DEFAULT 0,
+    [capacity] decimal(18,2) NOT NULL DEFAULT 0,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [sortId] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [IsHot] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [cardName] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [specialCarGroup] nvarchar(max) NULL,
+    [specialCarTitle] nvarchar(max) NULL,
+    [specialCarDesc] nvarchar(max) NULL,
+    [specialCarTitle2] nvarchar(max) NULL,
+    [specialCarDesc2] nvarchar(max) NULL,
+    [IsNeedCarNo] bit NOT NULL DEFAULT 0,
+    [specialCarTitle3] nvarchar(max) NULL,
+    [specialCarDesc3] nvarchar(max) NULL,
+    [IsShowLength] bit NOT NULL DEFAULT 0,
+    [capacityDesc] nvarchar(max) NULL,
+    [sizeDesc] nvarchar(max) NULL,
+    [heightDesc] nvarchar(max) NULL,
+    [lengthDesc] nvarchar(max) NULL,
+    [minPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [maxPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [moveHomeLenth] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [Package] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [name] nvarchar(max) NULL,
+    [desc2b] nvarchar(max) NULL,
+    [desc2c] nvarchar(max) NULL,
+    [areas] nvarchar(max) NULL,
+    [price] decimal(18,2) NOT NULL DEFAULT 0,
+    [sortid] int NOT NULL DEFAULT 0,
+    [ControlType] int NOT NULL DEFAULT 0,
+    [TargetPeople] int NOT NULL DEFAULT 0,
+    [OrderEstimateShow] int NOT NULL DEFAULT 0,
+    [groupName] nvarchar(max) NULL,
+    [groupName2] nvarchar(max) NULL,
+    [groupNameDesc] nvarchar(max) NULL,
+    [groupDesc1] nvarchar(max) NULL,
+    [groupDesc2] nvarchar(max) NULL,
+    [moveHomeType] int NOT NULL DEFAULT 0,
+    [UnitName] nvarchar(max) NULL,
+    [ImgGroup1] nvarchar(max) NULL,
+    [ImgGroup2] nvarchar(max) NULL,
+    [ImgPackage] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [CarPackageGroupConfig] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [CarTypeId] nvarchar(max) NULL,
+    [PackageGroupName] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserShipper] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [name] nvarchar(max) NULL,
+    [tel] nvarchar(max) NULL,
+    [pwd] nvarchar(max) NULL,
+    [withdrawPwd] nvarchar(max) NULL,
+    [salt] nvarchar(max) NULL,
+    [avatar] nvarchar(max) NULL,
+    [areaName] nvarchar(max) NULL,
+    [city] nvarchar(max) NULL,
+    [sex] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [shareCount] int NOT NULL DEFAULT 0,
+    [mobileId] nvarchar(max) NULL,
+    [isLock] bit NOT NULL DEFAULT 0,
+    [lockMsg] nvarchar(max) NULL,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [onBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [userLevel] int NOT NULL DEFAULT 0,
+    [openid_wx] uniqueidentifier NULL,
+    [openid_zfb] uniqueidentifier NULL,
+    [openid_apple] nvarchar(max) NULL,
+    [payPwd] nvarchar(max) NULL,
+    [SpecialBusinessId] uniqueidentifier NULL,
+    [SpecialWorkerId] uniqueidentifier NULL,
+    [HeartWorkTime] datetime NULL,
+    [miniOpenid] nvarchar(max) NULL,
+    [channel] nvarchar(max) NULL,
+    [channelType] nvarchar(max) NULL,
+    [channelPos] nvarchar(max) NULL,
+    [SourceID] nvarchar(max) NULL,
+    [orderCount] int NOT NULL DEFAULT 0,
+    [Ip] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [GdtUser] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [CreateTime] datetime NULL,
+    [IsNewUser] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [Im_Config] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [IsEnable] bit NOT NULL DEFAULT 0,
+    [EnableCitys] bit NOT NULL DEFAULT 0,
+    [OpenCitys] nvarchar(max) NULL,
+    [IsRateLimit] bit NOT NULL DEFAULT 0,
+    [AllMessageCount] int NOT NULL DEFAULT 0,
+    [TimeWindow] int NOT NULL DEFAULT 0,
+    [TimeMaxMessageCount] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [Im_QuickReply] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderStatus] int NOT NULL DEFAULT 0,
+    [UserType] int NOT NULL DEFAULT 0,
+    [Content] nvarchar(max) NULL,
+    [Sort] int NOT NULL DEFAULT 0,
+    [IsEnable] bit NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Im_Group] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [GroupId] nvarchar(max) NULL,
+    [UserIds] nvarchar(max) NULL,
+    [CreateTime] datetime NULL,
+    [IsOver] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [Im_Reports] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [ReasonId] int NOT NULL DEFAULT 0,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [Content] nvarchar(max) NULL,
+    [Imgs] nvarchar(max) NULL,
+    [CreateTime] datetime NULL,
+    [Reply] nvarchar(max) NULL,
+    [IsReply] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [Im_ReportReasons] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Content] nvarchar(max) NULL,
+    [Sort] int NOT NULL DEFAULT 0,
+    [IsEnable] bit NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO

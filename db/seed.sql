@@ -25,3 +25,8 @@ INSERT INTO [RoleValue] ([role_id], [nav_name], [action_type]) VALUES
     (1, 'followuser_list', 'View'),
     (1, 'order_list', 'Edit')
 GO
+
+-- the chat settings row that cyvaria/im/Config.aspx reads and updates (chat off until turned on)
+INSERT INTO [Im_Config] ([IsEnable], [EnableCitys], [OpenCitys], [IsRateLimit], [AllMessageCount], [TimeWindow], [TimeMaxMessageCount]) VALUES
+    (0, 0, '', 0, 0, 0, 0)
+GO

@@ -29,6 +29,10 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
+            <h3>其它工具</h3>
+            <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
+            <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广点通用户</a>
+            <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
             <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>

@@ -2,6 +2,7 @@
 // HttpListener answers them all; each server is a set of routes (path -> handler) in Routes.
 //   DingTalk robot (appSettings DingTalkRobotUrl = http://127.0.0.1:8090/robot/send): accepts the
 //   message as the service does ({"errcode":0,"errmsg":"ok"}) and appends it to outbox/dingtalk.log.
+//   IM server (appSettings ImServerHost): Im.cs.
 // usage: mono OutsideServers.exe OUTBOX_FOLDER [PREFIX]   (PREFIX default http://127.0.0.1:8090/)
 using System;
 using System.Collections.Generic;
@@ -12,7 +13,7 @@ using System.Web.Script.Serialization;
 
 namespace Garletix.Stubs.OutsideServers
 {
-    public static class Program
+    public static partial class Program
     {
         private static string outbox;
         private static readonly object locker = new object();
@@ -23,6 +24,8 @@ namespace Garletix.Stubs.OutsideServers
             new Dictionary<string, Func<HttpListenerRequest, string, object>>(StringComparer.OrdinalIgnoreCase)
             {
                 { "POST /robot/send", DingTalkRobotSend },
+                { "POST /api/Conversation/CreateGroup", ImCreateGroup }, { "POST /api/Conversation/IntoGroup", ImIntoGroup }, // IM server (Im.cs)
+                { "POST /api/Conversation/SendMsg", ImSendMsg }, { "GET /api/Conversation/MsgList", ImMsgList }, { "GET /api/Conversation/GetCovId", ImGetCovId },
             };
 
         public static int Main(string[] args)

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using Garletix.Common;
 using Garletix.Common.Cyvaria;
+using Garletix.Content.ImModel.Response;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Newtonsoft.Json;
@@ -58,6 +61,47 @@ namespace Garletix.Content.Service
         public void OrderStatusChangePush(string orderNo, string userId, int userType = 1)
         {
             Helper.PushToUser(userId.ToLower(), JsonConvert.SerializeObject(new { action = "OrderStatusChange", orderNo = orderNo, userType = userType }));
+        }
+
+        /// <summary>
+        /// 聊天室成员的IM用户Id转为用户Id，不是用户Id的(如客服)返回空
+        /// </summary>
+        /// <param name="userId">IM用户Id</param>
+        public string clearUserId(string userId)
+        {
+            Guid id;
+            return Guid.TryParse((userId ?? "").Trim(), out id) ? id.ToString() : string.Empty;
+        }
+
+        /// <summary>
+        /// 聊天室消息列表
+        /// </summary>
+        /// <param name="groupId">群Id</param>
+        /// <param name="page">页码</param>
+        /// <param name="limit">分页大小</param>
+        public List<ImHelper.MsgListModel> MsgList(string groupId, int page, int limit)
+        {
+            return Helper.MsgList(groupId, page, limit);
+        }
+
+        /// <summary>
+        /// 订单聊天室的会话信息：成员、群Id、会话Id、是否被举报；订单没有聊天室时为null
+        /// </summary>
+        /// <param name="orderNo">订单号</param>
+        public ConversationInfoResponseModel ConversationInfo(string orderNo)
+        {
+            var group = FirstOrDefault("where OrderNo=@0", orderNo);
+            if (group == null) return null;
+            var userIds = group.UserIds.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(clearUserId).Where(t => t != string.Empty).ToArray();
+            var users = new UserShipperService().GetById(userIds).Select(t => new ConversationInfoResponseModel.UInfo { UserType = 1, UserId = t.id.ToString(), FilterMobile = Utils.ReplaceToNewChar(t.tel), NickName = t.name, HeadImage = t.avatar })
+                .Concat(new UserWorkerService().GetById(userIds).Select(t => new ConversationInfoResponseModel.UInfo { UserType = 3, UserId = t.id.ToString(), FilterMobile = Utils.ReplaceToNewChar(t.tel), NickName = t.name, HeadImage = t.avatar })).ToList();
+            return new ConversationInfoResponseModel
+            {
+                IsReport = ExecuteScalar<int>("select count(*) from [Im_Reports] where OrderNo=@0", orderNo) > 0,
+                UserInfos = users,
+                GroupOrUserId = group.GroupId,
+                CovId = userIds.Length > 0 ? Helper.GetCovId(group.GroupId, userIds[0]) : string.Empty
+            };
         }
     }
 }

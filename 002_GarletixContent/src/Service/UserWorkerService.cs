@@ -23,6 +23,20 @@ namespace Garletix.Content.Service
         }
 
         /// <summary>
+        /// 根据Id集合获取实体
+        /// </summary>
+        /// <param name="id">工人Id集合</param>
+        /// <returns>工人实体集合</returns>
+        public List<UserWorker> GetById(params string[] id)
+        {
+            if (id.Length == 0)
+            {
+                return new List<UserWorker>();
+            }
+            return Query<UserWorker>("SELECT * FROM [UserWorker] WHERE id in (@Ids)", new { Ids = id }).ToList();
+        }
+
+        /// <summary>
         /// 根据手机号获取实体
         /// </summary>
         /// <param name="tel"></param>
