@@ -32,7 +32,7 @@ namespace Garletix.Web.admin.cyvaria
             try
             {
                 string imgPath = SaveHttpPostedFile(upfile, uploadPath);
-                imgPath = "https://oss-bucket.example" + imgPath;
+                imgPath = System.Configuration.ConfigurationManager.AppSettings["OssBucketUrl"] + imgPath;
                 context.Response.Write(new ImgResult { data = new string[] { imgPath }, msg = "ok", code = 200 }.ToJson());
             }
             catch (Exception ex)
