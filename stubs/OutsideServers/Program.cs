@@ -2,6 +2,7 @@
 // HttpListener answers them all; each server is a set of routes (path -> handler) in Routes.
 //   DingTalk robot (appSettings DingTalkRobotUrl = http://127.0.0.1:8090/robot/send): accepts the
 //   message as the service does ({"errcode":0,"errmsg":"ok"}) and appends it to outbox/dingtalk.log.
+//   IM server (appSettings ImServerHost): Im.cs. Douyin pay refund (appSettings DyRefundUrl): Douyin.cs.
 // usage: mono OutsideServers.exe OUTBOX_FOLDER [PREFIX]   (PREFIX default http://127.0.0.1:8090/)
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace Garletix.Stubs.OutsideServers
                 { "POST /robot/send", DingTalkRobotSend },
                 { "POST /api/apps/ecpay/v1/create_refund", DouyinCreateRefund },
                 { "POST /douyin/accept", DouyinAccept },
+                { "POST /api/Conversation/CreateGroup", ImCreateGroup }, { "POST /api/Conversation/IntoGroup", ImIntoGroup }, // IM server (Im.cs)
+                { "POST /api/Conversation/SendMsg", ImSendMsg }, { "GET /api/Conversation/MsgList", ImMsgList }, { "GET /api/Conversation/GetCovId", ImGetCovId },
             };
 
         public static int Main(string[] args)
