@@ -443,3 +443,164 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+
+-- leads, feedback and review lists (ajax/*.ashx of issue 13)
+CREATE TABLE [BigMoveLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [Company] nvarchar(max) NULL,
+    [Name] nvarchar(max) NULL,
+    [Mobile] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [Remark] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandlerResult] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [BusinessCooperation] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Guid] nvarchar(max) NULL,
+    [UserId] nvarchar(max) NULL,
+    [Name] nvarchar(max) NULL,
+    [Mobile] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [Type] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [IsHandler] bit NOT NULL DEFAULT 0,
+    [HandlerResult] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [UserDialog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [UserMobile] nvarchar(max) NULL,
+    [Title] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandleResult] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Order_Violation_Log] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [VId] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [CId] nvarchar(max) NULL,
+    [OId] nvarchar(max) NULL,
+    [ViolationMessage] nvarchar(max) NULL,
+    [MediaHtml] nvarchar(max) NULL,
+    [CRead] bit NOT NULL DEFAULT 0,
+    [ORead] bit NOT NULL DEFAULT 0,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandleResult] nvarchar(max) NULL,
+    [HandleTime] datetime NULL,
+    [Operator] nvarchar(max) NULL,
+    [IsContinue] bit NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [WorkerBlockRecord] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userid] uniqueidentifier NULL,
+    [reason] nvarchar(max) NULL,
+    [interval] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [finishedTime] datetime NULL,
+    [remarks] nvarchar(max) NULL,
+    [managerUser] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [OrderRefuseLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [RefuseId] int NOT NULL DEFAULT 0,
+    [RefuseContent] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderRefuseReason] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Content] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WxMessage] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [FromUserName] nvarchar(max) NULL,
+    [Message] nvarchar(max) NULL,
+    [Reply] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Picture] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [path] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [fileMd5] nvarchar(max) NULL,
+    [userid] nvarchar(max) NULL,
+    [videostatus] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [UserShipper] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [name] nvarchar(max) NULL,
+    [tel] nvarchar(max) NULL,
+    [pwd] nvarchar(max) NULL,
+    [withdrawPwd] nvarchar(max) NULL,
+    [salt] nvarchar(max) NULL,
+    [avatar] nvarchar(max) NULL,
+    [areaName] nvarchar(max) NULL,
+    [city] nvarchar(max) NULL,
+    [sex] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [shareCount] int NOT NULL DEFAULT 0,
+    [mobileId] nvarchar(max) NULL,
+    [isLock] bit NOT NULL DEFAULT 0,
+    [lockMsg] nvarchar(max) NULL,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [onBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [userLevel] int NOT NULL DEFAULT 0,
+    [openid_wx] uniqueidentifier NULL,
+    [openid_zfb] uniqueidentifier NULL,
+    [openid_apple] nvarchar(max) NULL,
+    [payPwd] nvarchar(max) NULL,
+    [SpecialBusinessId] uniqueidentifier NULL,
+    [SpecialWorkerId] uniqueidentifier NULL,
+    [HeartWorkTime] datetime NULL,
+    [miniOpenid] nvarchar(max) NULL,
+    [channel] nvarchar(max) NULL,
+    [channelType] nvarchar(max) NULL,
+    [channelPos] nvarchar(max) NULL,
+    [SourceID] nvarchar(max) NULL,
+    [orderCount] int NOT NULL DEFAULT 0,
+    [Ip] nvarchar(max) NULL
+)
+GO
+
+-- no model: the columns that WorkClothesService.ChangeCheckStatus updates
+CREATE TABLE [OrderClothesCheckLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [ReviewCheckStatus] int NOT NULL DEFAULT 0,
+    [ReviewUser] nvarchar(max) NULL
+)
+GO

@@ -673,7 +673,7 @@ namespace Garletix.Content.Service
                 {
                     string cId = DbHelper.CurrentDb.ExecuteScalar<Guid>("select top 1 id from UserShipper where tel=@0", searchKwd).ToString();
                     string oId = DbHelper.CurrentDb.ExecuteScalar<Guid>("select top 1 id from UserWorker where tel=@0", searchKwd).ToString();
-                    if (string.IsNullOrWhiteSpace(oId))
+                    if (oId == Guid.Empty.ToString())
                     {
                         oId = DbHelper.CurrentDb.ExecuteScalar<Guid>("select top 1 id from UserBusiness where tel=@0", searchKwd).ToString();
                     }

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="BusinessCooperation.ashx.cs" Class="Garletix.Web.admin.ajax.BusinessCooperation" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="orderviolationlog.ashx.cs" Class="Garletix.Web.admin.ajax.OrderViolationLog" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="pushhtml.ashx.cs" Class="Garletix.Web.admin.ajax.pushhtml" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="userdialog.ashx.cs" Class="Garletix.Web.admin.ajax.UserDialog" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="wgorder.ashx.cs" Class="Garletix.Web.admin.ajax.wgOrder" %>
