@@ -29,6 +29,13 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
+            <a href="cyvaria/BigMoveLog.aspx" target="mainframe">大型搬迁需求</a>
+            <a href="cyvaria/BusinessCooperation.aspx" target="mainframe">商业合作申请</a>
+            <a href="cyvaria/UserDialog.aspx" target="mainframe">用户反馈</a>
+            <a href="cyvaria/OrderViolationLog.aspx" target="mainframe">通话违规记录</a>
+            <a href="cyvaria/order/OrderRefuse.aspx" target="mainframe">拒单记录</a>
+            <a href="cyvaria/workerclothes.aspx" target="mainframe">工服照片审核</a>
+            <a href="other/wxmsg.aspx" target="mainframe">公众号消息</a>
             <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
