@@ -33,6 +33,13 @@
             <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
             <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广点通用户</a>
             <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
+            <a href="cyvaria/BigMoveLog.aspx" target="mainframe">大型搬迁需求</a>
+            <a href="cyvaria/BusinessCooperation.aspx" target="mainframe">商业合作申请</a>
+            <a href="cyvaria/UserDialog.aspx" target="mainframe">用户反馈</a>
+            <a href="cyvaria/OrderViolationLog.aspx" target="mainframe">通话违规记录</a>
+            <a href="cyvaria/order/OrderRefuse.aspx" target="mainframe">拒单记录</a>
+            <a href="cyvaria/workerclothes.aspx" target="mainframe">工服照片审核</a>
+            <a href="other/wxmsg.aspx" target="mainframe">公众号消息</a>
             <%-- 其它页面的链接随各页面加入 --%>
             <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
             <h3>区域班长</h3>
