@@ -443,3 +443,80 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+-- 司机提现 (WithdrawService, other/withdraw_list.aspx)
+CREATE TABLE [Withdraw] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [bankName] nvarchar(max) NULL,
+    [bankNo] nvarchar(max) NULL,
+    [bankUser] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [dealTime] datetime NULL,
+    [applyStatus] int NOT NULL DEFAULT 0,
+    [dealStatus] int NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [onAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [offAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [outTransNo] nvarchar(max) NULL
+)
+GO
+
+-- 账户流水 (AccountLogService: 提现列表的佣金、提现、奖励合计)
+CREATE TABLE [AccountLog] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [userId] uniqueidentifier NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [giveby] int NOT NULL DEFAULT 0,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [fromUser] nvarchar(max) NULL,
+    [remark] nvarchar(max) NULL,
+    [brokerage] decimal(18,2) NOT NULL DEFAULT 0,
+    [parentId] uniqueidentifier NULL,
+    [fromName] nvarchar(max) NULL,
+    [parentName] nvarchar(max) NULL,
+    [onAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [offAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [outTransNo] nvarchar(max) NULL,
+    [userType] int NOT NULL DEFAULT 0
+)
+GO
+
+-- 发票 (InvoiceService, other/followuser_list.aspx)
+CREATE TABLE [Invoice] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [title] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [usertype] int NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [userId] uniqueidentifier NULL,
+    [userName] nvarchar(max) NULL,
+    [userTel] nvarchar(max) NULL,
+    [userAddress] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [dealTime] datetime NULL,
+    [orderNo] nvarchar(max) NULL,
+    [taxCode] nvarchar(max) NULL,
+    [category] int NOT NULL DEFAULT 0,
+    [content] nvarchar(max) NULL,
+    [email] nvarchar(max) NULL,
+    [operatorUser] nvarchar(max) NULL,
+    [companyUser] nvarchar(max) NULL,
+    [companyBank] nvarchar(max) NULL,
+    [companyTel] nvarchar(max) NULL,
+    [companyAddress] nvarchar(max) NULL,
+    [invoicePic] nvarchar(max) NULL
+)
+GO
+
+-- 司机提现视图: the drivers' withdrawals with the driver's name and telephone (WithdrawService.Search, GetWithdrawByType)
+CREATE VIEW [V_Withdraw] AS
+SELECT t1.id, t1.userId, t1.amount, t1.bankName, t1.bankNo, t1.bankUser, t1.createTime, t1.dealTime, t1.applyStatus, t1.dealStatus, t1.remark, t1.totalBalance, t1.onAmount, t1.offAmount, t2.name, t2.tel
+FROM [Withdraw] AS t1 INNER JOIN [UserBusiness] AS t2 ON t1.userId = t2.id
+GO

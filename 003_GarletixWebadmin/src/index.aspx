@@ -29,6 +29,12 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
+            <a href="manager/sys_set.aspx" target="mainframe">系统设置</a>
+            <a href="manager/sysRubbishWords_Edit.aspx" target="mainframe">敏感词设置</a>
+            <a href="other/withdraw_list.aspx" target="mainframe">提现列表</a>
+            <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
+            <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
+            <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
             <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>

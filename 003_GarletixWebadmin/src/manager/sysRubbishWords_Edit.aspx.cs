@@ -19,7 +19,7 @@ namespace Garletix.Web.admin.manager
         {
             if ((!Page.IsPostBack))
             {
-                var sensitivePath = "E:\\Apps\\obrelia_v6\\config\\sensitive.txt";
+                var sensitivePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Configs.AppSettingsValue("SensitivePath", "E:\\Apps\\obrelia_v6\\config\\sensitive.txt"));
                 var content = System.IO.File.ReadAllText(sensitivePath);
 
                
@@ -36,7 +36,7 @@ namespace Garletix.Web.admin.manager
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
-            var sensitivePath = "E:\\Apps\\obrelia_v6\\config\\sensitive.txt";
+            var sensitivePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Configs.AppSettingsValue("SensitivePath", "E:\\Apps\\obrelia_v6\\config\\sensitive.txt"));
             System.IO.File.WriteAllText(sensitivePath, this.txtTel.Text);
             JscriptMsg("修改成功！", "sysRubbishWords_Edit.aspx");
             AddAdminLog("Edit", "修改系统设置");

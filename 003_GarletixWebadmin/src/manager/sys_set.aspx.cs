@@ -2,7 +2,6 @@ using System;
 using Garletix.Common;
 using Garletix.Content;
 using Garletix.Content.Model.Common;
-using Garletix.Content.Service;
 using System.Collections.Generic;
 using static Garletix.Content.Service.AppService;
 
