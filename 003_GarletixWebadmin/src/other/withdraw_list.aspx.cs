@@ -215,6 +215,7 @@ namespace Garletix.Web.admin.other
             searchDic["star"] = txtStar.Text;
             searchDic["end"] = txtEnd.Text;
             searchDic["bankName"] = ddlbankName.SelectedValue;
+            searchDic["applyStatus"] = ddlApplyStatus.SelectedValue;
             Session[pageCode] = searchDic;
             int _pageIndex = StringExt.ToInt(DTRequest.GetString("page"), 1);
             int _pageSize = GetPageSize(10000);
