@@ -469,17 +469,6 @@ CREATE TABLE [WorkerTypeDictionary] (
     [picture] nvarchar(max) NULL,
     [picture1] nvarchar(max) NULL,
     [picture2] nvarchar(max) NULL,
--- issue 14: car-type package groups, ad-channel users, chat (cyvaria/carpackage, gdt, im)
-CREATE TABLE [CarTypeDictionary] (
-    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    [code] int NOT NULL DEFAULT 0,
-    [name] nvarchar(max) NULL,
-    [length] decimal(18,2) NOT NULL DEFAULT 0,
-    [width] decimal(18,2) NOT NULL DEFAULT 0,
-    [height] decimal(18,2) NOT NULL DEFAULT 0,
-    [capacity] decimal(18,2) NOT NULL DEFAULT 0,
-    [picture] nvarchar(max) NULL,
-    [picture1] nvarchar(max) NULL,
     [content] nvarchar(max) NULL,
     [insertTime] datetime NULL,
     [updateTime] datetime NULL,
@@ -528,6 +517,8 @@ CREATE TABLE [AccountLog] (
     [outTransNo] nvarchar(max) NULL,
     [userType] int NOT NULL DEFAULT 0
 )
+GO
+
 -- 区域班长城市配置 (AreaMonitorService: cyvaria/AreaMonitor_Config.aspx)
 CREATE TABLE [AreaMonitor_Config] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -586,34 +577,6 @@ CREATE TABLE [AreaMonitor_User_Member] (
     [UserId] nvarchar(max) NULL,
     [MonitorUserId] nvarchar(max) NULL,
     [Status] int NOT NULL DEFAULT 0,
--- leads, feedback and review lists (ajax/*.ashx of issue 13)
-CREATE TABLE [BigMoveLog] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [UserId] nvarchar(max) NULL,
-    [City] nvarchar(max) NULL,
-    [Company] nvarchar(max) NULL,
-    [Name] nvarchar(max) NULL,
-    [Mobile] nvarchar(max) NULL,
-    [Content] nvarchar(max) NULL,
-    [Remark] nvarchar(max) NULL,
-    [CreateDate] datetime NULL,
-    [CreateTime] datetime NULL,
-    [IsHandle] bit NOT NULL DEFAULT 0,
-    [HandlerResult] nvarchar(max) NULL
-)
-GO
-
-CREATE TABLE [BusinessCooperation] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [Guid] nvarchar(max) NULL,
-    [UserId] nvarchar(max) NULL,
-    [Name] nvarchar(max) NULL,
-    [Mobile] nvarchar(max) NULL,
-    [City] nvarchar(max) NULL,
-    [Type] nvarchar(max) NULL,
-    [Content] nvarchar(max) NULL,
-    [IsHandler] bit NOT NULL DEFAULT 0,
-    [HandlerResult] nvarchar(max) NULL,
     [CreateDate] datetime NULL,
     [CreateTime] datetime NULL
 )
@@ -624,15 +587,6 @@ CREATE TABLE [QrOrderLog] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [UserId] nvarchar(max) NULL,
     [OrderNo] nvarchar(max) NULL,
-CREATE TABLE [UserDialog] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [UserId] nvarchar(max) NULL,
-    [UserType] int NOT NULL DEFAULT 0,
-    [UserMobile] nvarchar(max) NULL,
-    [Title] nvarchar(max) NULL,
-    [Content] nvarchar(max) NULL,
-    [IsHandle] bit NOT NULL DEFAULT 0,
-    [HandleResult] nvarchar(max) NULL,
     [CreateTime] datetime NULL
 )
 GO
@@ -666,6 +620,24 @@ BEGIN
         + COS(RADIANS(@lat1)) * COS(RADIANS(@lat2)) * POWER(SIN(RADIANS(@lng1 - @lng2) / 2), 2)))
 END
 GO
+
+-- issue 14: car-type package groups, ad-channel users, chat (cyvaria/carpackage, gdt, im)
+CREATE TABLE [CarTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [length] decimal(18,2) NOT NULL DEFAULT 0,
+    [width] decimal(18,2) NOT NULL DEFAULT 0,
+    [height] decimal(18,2) NOT NULL DEFAULT 0,
+    [capacity] decimal(18,2) NOT NULL DEFAULT 0,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
     [sortId] int NOT NULL DEFAULT 0,
     [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
     [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
@@ -721,71 +693,6 @@ CREATE TABLE [CarPackageGroupConfig] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [CarTypeId] nvarchar(max) NULL,
     [PackageGroupName] nvarchar(max) NULL
-CREATE TABLE [Order_Violation_Log] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [VId] nvarchar(max) NULL,
-    [OrderNo] nvarchar(max) NULL,
-    [CId] nvarchar(max) NULL,
-    [OId] nvarchar(max) NULL,
-    [ViolationMessage] nvarchar(max) NULL,
-    [MediaHtml] nvarchar(max) NULL,
-    [CRead] bit NOT NULL DEFAULT 0,
-    [ORead] bit NOT NULL DEFAULT 0,
-    [IsHandle] bit NOT NULL DEFAULT 0,
-    [HandleResult] nvarchar(max) NULL,
-    [HandleTime] datetime NULL,
-    [Operator] nvarchar(max) NULL,
-    [IsContinue] bit NOT NULL DEFAULT 0,
-    [CreateTime] datetime NULL
-)
-GO
-
-CREATE TABLE [WorkerBlockRecord] (
-    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    [userid] uniqueidentifier NULL,
-    [reason] nvarchar(max) NULL,
-    [interval] int NOT NULL DEFAULT 0,
-    [createTime] datetime NULL,
-    [finishedTime] datetime NULL,
-    [remarks] nvarchar(max) NULL,
-    [managerUser] nvarchar(max) NULL
-)
-GO
-
-CREATE TABLE [OrderRefuseLog] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [OrderNo] nvarchar(max) NULL,
-    [UserId] nvarchar(max) NULL,
-    [UserType] int NOT NULL DEFAULT 0,
-    [RefuseId] int NOT NULL DEFAULT 0,
-    [RefuseContent] nvarchar(max) NULL,
-    [CreateTime] datetime NULL
-)
-GO
-
-CREATE TABLE [OrderRefuseReason] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [Content] nvarchar(max) NULL
-)
-GO
-
-CREATE TABLE [WxMessage] (
-    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [FromUserName] nvarchar(max) NULL,
-    [Message] nvarchar(max) NULL,
-    [Reply] nvarchar(max) NULL,
-    [CreateDate] datetime NULL,
-    [CreateTime] datetime NULL
-)
-GO
-
-CREATE TABLE [Picture] (
-    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    [path] nvarchar(max) NULL,
-    [createTime] datetime NULL,
-    [fileMd5] nvarchar(max) NULL,
-    [userid] nvarchar(max) NULL,
-    [videostatus] int NOT NULL DEFAULT 0
 )
 GO
 
@@ -888,6 +795,123 @@ CREATE TABLE [Im_ReportReasons] (
     [Sort] int NOT NULL DEFAULT 0,
     [IsEnable] bit NOT NULL DEFAULT 0,
     [CreateTime] datetime NULL
+)
+GO
+
+-- leads, feedback and review lists (ajax/*.ashx of issue 13)
+CREATE TABLE [BigMoveLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [Company] nvarchar(max) NULL,
+    [Name] nvarchar(max) NULL,
+    [Mobile] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [Remark] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandlerResult] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [BusinessCooperation] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Guid] nvarchar(max) NULL,
+    [UserId] nvarchar(max) NULL,
+    [Name] nvarchar(max) NULL,
+    [Mobile] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [Type] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [IsHandler] bit NOT NULL DEFAULT 0,
+    [HandlerResult] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [UserDialog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [UserMobile] nvarchar(max) NULL,
+    [Title] nvarchar(max) NULL,
+    [Content] nvarchar(max) NULL,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandleResult] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Order_Violation_Log] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [VId] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [CId] nvarchar(max) NULL,
+    [OId] nvarchar(max) NULL,
+    [ViolationMessage] nvarchar(max) NULL,
+    [MediaHtml] nvarchar(max) NULL,
+    [CRead] bit NOT NULL DEFAULT 0,
+    [ORead] bit NOT NULL DEFAULT 0,
+    [IsHandle] bit NOT NULL DEFAULT 0,
+    [HandleResult] nvarchar(max) NULL,
+    [HandleTime] datetime NULL,
+    [Operator] nvarchar(max) NULL,
+    [IsContinue] bit NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [WorkerBlockRecord] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userid] uniqueidentifier NULL,
+    [reason] nvarchar(max) NULL,
+    [interval] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [finishedTime] datetime NULL,
+    [remarks] nvarchar(max) NULL,
+    [managerUser] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [OrderRefuseLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [RefuseId] int NOT NULL DEFAULT 0,
+    [RefuseContent] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderRefuseReason] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Content] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WxMessage] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [FromUserName] nvarchar(max) NULL,
+    [Message] nvarchar(max) NULL,
+    [Reply] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Picture] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [path] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [fileMd5] nvarchar(max) NULL,
+    [userid] nvarchar(max) NULL,
+    [videostatus] int NOT NULL DEFAULT 0
+)
+GO
+
 -- no model: the columns that WorkClothesService.ChangeCheckStatus updates
 CREATE TABLE [OrderClothesCheckLog] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -895,4 +919,58 @@ CREATE TABLE [OrderClothesCheckLog] (
     [ReviewCheckStatus] int NOT NULL DEFAULT 0,
     [ReviewUser] nvarchar(max) NULL
 )
+GO
+-- 司机提现 (WithdrawService, other/withdraw_list.aspx)
+CREATE TABLE [Withdraw] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [bankName] nvarchar(max) NULL,
+    [bankNo] nvarchar(max) NULL,
+    [bankUser] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [dealTime] datetime NULL,
+    [applyStatus] int NOT NULL DEFAULT 0,
+    [dealStatus] int NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [onAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [offAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [outTransNo] nvarchar(max) NULL
+)
+GO
+
+-- 发票 (InvoiceService, other/followuser_list.aspx)
+CREATE TABLE [Invoice] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [title] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [usertype] int NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [userId] uniqueidentifier NULL,
+    [userName] nvarchar(max) NULL,
+    [userTel] nvarchar(max) NULL,
+    [userAddress] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [dealTime] datetime NULL,
+    [orderNo] nvarchar(max) NULL,
+    [taxCode] nvarchar(max) NULL,
+    [category] int NOT NULL DEFAULT 0,
+    [content] nvarchar(max) NULL,
+    [email] nvarchar(max) NULL,
+    [operatorUser] nvarchar(max) NULL,
+    [companyUser] nvarchar(max) NULL,
+    [companyBank] nvarchar(max) NULL,
+    [companyTel] nvarchar(max) NULL,
+    [companyAddress] nvarchar(max) NULL,
+    [invoicePic] nvarchar(max) NULL
+)
+GO
+
+-- 司机提现视图: the drivers' withdrawals with the driver's name and telephone (WithdrawService.Search, GetWithdrawByType)
+CREATE VIEW [V_Withdraw] AS
+SELECT t1.id, t1.userId, t1.amount, t1.bankName, t1.bankNo, t1.bankUser, t1.createTime, t1.dealTime, t1.applyStatus, t1.dealStatus, t1.remark, t1.totalBalance, t1.onAmount, t1.offAmount, t2.name, t2.tel
+FROM [Withdraw] AS t1 INNER JOIN [UserBusiness] AS t2 ON t1.userId = t2.id
 GO

@@ -40,6 +40,12 @@
             <a href="cyvaria/order/OrderRefuse.aspx" target="mainframe">拒单记录</a>
             <a href="cyvaria/workerclothes.aspx" target="mainframe">工服照片审核</a>
             <a href="other/wxmsg.aspx" target="mainframe">公众号消息</a>
+            <a href="manager/sys_set.aspx" target="mainframe">系统设置</a>
+            <a href="manager/sysRubbishWords_Edit.aspx" target="mainframe">敏感词设置</a>
+            <a href="other/withdraw_list.aspx" target="mainframe">提现列表</a>
+            <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
+            <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
+            <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
             <%-- 其它页面的链接随各页面加入 --%>
             <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
             <h3>区域班长</h3>
