@@ -443,3 +443,359 @@ CREATE TABLE [UserBusiness] (
 )
 GO
 
+
+-- 订单查询、查看与修改 (order/order_list, other/orderFollow_list, other/order_edit): 字典、拒单、评价、图片、定位、通话等
+CREATE TABLE [CarTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [length] decimal(18,2) NOT NULL DEFAULT 0,
+    [width] decimal(18,2) NOT NULL DEFAULT 0,
+    [height] decimal(18,2) NOT NULL DEFAULT 0,
+    [capacity] decimal(18,2) NOT NULL DEFAULT 0,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [sortId] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [IsHot] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [cardName] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [specialCarGroup] nvarchar(max) NULL,
+    [specialCarTitle] nvarchar(max) NULL,
+    [specialCarDesc] nvarchar(max) NULL,
+    [specialCarTitle2] nvarchar(max) NULL,
+    [specialCarDesc2] nvarchar(max) NULL,
+    [IsNeedCarNo] bit NOT NULL DEFAULT 0,
+    [specialCarTitle3] nvarchar(max) NULL,
+    [specialCarDesc3] nvarchar(max) NULL,
+    [IsShowLength] bit NOT NULL DEFAULT 0,
+    [capacityDesc] nvarchar(max) NULL,
+    [sizeDesc] nvarchar(max) NULL,
+    [heightDesc] nvarchar(max) NULL,
+    [lengthDesc] nvarchar(max) NULL,
+    [minPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [maxPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [moveHomeLenth] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [picture2] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [SLoganConfig] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [OrderDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [uniqId] uniqueidentifier NULL,
+    [value] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [sortId] int NOT NULL DEFAULT 0,
+    [areas] nvarchar(max) NULL,
+    [flag] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [star] int NOT NULL DEFAULT 0,
+    [correspSouce] decimal(18,2) NOT NULL DEFAULT 0,
+    [userType] int NOT NULL DEFAULT 0,
+    [reasonType] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderRefuseLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [RefuseId] int NOT NULL DEFAULT 0,
+    [RefuseContent] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderRefuseReason] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Content] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [Comment] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [shipperId] uniqueidentifier NULL,
+    [driverId] uniqueidentifier NULL,
+    [createTime] datetime NULL,
+    [content] nvarchar(max) NULL,
+    [pics] nvarchar(max) NULL,
+    [labels] nvarchar(max) NULL,
+    [star] decimal(18,2) NOT NULL DEFAULT 0,
+    [enabled] bit NOT NULL DEFAULT 0,
+    [operateUser] nvarchar(max) NULL,
+    [reason] nvarchar(max) NULL,
+    [evaluateSouce] decimal(18,2) NOT NULL DEFAULT 0,
+    [CanReceiveGoodsCommentRedPacket] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [PhotoRecord] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [BusinessId] uniqueidentifier NULL,
+    [PictureId] uniqueidentifier NULL,
+    [TypeList] nvarchar(max) NULL,
+    [validatePic] nvarchar(max) NULL,
+    [backOrderPic] nvarchar(max) NULL,
+    [productPic] nvarchar(max) NULL,
+    [friendPic] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [AreaId] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderStopAddressInfo] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [insertTime] datetime NULL,
+    [orderNo] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderEstimate] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [totalDistance] decimal(18,2) NOT NULL DEFAULT 0,
+    [totalAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [remarks] nvarchar(max) NULL,
+    [remarks2] nvarchar(max) NULL,
+    [freight] decimal(18,2) NOT NULL DEFAULT 0,
+    [manualPrice] decimal(18,2) NOT NULL DEFAULT 0,
+    [priceDetails] nvarchar(max) NULL,
+    [CanServicesPeopleCount] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [EnterSnapRecord] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [UserType] int NOT NULL DEFAULT 0,
+    [ReceiveName] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [ReceiveTel] nvarchar(max) NULL,
+    [BaseInfoStatus] int NOT NULL DEFAULT 0,
+    [IsVipUser] bit NOT NULL DEFAULT 0,
+    [Remark] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [slng] decimal(18,2) NOT NULL DEFAULT 0,
+    [slat] decimal(18,2) NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderBargainPrice] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [DriverId] uniqueidentifier NULL,
+    [WorkAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [InitPrice] decimal(18,2) NOT NULL DEFAULT 0,
+    [PriceTime] datetime NULL,
+    [Flag] nvarchar(max) NULL,
+    [ServiceType] int NOT NULL DEFAULT 0,
+    [Status] int NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [Picture] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [path] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [fileMd5] nvarchar(max) NULL,
+    [userid] nvarchar(max) NULL,
+    [videostatus] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderSupplementImgs] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [Imgs] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [Im_Group] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [GroupId] nvarchar(max) NULL,
+    [UserIds] nvarchar(max) NULL,
+    [CreateTime] datetime NULL,
+    [IsOver] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderItem] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [title] nvarchar(max) NULL,
+    [name] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [orderNo] nvarchar(max) NULL,
+    [SortId] int NOT NULL DEFAULT 0,
+    [detailAddr] nvarchar(max) NULL,
+    [contactPerson] nvarchar(max) NULL,
+    [contactTel] nvarchar(max) NULL,
+    [floorNum] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderLocation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [userid] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [course] decimal(18,2) NOT NULL DEFAULT 0,
+    [speed] decimal(18,2) NOT NULL DEFAULT 0,
+    [insertTime] datetime NULL
+)
+GO
+
+CREATE TABLE [VirtualMobileBindLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [BindId] nvarchar(max) NULL,
+    [BindPhone] nvarchar(max) NULL,
+    [Caller] nvarchar(max) NULL,
+    [Called] nvarchar(max) NULL,
+    [CallerType] nvarchar(max) NULL,
+    [IsEffective] bit NOT NULL DEFAULT 0,
+    [StatusMessage] nvarchar(max) NULL,
+    [ExpireTime] datetime NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [VirtualMobileCallLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [BindId] nvarchar(max) NULL,
+    [BindPhone] nvarchar(max) NULL,
+    [Caller] nvarchar(max) NULL,
+    [Called] nvarchar(max) NULL,
+    [CallerType] nvarchar(max) NULL,
+    [CallId] nvarchar(max) NULL,
+    [CallIng] bit NOT NULL DEFAULT 0,
+    [CallTime] datetime NULL,
+    [StartTime] datetime NULL,
+    [FinishTime] datetime NULL,
+    [Duration] int NOT NULL DEFAULT 0,
+    [StatusMessage] nvarchar(max) NULL,
+    [FinishState] nvarchar(max) NULL,
+    [RecordUrl] nvarchar(max) NULL,
+    [DownloadUrl] nvarchar(max) NULL,
+    [IsQualityInspection] bit NOT NULL DEFAULT 0,
+    [MediaContent] nvarchar(max) NULL,
+    [MediaHtml] nvarchar(max) NULL,
+    [ProhibitKwds] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [WorkerPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [workerType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [DriverPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [carType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL,
+    [remarks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [DriverBusinessDistrict] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [BdId] int NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [BusinessDistrict] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [CityName] nvarchar(max) NULL,
+    [AreaName] nvarchar(max) NULL,
+    [BizName] nvarchar(max) NULL,
+    [Lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [Lat] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [AccountLog] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [userId] uniqueidentifier NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [giveby] int NOT NULL DEFAULT 0,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [fromUser] nvarchar(max) NULL,
+    [remark] nvarchar(max) NULL,
+    [brokerage] decimal(18,2) NOT NULL DEFAULT 0,
+    [parentId] uniqueidentifier NULL,
+    [fromName] nvarchar(max) NULL,
+    [parentName] nvarchar(max) NULL,
+    [onAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [offAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [totalBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [outTransNo] nvarchar(max) NULL,
+    [userType] int NOT NULL DEFAULT 0
+)
+GO
+
+-- dbo.GetDistance(lng1,lat1,lng2,lat2): distance in km. Its SQL Server body is not in the code; this one is
+-- written for the stand-in's MariaDB (the rewriter passes it through unchanged).
+CREATE FUNCTION GetDistance(lng1 DOUBLE, lat1 DOUBLE, lng2 DOUBLE, lat2 DOUBLE) RETURNS DOUBLE DETERMINISTIC
+RETURN ST_Distance_Sphere(POINT(lng1, lat1), POINT(lng2, lat2)) / 1000
+GO

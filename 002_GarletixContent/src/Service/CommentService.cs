@@ -38,5 +38,13 @@ namespace Garletix.Content.Service
         {
             return ExecuteScalar<int>("select count(1) from [Comment] where driverId=@0 and star<=2", workerId);
         }
+
+        /// <summary>
+        /// 根据订单号获取评价
+        /// </summary>
+        public Comment GetModelByNo(string orderNo)
+        {
+            return FirstOrDefault("where orderNo=@0", orderNo);
+        }
     }
 }

@@ -57,6 +57,20 @@ namespace Garletix.Content.Service
         }
 
         /// <summary>
+        /// 获取附近的工人(按心跳时间倒序，最多100人)
+        /// </summary>
+        /// <param name="distance">距离，单位米</param>
+        public List<UserWorker> GetNearWorkerList(string city, int carType, int acceptOrderType, decimal gpsLng, decimal gpsLat, decimal distance, DateTime orderBooktime, int IsCanManaul, int rang = 0, string orderNo = null, bool isOpenGreenChanel = false)
+        {
+            var ids = GetGeoWorkerList(gpsLng, gpsLat, distance);
+            if (ids.Count > 0)
+            {
+                return Query<UserWorker>("select top 100 * from UserWorker where id in (@ids) order by HeartWorkTime desc", new { ids }).ToList();
+            }
+            return new List<UserWorker>();
+        }
+
+        /// <summary>
         /// 根据城市获得认证工人数，baseinfostatus=1
         /// </summary>
         /// <param name="cityname"></param>

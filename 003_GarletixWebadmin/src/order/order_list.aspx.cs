@@ -11,6 +11,7 @@ using Garletix.Repository;
 using Garletix.Content.Model;
 using System.Text;
 using System.Collections.Generic;
+using System.Linq;
 using Garletix.Content.Service; 
 
 namespace Garletix.Web.admin.order
@@ -49,9 +50,6 @@ namespace Garletix.Web.admin.order
                 this.Visible = false;
                 isAdminControl = true;
             }
-            // The export button is hidden on every request, so its handler can't be reached from
-            // the page.
-            btnExport.Visible = false;
             if (!IsPostBack)
             {
                 InitSearch();

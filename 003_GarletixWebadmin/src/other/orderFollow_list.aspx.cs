@@ -51,8 +51,6 @@ namespace Garletix.Web.admin.other
                 this.Visible = false;
                 isAdminControl = true;
             }
-            // The export button is hidden on every request.
-            btnExport.Visible = false;
             if (!IsPostBack)
             {
                 InitSearch();
@@ -316,7 +314,7 @@ namespace Garletix.Web.admin.other
             {
                 // Uses the lowercase key "cartype", so it can sit beside a "carType" entry from
                 // the drop-down without a duplicate-key error.
-                param.Add("cartype", new CarTypeDictionaryService().GetCarIdByName(carType)?.code?.ToString());
+                param.Add("cartype", new CarTypeDictionaryService().GetCarIdByName(carType)?.code.ToString());
             }
 
             if (searchDic["TerminalType"].ToInt() > -1)

@@ -517,7 +517,7 @@ namespace Garletix.Web.admin.other
               }
             }
           }
-          this.JscriptMsg("修改成功！", "order_list.aspx");
+          this.JscriptMsg("修改成功！", "../order/order_list.aspx");
         }
       }
     }
