@@ -67,7 +67,7 @@ namespace Garletix.Content.Service
         }
 
         /// <summary>
-        /// 后台指派司机接单
+        /// 后台指派司机接单：待抢单的订单转为已抢单，其它状态不变
         /// </summary>
         public void SnapOrderHt(string driverId, string orderNo, decimal distance, decimal snapOrderLng, decimal snapOrderLat)
         {
@@ -90,7 +90,10 @@ namespace Garletix.Content.Service
             order.businessId = id;
             order.businessTel = tel;
             order.businessName = name;
-            order.status = status;
+            if (order.status == (int)OrderStatus.待抢单 || order.status == 20099)
+            {
+                order.status = status;
+            }
             order.SnapOrderTime = DateTime.Now;
             order.businessDistance = distance;
             order.SnapLng = lng;
