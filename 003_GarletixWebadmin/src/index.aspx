@@ -29,6 +29,12 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
+            <a href="order/order_list.aspx?ordertypes=0" target="mainframe">订单列表</a>
+            <a href="order/order_list.aspx?ordertypes=1" target="mainframe">搬家订单</a>
+            <a href="order/order_list.aspx?ordertypes=2" target="mainframe">货运订单</a>
+            <a href="order/order_list.aspx?ordertypes=3" target="mainframe">工人订单</a>
+            <a href="other/orderFollow_list.aspx?ordertypes=0" target="mainframe">跟进订单</a>
+            <a href="other/orderMap.aspx?addressType=1" target="mainframe">订单地址分布</a>
             <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
