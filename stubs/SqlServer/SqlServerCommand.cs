@@ -1,7 +1,9 @@
 // Stands in for SQL Server's command: keeps the T-SQL as given and runs it on MariaDB
 // after TSql.Rewrite; parameters (@name) and results are MySqlConnector's.
+using System;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using MySqlConnector;
 
 namespace Garletix.Stubs.SqlServer
@@ -32,6 +34,10 @@ namespace Garletix.Stubs.SqlServer
         MySqlCommand Prepared()
         {
             inner.CommandText = CommandType == CommandType.Text ? TSql.Rewrite(CommandText) : CommandText;
+            // SQL Server (us_english, mdy) reads 'MM/dd/yyyy HH:mm:ss', what DateTime.ToString() gives here, as a date
+            // where it meets a datetime; MariaDB does not: such strings go on as dates
+            foreach (MySqlParameter p in inner.Parameters)
+                if (p.Value is string v && DateTime.TryParseExact(v, new[] { "M/d/yyyy H:mm:ss", "M/d/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) p.Value = d;
             return inner;
         }
 

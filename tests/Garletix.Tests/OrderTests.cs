@@ -136,10 +136,12 @@ namespace Garletix.Tests
         }
 
         [Fact]
-        public void ViewingAnOrderShowsItsStopsEstimateRefusalsCallsAndNearbyWorkers()
+        public void ViewingAnOrderShowsItsStopsEstimateRefusalsCallsTrackAndNearbyWorkers()
         {
             string no = Unique("V"), worker = Unique("工人");
-            var order = NewOrder(Unique("城"), no, 3, 0, 80, 0, o => { o.lng = 101.5M; o.lat = 25.5M; });
+            var start = new DateTime(2030, 1, 1).AddMinutes(DateTime.Now.Ticks % 1000000);
+            var order = NewOrder(Unique("城"), no, 3, 0, 80, 0, o => { o.lng = 101.5M; o.lat = 25.5M; o.serviceTime = start; o.serviceCompletedTime = start.AddHours(2); });
+            DbHelper.CurrentDb.Insert(new OrderLocation { orderNo = no, lng = 99.87M, lat = 21.43M, insertTime = start.AddHours(1) });
             var w = new UserWorker { name = worker, tel = Tel(), HeartWorkTime = DateTime.Now, createTime = DateTime.Now };
             DbHelper.CurrentDb.Insert(w);
             DbHelper.CurrentDb.Insert(new WorkerPoint { userId = w.id, lng = 101.51M, lat = 25.51M, updateTime = DateTime.Now });
@@ -160,6 +162,7 @@ namespace Garletix.Tests
             Assert.Contains("路太远" + no, html);
             Assert.Contains("caller" + no, html);
             Assert.Contains(worker, html);
+            Assert.Contains("99.87,21.43-", html);
             // viewing alone does not offer the submit button
             Assert.DoesNotContain("btnSubmit", html);
         }
