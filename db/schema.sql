@@ -974,3 +974,210 @@ CREATE VIEW [V_Withdraw] AS
 SELECT t1.id, t1.userId, t1.amount, t1.bankName, t1.bankNo, t1.bankUser, t1.createTime, t1.dealTime, t1.applyStatus, t1.dealStatus, t1.remark, t1.totalBalance, t1.onAmount, t1.offAmount, t2.name, t2.tel
 FROM [Withdraw] AS t1 INNER JOIN [UserBusiness] AS t2 ON t1.userId = t2.id
 GO
+
+CREATE TABLE [OrderDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [uniqId] uniqueidentifier NULL,
+    [value] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [sortId] int NOT NULL DEFAULT 0,
+    [areas] nvarchar(max) NULL,
+    [flag] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [star] int NOT NULL DEFAULT 0,
+    [correspSouce] decimal(18,2) NOT NULL DEFAULT 0,
+    [userType] int NOT NULL DEFAULT 0,
+    [reasonType] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [PhotoRecord] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [BusinessId] uniqueidentifier NULL,
+    [PictureId] uniqueidentifier NULL,
+    [TypeList] nvarchar(max) NULL,
+    [validatePic] nvarchar(max) NULL,
+    [backOrderPic] nvarchar(max) NULL,
+    [productPic] nvarchar(max) NULL,
+    [friendPic] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [AreaId] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderStopAddressInfo] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [insertTime] datetime NULL,
+    [orderNo] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderEstimate] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [totalDistance] decimal(18,2) NOT NULL DEFAULT 0,
+    [totalAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [remarks] nvarchar(max) NULL,
+    [remarks2] nvarchar(max) NULL,
+    [freight] decimal(18,2) NOT NULL DEFAULT 0,
+    [manualPrice] decimal(18,2) NOT NULL DEFAULT 0,
+    [priceDetails] nvarchar(max) NULL,
+    [CanServicesPeopleCount] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [EnterSnapRecord] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [UserType] int NOT NULL DEFAULT 0,
+    [ReceiveName] nvarchar(max) NULL,
+    [OrderNo] nvarchar(max) NULL,
+    [ReceiveTel] nvarchar(max) NULL,
+    [BaseInfoStatus] int NOT NULL DEFAULT 0,
+    [IsVipUser] bit NOT NULL DEFAULT 0,
+    [Remark] nvarchar(max) NULL,
+    [City] nvarchar(max) NULL,
+    [slng] decimal(18,2) NOT NULL DEFAULT 0,
+    [slat] decimal(18,2) NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderBargainPrice] (
+    [Id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [DriverId] uniqueidentifier NULL,
+    [WorkAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [InitPrice] decimal(18,2) NOT NULL DEFAULT 0,
+    [PriceTime] datetime NULL,
+    [Flag] nvarchar(max) NULL,
+    [ServiceType] int NOT NULL DEFAULT 0,
+    [Status] int NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [OrderSupplementImgs] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [Imgs] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [OrderItem] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [title] nvarchar(max) NULL,
+    [name] nvarchar(max) NULL,
+    [type] int NOT NULL DEFAULT 0,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [orderNo] nvarchar(max) NULL,
+    [SortId] int NOT NULL DEFAULT 0,
+    [detailAddr] nvarchar(max) NULL,
+    [contactPerson] nvarchar(max) NULL,
+    [contactTel] nvarchar(max) NULL,
+    [floorNum] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [OrderLocation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [userid] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [course] decimal(18,2) NOT NULL DEFAULT 0,
+    [speed] decimal(18,2) NOT NULL DEFAULT 0,
+    [insertTime] datetime NULL
+)
+GO
+
+CREATE TABLE [VirtualMobileBindLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [OrderNo] nvarchar(max) NULL,
+    [BindId] nvarchar(max) NULL,
+    [BindPhone] nvarchar(max) NULL,
+    [Caller] nvarchar(max) NULL,
+    [Called] nvarchar(max) NULL,
+    [CallerType] nvarchar(max) NULL,
+    [IsEffective] bit NOT NULL DEFAULT 0,
+    [StatusMessage] nvarchar(max) NULL,
+    [ExpireTime] datetime NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [VirtualMobileCallLog] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [BindId] nvarchar(max) NULL,
+    [BindPhone] nvarchar(max) NULL,
+    [Caller] nvarchar(max) NULL,
+    [Called] nvarchar(max) NULL,
+    [CallerType] nvarchar(max) NULL,
+    [CallId] nvarchar(max) NULL,
+    [CallIng] bit NOT NULL DEFAULT 0,
+    [CallTime] datetime NULL,
+    [StartTime] datetime NULL,
+    [FinishTime] datetime NULL,
+    [Duration] int NOT NULL DEFAULT 0,
+    [StatusMessage] nvarchar(max) NULL,
+    [FinishState] nvarchar(max) NULL,
+    [RecordUrl] nvarchar(max) NULL,
+    [DownloadUrl] nvarchar(max) NULL,
+    [IsQualityInspection] bit NOT NULL DEFAULT 0,
+    [MediaContent] nvarchar(max) NULL,
+    [MediaHtml] nvarchar(max) NULL,
+    [ProhibitKwds] nvarchar(max) NULL,
+    [CreateDate] datetime NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [WorkerPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [workerType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [DriverPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [carType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL,
+    [remarks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [DriverBusinessDistrict] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [BdId] int NOT NULL DEFAULT 0,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [BusinessDistrict] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [CityName] nvarchar(max) NULL,
+    [AreaName] nvarchar(max) NULL,
+    [BizName] nvarchar(max) NULL,
+    [Lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [Lat] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO

@@ -46,6 +46,12 @@
             <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
             <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
             <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
+            <a href="order/order_list.aspx?ordertypes=0" target="mainframe">订单列表</a>
+            <a href="order/order_list.aspx?ordertypes=1" target="mainframe">搬家订单</a>
+            <a href="order/order_list.aspx?ordertypes=2" target="mainframe">货运订单</a>
+            <a href="order/order_list.aspx?ordertypes=3" target="mainframe">工人订单</a>
+            <a href="other/orderFollow_list.aspx?ordertypes=0" target="mainframe">跟进订单</a>
+            <a href="other/orderMap.aspx?addressType=1" target="mainframe">订单地址分布</a>
             <%-- 其它页面的链接随各页面加入 --%>
             <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
             <h3>区域班长</h3>
