@@ -127,6 +127,7 @@ CREATE TABLE [UserWorker] (
     [isCanWithdraw] int NOT NULL DEFAULT 0,
     [canSnap] int NOT NULL DEFAULT 0,
     [isSafe] int NOT NULL DEFAULT 0,
+    [validateStatus] int NOT NULL DEFAULT 0, [isValidate] bit NOT NULL DEFAULT 0,
     [CompanyId] uniqueidentifier NULL,
     [HeartWorkTime] datetime NULL,
     [workerType] int NOT NULL DEFAULT 0,
@@ -440,6 +441,286 @@ CREATE TABLE [UserBusiness] (
     [completeRate] decimal(18,2) NOT NULL DEFAULT 0,
     [Ip] nvarchar(max) NULL,
     [monthcompleteRate] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+-- workers, members and deposits (issue 11)
+CREATE TABLE [SystemBlackList] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Mobile] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [LoginToken] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [token] nvarchar(max) NULL,
+    [uuid] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [timeOut] datetime NULL,
+    [userType] int NULL
+)
+GO
+
+CREATE TABLE [CarTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [length] decimal(18,2) NOT NULL DEFAULT 0,
+    [width] decimal(18,2) NOT NULL DEFAULT 0,
+    [height] decimal(18,2) NOT NULL DEFAULT 0,
+    [capacity] decimal(18,2) NOT NULL DEFAULT 0,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [sortId] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [IsHot] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [cardName] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [specialCarGroup] nvarchar(max) NULL,
+    [specialCarTitle] nvarchar(max) NULL,
+    [specialCarDesc] nvarchar(max) NULL,
+    [specialCarTitle2] nvarchar(max) NULL,
+    [specialCarDesc2] nvarchar(max) NULL,
+    [IsNeedCarNo] bit NOT NULL DEFAULT 0,
+    [specialCarTitle3] nvarchar(max) NULL,
+    [specialCarDesc3] nvarchar(max) NULL,
+    [IsShowLength] bit NOT NULL DEFAULT 0,
+    [capacityDesc] nvarchar(max) NULL,
+    [sizeDesc] nvarchar(max) NULL,
+    [heightDesc] nvarchar(max) NULL,
+    [lengthDesc] nvarchar(max) NULL,
+    [minPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [maxPushValue] decimal(18,2) NOT NULL DEFAULT 0,
+    [moveHomeLenth] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerTypeDictionary] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [code] int NOT NULL DEFAULT 0,
+    [name] nvarchar(max) NULL,
+    [picture] nvarchar(max) NULL,
+    [picture1] nvarchar(max) NULL,
+    [picture2] nvarchar(max) NULL,
+    [content] nvarchar(max) NULL,
+    [insertTime] datetime NULL,
+    [updateTime] datetime NULL,
+    [serverDesc] nvarchar(max) NULL,
+    [isCanServicesItem] int NOT NULL DEFAULT 0,
+    [status] int NOT NULL DEFAULT 0,
+    [CanServicesMinPeopleCount] int NOT NULL DEFAULT 0,
+    [CanServicesMaxPeopleCount] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [remorks2] nvarchar(max) NULL,
+    [CanServicesDefaultPeopleCount] int NOT NULL DEFAULT 0,
+    [SLoganConfig] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserLeavel] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserLeavelCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [useId] uniqueidentifier NULL,
+    [userLeavelId] uniqueidentifier NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerLeavel] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerLeavelCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [useId] uniqueidentifier NULL,
+    [userLeavelId] uniqueidentifier NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [V_WorkerLeavelInfoStandard] (
+    [UserLeavel_id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [UserLeavel_remorks] nvarchar(max) NULL,
+    [UserLeavelSetting_id] uniqueidentifier NULL,
+    [settingItem] nvarchar(max) NULL,
+    [settingItemValue] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [UserLeavelSetting_remorks] nvarchar(max) NULL,
+    [UserLeavelSettingCorrelaton_id] uniqueidentifier NULL,
+    [userLeavelSettingId] uniqueidentifier NULL,
+    [UserLeavelSettingCorrelaton_userLeavelId] uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE [Comment] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [shipperId] uniqueidentifier NULL,
+    [driverId] uniqueidentifier NULL,
+    [createTime] datetime NULL,
+    [content] nvarchar(max) NULL,
+    [pics] nvarchar(max) NULL,
+    [labels] nvarchar(max) NULL,
+    [star] decimal(18,2) NOT NULL DEFAULT 0,
+    [enabled] bit NOT NULL DEFAULT 0,
+    [operateUser] nvarchar(max) NULL,
+    [reason] nvarchar(max) NULL,
+    [evaluateSouce] decimal(18,2) NOT NULL DEFAULT 0,
+    [CanReceiveGoodsCommentRedPacket] bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [WorkerPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [workerType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [VisualMapWorkerPoint] (
+    [lnglat] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [DriverPoint] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [lng] decimal(18,2) NOT NULL DEFAULT 0,
+    [lat] decimal(18,2) NOT NULL DEFAULT 0,
+    [updateTime] datetime NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [carType] int NOT NULL DEFAULT 0,
+    [city] nvarchar(max) NULL,
+    [remarks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [VisualMapDriverPoint] (
+    [lnglat] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserDepositTransaction] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [TransactionNo] nvarchar(max) NULL,
+    [TransactionType] int NOT NULL DEFAULT 0,
+    [Amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [BeforeBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [AfterBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [PayMethod] int NOT NULL DEFAULT 0,
+    [PayStatus] int NOT NULL DEFAULT 0,
+    [PayNo] nvarchar(max) NULL,
+    [Operator] nvarchar(max) NULL,
+    [Remark] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [SnapOrderTbl] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [usertype] int NOT NULL DEFAULT 0,
+    [businessId] uniqueidentifier NULL,
+    [distance] decimal(18,2) NOT NULL DEFAULT 0,
+    [notSnapDays] decimal(18,2) NOT NULL DEFAULT 0,
+    [cpOrderNum] int NOT NULL DEFAULT 0,
+    [cancelOrderNum] int NOT NULL DEFAULT 0,
+    [driverQuality] int NOT NULL DEFAULT 0,
+    [score] decimal(18,2) NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [snapLng] decimal(18,2) NOT NULL DEFAULT 0,
+    [snapLat] decimal(18,2) NOT NULL DEFAULT 0,
+    [huoyueScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [distanceScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [finishScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [fiveStarScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [clothesScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [friendScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [safeScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [studyScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [vipScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [yhScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [recommendScore] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [WorkerVIPGroupSetting] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [name] nvarchar(max) NULL,
+    [uniqCodeId] uniqueidentifier NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [discountAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [serviceDay] int NOT NULL DEFAULT 0,
+    [recommendType] int NOT NULL DEFAULT 0,
+    [introPic] nvarchar(max) NULL,
+    [packageDetail] nvarchar(max) NULL,
+    [isShowPackageDetail] int NOT NULL DEFAULT 0,
+    [addOrderRemark] nvarchar(max) NULL,
+    [userGroup] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [WorkerVIPSettingCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [userVIPGroupSettingId] uniqueidentifier NULL,
+    [startTime] datetime NULL,
+    [endTime] datetime NULL,
+    [serviceDays] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [UserWorkerJobCheck] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userid] uniqueidentifier NULL,
+    [workerTypeId] uniqueidentifier NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [statusMsg] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [imgCard1] nvarchar(max) NULL,
+    [imgCard2] nvarchar(max) NULL,
+    [imgCard3] nvarchar(max) NULL,
+    [imgCard4] nvarchar(max) NULL,
+    [updateTime] datetime NULL
 )
 GO
 

@@ -158,5 +158,132 @@ namespace Garletix.Content.Service
         {
             DbHelper.CurrentDb.Execute("update [UserWorker] set HeartWorkTime=getdate() where id=@0", userId);
         }
+
+        /// <summary>
+        /// 分页工人列表(工人列表页的搜索条件)
+        /// </summary>
+        /// <param name="pageIndex"></param>
+        /// <param name="pageSize"></param>
+        /// <param name="conditions"></param>
+        /// <param name="orderby"></param>
+        /// <returns></returns>
+        public Page<UserWorker> GetWorkerList(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
+        {
+            var list = new List<object>();
+            var strSql = WorkerWhere(conditions, list) + orderby;
+            return DbHelper.CurrentDb.Page<UserWorker>(pageIndex, pageSize, strSql, list.ToArray());
+        }
+
+        /// <summary>
+        /// 工人列表不分页
+        /// </summary>
+        /// <returns></returns>
+        public List<UserWorker> GetAllWorkerList(Dictionary<string, string> conditions, string orderby)
+        {
+            var list = new List<object>();
+            var strSql = WorkerWhere(conditions, list) + orderby;
+            return Query<UserWorker>(strSql, list.ToArray()).ToList();
+        }
+
+        /// <summary>
+        /// 工人搜索条件
+        /// </summary>
+        private string WorkerWhere(Dictionary<string, string> conditions, List<object> list)
+        {
+            var strSql = " WHERE 1=1 ";
+            var num = 0;
+            foreach (var condition in conditions)
+            {
+                string column = null;
+                switch (condition.Key.ToLower())
+                {
+                    case "name":
+                        strSql += $" AND (name like '%'+@{num}+'%' or tel like '%'+@{num}+'%')";
+                        break;
+                    case "province":
+                    case "city":
+                    case "village":
+                        if (condition.Value == "-1") continue;
+                        strSql += $" AND areaName like '%'+@{num}+'%'";
+                        break;
+                    case "star":
+                        strSql += $" AND createTime>=@{num}";
+                        break;
+                    case "end":
+                        strSql += $" AND createTime<=@{num}";
+                        break;
+                    case "islock":
+                        column = "isBlock";
+                        break;
+                    case "skillstatus":
+                        column = "trainStatusWorker";
+                        break;
+                    case "cartype":
+                        column = "workerType";
+                        break;
+                    case "userleavelid":
+                        strSql += $" AND id IN (SELECT useId FROM UserLeavelCorrelation WHERE userLeavelId=@{num})";
+                        break;
+                    case "worktype":
+                        strSql += $" AND id IN (SELECT userId FROM UserWorkerJobCheck WHERE workerTypeId=@{num})";
+                        break;
+                    case "recentday":
+                        //最近几天的订单数少于指定数量，值为"天数|数量"
+                        var days = condition.Value.Split('|');
+                        strSql += $" AND (select count(1) from [order] where businessid=[UserWorker].id and DATEDIFF(DAY,createtime,getdate())<@{num} )<@{num + 1}";
+                        list.Add(days[0]);
+                        list.Add(days[1]);
+                        num += 2;
+                        continue;
+                    case "cbvip":
+                        //首次购买会员的工人
+                        strSql += " AND id IN (SELECT userid FROM WorkerVIPSettingCorrelation group by userid HAVING COUNT(*)=1) ";
+                        continue;
+                    default:
+                        if (string.IsNullOrEmpty(condition.Value)) continue;
+                        column = condition.Key;
+                        break;
+                }
+                if (column != null)
+                {
+                    strSql += $" AND {column}=@{num} ";
+                }
+                num++;
+                list.Add(condition.Value.Trim());
+            }
+            return strSql;
+        }
+
+        /// <summary>
+        /// 已买保险的会员工人数
+        /// </summary>
+        public int GetSafeWorkerCount()
+        {
+            return ExecuteScalar<int>("select count(1) from [UserWorker] where isVIPUser=1 and isSafe=1");
+        }
+
+        /// <summary>
+        /// 已领工服的会员工人数
+        /// </summary>
+        public int GetClothesWorkerCount()
+        {
+            return ExecuteScalar<int>("select count(1) from [UserWorker] where isVIPUser=1 and clothesStatus=1");
+        }
+
+        /// <summary>
+        /// 会员工人总数
+        /// </summary>
+        public int GetTotalWorkerVipCount()
+        {
+            return ExecuteScalar<int>("select count(1) from [UserWorker] where isVIPUser=1");
+        }
+
+        /// <summary>
+        /// 保证金交易号
+        /// </summary>
+        public string GetDepositNo()
+        {
+            return "BZJ" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + new Random().Next(1000, 10000);
+        }
     }
 }

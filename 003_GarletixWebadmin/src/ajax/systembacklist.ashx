@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="systembacklist.ashx.cs" Class="Garletix.Web.admin.ajax.systembacklist" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="Deposit.ashx.cs" Class="Garletix.Web.admin.cyvaria.Deposit" %>
