@@ -551,6 +551,10 @@ namespace Garletix.Web.admin.user
             searchDic["skillstatus"] = ddlSkillPass.SelectedValue;
 
             searchDic["carType"] = ddlCarType.SelectedValue;
+            searchDic["cbvip"] = cbvip.Checked ? "1" : "";
+            searchDic["workerOrderCounts"] = ddlWorkerOrderCounts.SelectedValue;
+            searchDic["workType"] = ddlWorkertype.SelectedValue;
+            searchDic["province"] = hfProvince.Value;
             if(isCheckArea.Checked){
                 searchDic["city"] = hfCity.Value;
                 searchDic["village"] = hfVillage.Value;
@@ -679,6 +683,10 @@ namespace Garletix.Web.admin.user
             searchDic["skillstatus"] = ddlSkillPass.SelectedValue;
 
             searchDic["carType"] = ddlCarType.SelectedValue;
+            searchDic["cbvip"] = cbvip.Checked ? "1" : "";
+            searchDic["workerOrderCounts"] = ddlWorkerOrderCounts.SelectedValue;
+            searchDic["workType"] = ddlWorkertype.SelectedValue;
+            searchDic["province"] = hfProvince.Value;
             searchDic["city"] = selCity.Value;
             searchDic["village"] = selVil.Value;
             Session[pageCode] = searchDic;

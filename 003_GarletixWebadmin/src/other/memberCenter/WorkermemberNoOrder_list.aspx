@@ -1,0 +1,62 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WorkermemberNoOrder_list.cs" Inherits="Garletix.Web.admin.other.memberCenter.WorkermemberNoOrder_list" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8" />
+    <title>未接单会员</title>
+    <style>
+        body { font-family: sans-serif; margin: 12px; font-size: 13px; }
+        table.list { border-collapse: collapse; width: 100%; margin-top: 8px; }
+        table.list th, table.list td { border: 1px solid #ddd; padding: 3px 5px; text-align: left; }
+        .pages a, .pages span { margin-right: 6px; }
+    </style>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <div class="search">
+            <asp:CheckBox ID="isCheckArea" runat="server" Text="按区域" />
+            <select id="selProvince" runat="server"><option value="">省</option></select>
+            <select id="selCity" runat="server" onchange="document.getElementById('hfCity').value=this.value"><option value="">市</option></select>
+            <asp:HiddenField ID="hfCity" runat="server" />
+            <asp:HiddenField ID="hfId" runat="server" />
+            <asp:DropDownList ID="ddlOpenCar" runat="server"><asp:ListItem Value="00000000-0000-0000-0000-000000000000">请选择工种</asp:ListItem></asp:DropDownList>
+            <asp:DropDownList ID="ddlJoinOrder" runat="server">
+                <asp:ListItem Value="-1">是否抢单</asp:ListItem><asp:ListItem Value="0">未抢过单</asp:ListItem><asp:ListItem Value="1">抢过单</asp:ListItem>
+            </asp:DropDownList>
+            <asp:DropDownList ID="ddlFreeType" runat="server">
+                <asp:ListItem Value="-1">到期时间从近到远</asp:ListItem><asp:ListItem Value="0">到期时间从远到近</asp:ListItem>
+            </asp:DropDownList>
+            <asp:TextBox ID="txtKey" runat="server" placeholder="工人手机" />
+            到期 <asp:TextBox ID="txtStar" runat="server" placeholder="开始日期" Width="90" />-<asp:TextBox ID="txtEnd" runat="server" placeholder="结束日期" Width="90" />
+            <asp:DropDownList ID="ddlRecentDay" runat="server">
+                <asp:ListItem Value="">最近天数</asp:ListItem><asp:ListItem Value="7">7天</asp:ListItem><asp:ListItem Value="15">15天</asp:ListItem><asp:ListItem Value="30">30天</asp:ListItem>
+            </asp:DropDownList>
+            订单少于<asp:TextBox ID="txtNum" runat="server" Width="40" />单
+            <asp:CheckBox ID="cbvip" runat="server" Text="首次购买会员" />
+            <asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
+        </div>
+        <table class="list">
+            <tr><th>姓名</th><th>手机</th><th>工种</th><th>城市</th><th>注册时间</th><th>加拍总量</th><th>城市30天订单</th><th>开始时间</th><th>结束时间</th><th>天数</th><th>金额</th></tr>
+            <% foreach (var item in WorkerVIPSetting2) { string uid = item.userId.ToString(); string city = GetDriverCity(item.userId); %>
+            <tr>
+                <td><%= HttpUtility.HtmlEncode(GetDeviceNameByUserid(uid)) %></td>
+                <td><%= HttpUtility.HtmlEncode(GetDeviceTelByUserid(uid)) %></td>
+                <td><%= HttpUtility.HtmlEncode(GetDeviceWorkerTypeByUserid(uid)) %></td>
+                <td><%= HttpUtility.HtmlEncode(city) %></td>
+                <td><%= GetDeviceTimeByUserid(uid).ToString("yyyy-MM-dd") %></td>
+                <td><%= GetAddSnapCountByUserid(uid) %></td>
+                <td><%= GetFinishedCountByCity(city) %></td>
+                <td><%= item.startTime.ToString("yyyy-MM-dd") %></td>
+                <td><%= item.endTime.ToString("yyyy-MM-dd") %></td>
+                <td><%= item.serviceDays %></td>
+                <td><%= item.amount %></td>
+            </tr>
+            <% } %>
+        </table>
+        <div class="pages">
+            每页 <asp:TextBox ID="txtPageNum" runat="server" Width="40" AutoPostBack="true" OnTextChanged="txtPageNum_TextChanged" /> 条
+            <div id="PageContent" runat="server"></div>
+        </div>
+    </form>
+</body>
+</html>
