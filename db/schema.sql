@@ -562,7 +562,7 @@ CREATE TABLE [WorkerLeavelCorrelation] (
 GO
 
 CREATE TABLE [V_WorkerLeavelInfoStandard] (
-    [UserLeavel_id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [UserLeavel_id] uniqueidentifier NOT NULL, -- a view in SQL Server: one row per level setting, so a level id repeats
     [leavelCode] nvarchar(max) NULL,
     [leavelName] nvarchar(max) NULL,
     [areaId] nvarchar(max) NULL,

@@ -29,6 +29,9 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
+            <a href="user/worker_list.aspx" target="mainframe">工人列表</a>
+            <a href="other/memberCenter/WorkermemberNoOrder_list.aspx" target="mainframe">未接单会员</a>
+            <a href="other/memberCenter/UserVipSnapBuyMember_list.aspx" target="mainframe">会员购买记录</a>
             <%-- 其它页面的链接随各页面加入 --%>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>

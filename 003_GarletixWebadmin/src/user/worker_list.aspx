@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="worker_list.aspx.cs" Inherits="Garletix.Web.admin.user.worker_list" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="worker_list.aspx.cs" Inherits="Garletix.Web.admin.user.worker_list" %>
 <!DOCTYPE html>
 <html>
 <head id="Head1" runat="server">

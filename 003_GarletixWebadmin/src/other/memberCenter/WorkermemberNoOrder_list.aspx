@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WorkermemberNoOrder_list.cs" Inherits="Garletix.Web.admin.other.memberCenter.WorkermemberNoOrder_list" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="WorkermemberNoOrder_list.cs" Inherits="Garletix.Web.admin.other.memberCenter.WorkermemberNoOrder_list" %>
 <!DOCTYPE html>
 <html>
 <head>
