@@ -127,6 +127,7 @@ CREATE TABLE [UserWorker] (
     [isCanWithdraw] int NOT NULL DEFAULT 0,
     [canSnap] int NOT NULL DEFAULT 0,
     [isSafe] int NOT NULL DEFAULT 0,
+    [validateStatus] int NOT NULL DEFAULT 0, [isValidate] bit NOT NULL DEFAULT 0,
     [CompanyId] uniqueidentifier NULL,
     [HeartWorkTime] datetime NULL,
     [workerType] int NOT NULL DEFAULT 0,
@@ -1181,3 +1182,175 @@ CREATE TABLE [BusinessDistrict] (
     [Lat] decimal(18,2) NOT NULL DEFAULT 0
 )
 GO
+-- workers, members and deposits (issue 11)
+CREATE TABLE [SystemBlackList] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Mobile] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [LoginToken] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [token] nvarchar(max) NULL,
+    [uuid] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [timeOut] datetime NULL,
+    [userType] int NULL
+)
+GO
+
+CREATE TABLE [UserLeavel] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserLeavelCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [useId] uniqueidentifier NULL,
+    [userLeavelId] uniqueidentifier NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerLeavel] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [WorkerLeavelCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [useId] uniqueidentifier NULL,
+    [userLeavelId] uniqueidentifier NULL,
+    [remorks] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [V_WorkerLeavelInfoStandard] (
+    [UserLeavel_id] uniqueidentifier NOT NULL, -- a view in SQL Server: one row per level setting, so a level id repeats
+    [leavelCode] nvarchar(max) NULL,
+    [leavelName] nvarchar(max) NULL,
+    [areaId] nvarchar(max) NULL,
+    [UserLeavel_remorks] nvarchar(max) NULL,
+    [UserLeavelSetting_id] uniqueidentifier NULL,
+    [settingItem] nvarchar(max) NULL,
+    [settingItemValue] nvarchar(max) NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [UserLeavelSetting_remorks] nvarchar(max) NULL,
+    [UserLeavelSettingCorrelaton_id] uniqueidentifier NULL,
+    [userLeavelSettingId] uniqueidentifier NULL,
+    [UserLeavelSettingCorrelaton_userLeavelId] uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE [VisualMapWorkerPoint] (
+    [lnglat] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [VisualMapDriverPoint] (
+    [lnglat] nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE [UserDepositTransaction] (
+    [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] nvarchar(max) NULL,
+    [UserType] int NOT NULL DEFAULT 0,
+    [TransactionNo] nvarchar(max) NULL,
+    [TransactionType] int NOT NULL DEFAULT 0,
+    [Amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [BeforeBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [AfterBalance] decimal(18,2) NOT NULL DEFAULT 0,
+    [PayMethod] int NOT NULL DEFAULT 0,
+    [PayStatus] int NOT NULL DEFAULT 0,
+    [PayNo] nvarchar(max) NULL,
+    [Operator] nvarchar(max) NULL,
+    [Remark] nvarchar(max) NULL,
+    [CreateTime] datetime NULL
+)
+GO
+
+CREATE TABLE [SnapOrderTbl] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [orderNo] nvarchar(max) NULL,
+    [usertype] int NOT NULL DEFAULT 0,
+    [businessId] uniqueidentifier NULL,
+    [distance] decimal(18,2) NOT NULL DEFAULT 0,
+    [notSnapDays] decimal(18,2) NOT NULL DEFAULT 0,
+    [cpOrderNum] int NOT NULL DEFAULT 0,
+    [cancelOrderNum] int NOT NULL DEFAULT 0,
+    [driverQuality] int NOT NULL DEFAULT 0,
+    [score] decimal(18,2) NOT NULL DEFAULT 0,
+    [remark] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [snapLng] decimal(18,2) NOT NULL DEFAULT 0,
+    [snapLat] decimal(18,2) NOT NULL DEFAULT 0,
+    [huoyueScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [distanceScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [finishScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [fiveStarScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [clothesScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [friendScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [safeScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [studyScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [vipScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [yhScore] decimal(18,2) NOT NULL DEFAULT 0,
+    [recommendScore] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [WorkerVIPGroupSetting] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [name] nvarchar(max) NULL,
+    [uniqCodeId] uniqueidentifier NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [remorks] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [discountAmount] decimal(18,2) NOT NULL DEFAULT 0,
+    [serviceDay] int NOT NULL DEFAULT 0,
+    [recommendType] int NOT NULL DEFAULT 0,
+    [introPic] nvarchar(max) NULL,
+    [packageDetail] nvarchar(max) NULL,
+    [isShowPackageDetail] int NOT NULL DEFAULT 0,
+    [addOrderRemark] nvarchar(max) NULL,
+    [userGroup] int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [WorkerVIPSettingCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [userVIPGroupSettingId] uniqueidentifier NULL,
+    [startTime] datetime NULL,
+    [endTime] datetime NULL,
+    [serviceDays] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NULL,
+    [amount] decimal(18,2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE [UserWorkerJobCheck] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userid] uniqueidentifier NULL,
+    [workerTypeId] uniqueidentifier NULL,
+    [status] int NOT NULL DEFAULT 0,
+    [statusMsg] nvarchar(max) NULL,
+    [createTime] datetime NULL,
+    [imgCard1] nvarchar(max) NULL,
+    [imgCard2] nvarchar(max) NULL,
+    [imgCard3] nvarchar(max) NULL,
+    [imgCard4] nvarchar(max) NULL,
+    [updateTime] datetime NULL
+)
+GO
+

@@ -29,10 +29,26 @@
         </div>
         <div class="side">
             <a href="center.aspx" target="mainframe">首页</a>
-            <h3>其它工具</h3>
-            <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
-            <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广点通用户</a>
-            <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
+            <h3>订单</h3>
+            <a href="order/order_list.aspx?ordertypes=0" target="mainframe">订单列表</a>
+            <a href="order/order_list.aspx?ordertypes=1" target="mainframe">搬家订单</a>
+            <a href="order/order_list.aspx?ordertypes=2" target="mainframe">货运订单</a>
+            <a href="order/order_list.aspx?ordertypes=3" target="mainframe">工人订单</a>
+            <a href="other/orderFollow_list.aspx?ordertypes=0" target="mainframe">跟进订单</a>
+            <a href="other/orderMap.aspx?addressType=1" target="mainframe">订单地址分布</a>
+            <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
+            <h3>工人与会员</h3>
+            <a href="user/worker_list.aspx" target="mainframe">工人列表</a>
+            <a href="other/memberCenter/WorkermemberNoOrder_list.aspx" target="mainframe">未接单会员</a>
+            <a href="other/memberCenter/UserVipSnapBuyMember_list.aspx" target="mainframe">会员购买记录</a>
+            <h3>资金与设置</h3>
+            <a href="other/withdraw_list.aspx" target="mainframe">提现列表</a>
+            <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
+            <a href="manager/sys_set.aspx" target="mainframe">系统设置</a>
+            <a href="manager/sysRubbishWords_Edit.aspx" target="mainframe">敏感词设置</a>
+            <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
+            <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
+            <h3>线索与反馈</h3>
             <a href="cyvaria/BigMoveLog.aspx" target="mainframe">大型搬迁需求</a>
             <a href="cyvaria/BusinessCooperation.aspx" target="mainframe">商业合作申请</a>
             <a href="cyvaria/UserDialog.aspx" target="mainframe">用户反馈</a>
@@ -40,26 +56,16 @@
             <a href="cyvaria/order/OrderRefuse.aspx" target="mainframe">拒单记录</a>
             <a href="cyvaria/workerclothes.aspx" target="mainframe">工服照片审核</a>
             <a href="other/wxmsg.aspx" target="mainframe">公众号消息</a>
-            <a href="manager/sys_set.aspx" target="mainframe">系统设置</a>
-            <a href="manager/sysRubbishWords_Edit.aspx" target="mainframe">敏感词设置</a>
-            <a href="other/withdraw_list.aspx" target="mainframe">提现列表</a>
-            <a href="other/followuser_list.aspx" target="mainframe">发票列表</a>
-            <a href="other/youmeng_list.aspx" target="mainframe">友盟统计</a>
-            <a href="other/gongfu_manage.aspx" target="mainframe">功夫管理</a>
-            <a href="order/order_list.aspx?ordertypes=0" target="mainframe">订单列表</a>
-            <a href="order/order_list.aspx?ordertypes=1" target="mainframe">搬家订单</a>
-            <a href="order/order_list.aspx?ordertypes=2" target="mainframe">货运订单</a>
-            <a href="order/order_list.aspx?ordertypes=3" target="mainframe">工人订单</a>
-            <a href="other/orderFollow_list.aspx?ordertypes=0" target="mainframe">跟进订单</a>
-            <a href="other/orderMap.aspx?addressType=1" target="mainframe">订单地址分布</a>
-            <%-- 其它页面的链接随各页面加入 --%>
-            <a href="cyvaria/DyOrder.aspx" target="mainframe">抖音订单</a>
             <h3>区域班长</h3>
             <a href="cyvaria/AreaMonitor_Config.aspx" target="mainframe">城市配置</a>
             <a href="AreaMonitor/AreaMonitorUserList.aspx" target="mainframe">申请与班长</a>
             <a href="AreaMonitor/AreaMonitorAreaList.aspx" target="mainframe">区域列表</a>
             <a href="AreaMonitor/AreaMonitorMap.aspx" target="mainframe">班长分布</a>
             <a href="AreaMonitor/AreaMonitorUserData.aspx" target="mainframe">区域统计</a>
+            <h3>其它工具</h3>
+            <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
+            <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广点通用户</a>
+            <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
         <div id="waterstream" runat="server" visible="false" class="waterstream">测试环境</div>
