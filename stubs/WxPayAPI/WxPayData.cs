@@ -88,7 +88,8 @@ namespace WxPayAPI
 
         private bool IsSuccess(string key)
         {
-            return string.Equals(GetValue(key) as string, "SUCCESS", StringComparison.OrdinalIgnoreCase);
+            // as the notice pages read it (ToUpper() == "SUCCESS"; ToUpper also turns e.g. U+017F into S)
+            return (GetValue(key) as string ?? "").ToUpper() == "SUCCESS";
         }
 
         private void CheckSign(string key)
