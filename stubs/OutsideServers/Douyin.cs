@@ -28,7 +28,7 @@ namespace Garletix.Stubs.OutsideServers
         private static object DouyinAccept(HttpListenerRequest request, string body)
         {
             lock (douyinAccepted) douyinAccepted.Add(request.QueryString["out_refund_no"]);
-            return new { err_no = 0 };
+            return new { accept = request.QueryString["out_refund_no"] }; // no err_no: DyRefundUrl pointed here accepts nothing
         }
     }
 }

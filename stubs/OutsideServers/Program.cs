@@ -61,11 +61,15 @@ namespace Garletix.Stubs.OutsideServers
             }
             catch (Exception ex) { status = 500; reply = json.Serialize(new { error = ex.Message }); }
             byte[] bytes = Encoding.UTF8.GetBytes(reply);
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json;charset=utf-8";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
+            try
+            {
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/json;charset=utf-8";
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+            catch (ObjectDisposedException) { } // the listener has answered already (411 to a POST without Content-Length)
         }
 
         /// <summary>Appends one line "time TAB fields..." to outbox/NAME.log; line breaks become spaces.</summary>
