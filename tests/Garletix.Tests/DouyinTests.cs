@@ -91,16 +91,22 @@ namespace Garletix.Tests
                 return client.PostAsync(Notice, new StringContent(xml)).Result.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>A SUCCESS notice without a sign: the site refuses it, saying whether WxPayKey is set.</summary>
-        private static string Unsigned() => Send("<xml><return_code>SUCCESS</return_code><result_code>SUCCESS</result_code><transaction_id>x</transaction_id></xml>");
+        /// <summary>A SUCCESS notice signed with KEY, without transaction_id: the site says whether WxPayKey is unset, another key or KEY.</summary>
+        private static string Probe(string key)
+        {
+            var probe = new WxPayData();
+            probe.SetValue("return_code", "SUCCESS");
+            probe.SetValue("sign", probe.MakeSign(key));
+            return Send(probe.ToXml());
+        }
 
         /// <summary>Writes the site's App_Data/local.config (null: deletes it; README) and waits until the restarted site reads it.</summary>
-        private static void SetLocalConfig(string path, string content, Func<string, bool> read)
+        private static void SetLocalConfig(string path, string content, string key, Func<string, bool> read)
         {
             if (content == null) File.Delete(path);
             else File.WriteAllText(path, content);
             File.SetLastWriteTimeUtc(Path.Combine(Path.GetDirectoryName(path), "..", "Web.config"), DateTime.UtcNow);
-            for (int i = 0; i < 100 && !read(Unsigned()); i++) Thread.Sleep(200);
+            for (int i = 0; i < 100 && !read(Probe(key)); i++) Thread.Sleep(200);
         }
 
         [Fact]
@@ -122,16 +128,18 @@ namespace Garletix.Tests
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
             string local = Path.Combine(dir, "003_GarletixWebadmin", "src", "App_Data", "local.config");
-            string before = File.Exists(local) ? File.ReadAllText(local) : null, unsignedBefore = Unsigned();
-            SetLocalConfig(local, "<appSettings><add key=\"WxPayKey\" value=\"" + key + "\" /></appSettings>", a => a.Contains("签名验证错误"));
+            string before = File.Exists(local) ? File.ReadAllText(local) : null;
+            if (before != null && before.Contains("DouyinTests")) SetLocalConfig(local, before = null, key, a => a.Contains("WxPayKey")); // left by a killed run
+            string probeBefore = Probe(key);
             try
             {
+                SetLocalConfig(local, "<appSettings><!-- DouyinTests --><add key=\"WxPayKey\" value=\"" + key + "\" /></appSettings>", key, a => a.Contains("订单号不存在"));
                 Assert.Contains("<return_code><![CDATA[SUCCESS]]></return_code>", Send(notice.ToXml()));
                 Assert.Contains("<return_code><![CDATA[SUCCESS]]></return_code>", Send(notice.ToXml()));
             }
             finally
             {
-                SetLocalConfig(local, before, a => a == unsignedBefore);
+                SetLocalConfig(local, before, key, a => a == probeBefore);
             }
 
             Assert.Equal(1, DbHelper.CurrentDb.FirstOrDefault<ScanOrder>("where Id=@0", scan.Id).payCount);
