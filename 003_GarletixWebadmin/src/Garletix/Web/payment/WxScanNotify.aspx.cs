@@ -50,6 +50,7 @@ namespace Garletix.Web.payment
                         Response.End();
                     }
                 }
+                catch (System.Threading.ThreadAbortException) { throw; } // Response.End: Mono's first request after a start did not raise it again, and FAIL followed the SUCCESS reply
                 catch (Exception ex)
                 {
                     errMsg=ex.Message;
