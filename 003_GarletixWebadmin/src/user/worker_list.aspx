@@ -1,4 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="worker_list.aspx.cs" Inherits="Garletix.Web.admin.user.worker_list" %>
+<%@ Import Namespace="System.Linq" %>
+<%@ Import Namespace="Garletix.Common" %>
 <!DOCTYPE html>
 <html>
 <head id="Head1" runat="server">
@@ -117,6 +119,17 @@
             x.onload = function () { location.href = 'worker_list.aspx'; };
             x.send();
         }
+    </script>
+    <script>
+        // 省、市、区：City 表按 level（1 省，2 市，3 区）的编号与名称
+        (function () {
+            var cities = <%= new Garletix.Content.Service.CityService().GetList().Select(c => new { c.id, c.name, c.level }).ToJson() %>;
+            [['selProvince', 1, 'hfProvince'], ['selCity', 2, 'hfCity'], ['selVil', 3, 'hfVillage']].forEach(function (a) {
+                var sel = document.getElementById(a[0]), value = document.getElementById(a[2]).value;
+                cities.filter(function (c) { return c.level == a[1]; }).forEach(function (c) { sel.options.add(new Option(c.name, c.id)); });
+                if (value) sel.value = value;
+            });
+        })();
     </script>
 </body>
 </html>

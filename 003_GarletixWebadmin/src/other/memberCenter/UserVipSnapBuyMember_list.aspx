@@ -1,4 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="________UserWorker.aspx.cs" Inherits="Garletix.Web.admin.other.memberCenter.UserVipSnapBuyMember_list" %>
+<%@ Import Namespace="System.Linq" %>
+<%@ Import Namespace="Garletix.Common" %>
 <!DOCTYPE html>
 <html>
 <head>
@@ -58,5 +60,13 @@
             <div id="PageContent" runat="server"></div>
         </div>
     </form>
+    <script>
+        // 城市：City 表的编号与名称
+        (function () {
+            var sel = document.getElementById('selCity'), cities = <%= new Garletix.Content.Service.CityService().GetList().Select(c => new { c.id, c.name }).ToJson() %>;
+            for (var i = 0; i < cities.length; i++) sel.options.add(new Option(cities[i].name, cities[i].id));
+            if (document.getElementById('hfCity').value) sel.value = document.getElementById('hfCity').value;
+        })();
+    </script>
 </body>
 </html>
