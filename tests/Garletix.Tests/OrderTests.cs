@@ -122,17 +122,18 @@ namespace Garletix.Tests
         }
 
         [Fact]
-        public void FollowUpListShowsOnlyOrdersWithAFollowUser()
+        public void FollowUpListSearchesTheOrdersWithTheirTotalsAndOffersTheFollowUsers()
         {
             string city = Unique("城"), tel = Tel();
-            string followed = Unique("F"), not = Unique("N"), user = Unique("客服");
-            NewOrder(city, followed, 1, 0, 10, 0, o => { o.shipperTel = tel; o.FollowUser = user; });
-            NewOrder(city, not, 1, 0, 10, 0, o => o.shipperTel = tel);
+            string followed = Unique("F"), other = Unique("N"), user = Unique("客服");
+            NewOrder(city, followed, 1, 0, 100, 1, o => { o.shipperTel = tel; o.FollowUser = user; });
+            NewOrder(city, other, 1, 0, 200, 1, o => o.shipperTel = tel);
             var b = Admin().Get("other/orderFollow_list.aspx");
             Assert.Contains("<option value=\"" + user + "\">", b.Html);
             b.Post("other/orderFollow_list.aspx", "txtKey", tel, "btnSearch", "查询");
+            Assert.Contains("订单数：2，订单总额：300.00，实付总额：280.00", b.Html);
             Assert.Contains(followed, b.Html);
-            Assert.DoesNotContain(not, b.Html);
+            Assert.Contains(other, b.Html);
         }
 
         [Fact]

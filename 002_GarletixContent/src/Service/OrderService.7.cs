@@ -33,11 +33,11 @@ namespace Garletix.Content.Service
         }
 
         /// <summary>
-        /// 跟进订单查询分页：有跟进客服的订单
+        /// 跟进订单查询分页：与订单列表同一查询
         /// </summary>
         public Page<Order> PageFollow(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby, string quchong, int carTypeCode)
         {
-            return Page(pageIndex, pageSize, new Dictionary<string, string>(conditions) { { "follow", "" } }, orderby, quchong, carTypeCode);
+            return Page(pageIndex, pageSize, conditions, orderby, quchong, carTypeCode);
         }
 
         /// <summary>
@@ -187,9 +187,6 @@ namespace Garletix.Content.Service
                             sqlWhere += string.Format(" AND CancelRemarks like '%'+@{0}+'%' ", i);
                             values.Add(item.Value);
                         }
-                        break;
-                    case "follow":
-                        sqlWhere += " AND FollowUser is not null AND FollowUser<>'' ";
                         break;
                     default:
                         if (!string.IsNullOrEmpty(item.Value))
