@@ -32,7 +32,6 @@ namespace Garletix.Stubs.SqlServer
         MySqlCommand Prepared()
         {
             inner.CommandText = CommandType == CommandType.Text ? TSql.Rewrite(CommandText) : CommandText;
-            foreach (MySqlParameter p in inner.Parameters) p.Value = TSql.Parameter(p.Value);
             return inner;
         }
 

@@ -3,7 +3,6 @@
 // String literals are set aside first, so no rule touches their text.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -159,13 +158,6 @@ namespace Garletix.Stubs.SqlServer
 
         /// <summary>SELECT expr, * FROM t [a]: MariaDB takes a bare * only first, so name the table: a.*</summary>
         static readonly Regex StarNotFirst = R(@",\s*\*\s*FROM\s+(?<t>" + N + @"(?:\s*\.\s*" + N + @")?)(?:\s+(?:AS\s+)?(?!(?:WHERE|ORDER|GROUP|INNER|LEFT|RIGHT|FULL|CROSS|JOIN|ON|UNION|HAVING|OFFSET|LIMIT)\b)(?<a>" + N + "))?");
-
-        /// <summary>SQL Server (us_english) reads a string compared with a date as month/day/year, the form that
-        /// DateTime.ToString() writes in the invariant culture (date filters of the list pages); MariaDB reads only
-        /// year-month-day: such a string parameter goes as a date.</summary>
-        static readonly Regex Mdy = R(@"^\s*\d{1,2}/\d{1,2}/\d{4}(\s+\d{1,2}:\d{2}(:\d{2})?(\s*[AP]M)?)?\s*$");
-        public static object Parameter(object value) =>
-            value is string s && Mdy.IsMatch(s) && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : value;
 
         public static string Rewrite(string sql)
         {
