@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Garletix.Common
 {
     /// <summary>
-    /// 极光推送。推送服务在此不可达：要推送的内容写入发件箱的 jpush.txt
+    /// 极光推送。推送服务在此不可达：要推送的内容写入发件箱的 jpush.log
     /// </summary>
     public static class Jpush
     {

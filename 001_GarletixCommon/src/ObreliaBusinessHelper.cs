@@ -1,7 +1,7 @@
 namespace Garletix.Common
 {
     /// <summary>
-    /// 通知司机端服务刷新订单。该服务在此不可达：通知写入发件箱的 notify.txt
+    /// 通知司机端服务刷新订单。该服务在此不可达：通知写入发件箱的 notify.log
     /// </summary>
     public static class ObreliaBusinessHelper
     {

@@ -1,7 +1,7 @@
 namespace Garletix.Common
 {
     /// <summary>
-    /// 公众号模板消息。微信接口在此不可达：消息写入发件箱的 wechat.txt
+    /// 公众号模板消息。微信接口在此不可达：消息写入发件箱的 wechat.log
     /// </summary>
     public class WXWorkUtils
     {

@@ -1,7 +1,7 @@
 namespace Garletix.Common
 {
     /// <summary>
-    /// 助通短信群发。短信网关在此不可达：短信写入发件箱的 sms.txt
+    /// 助通短信群发。短信网关在此不可达：短信写入发件箱的 sms.log
     /// </summary>
     public class ZhuTongSms
     {

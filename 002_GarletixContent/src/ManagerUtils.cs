@@ -91,6 +91,7 @@ namespace Garletix.Content
             else
             {
                 token = model.id + "$" + MD5Encrypt.MD5(DTRequest.GetIP() + "#" + model.user_name + "#" + model.id + "#" + DateTime.Now.ToString("yyyyMMdd"));
+                LoginOutTokens.Remove(token);
                 HttpContext.Current.Response.Cookies.Add(new HttpCookie("bybmgr_token", token));
                 HttpContext.Current.Session["dt_session_admin_info_sig"] = MD5Encrypt.MD5(DTRequest.GetIP() + "#" + model.user_name);
                 HttpContext.Current.Session["dt_session_admin_info"] = model;

@@ -66,6 +66,8 @@
             <a href="cyvaria/carpackage/index.aspx" target="mainframe">车型套餐分组</a>
             <a href="cyvaria/gdt/GdtUsers.aspx" target="mainframe">广点通用户</a>
             <a href="cyvaria/im/MsgLog.aspx" target="mainframe">聊天记录</a>
+            <a href="cyvaria/im/Config.html" target="mainframe">聊天设置</a>
+            <a href="cyvaria/im/Reports.html" target="mainframe">聊天举报</a>
         </div>
         <div class="main"><iframe name="mainframe" src="center.aspx"></iframe></div>
         <div id="waterstream" runat="server" visible="false" class="waterstream">测试环境</div>

@@ -1,7 +1,7 @@
 // Stands in for the number-privacy client of the Alibaba Cloud SDK (AlibabaCloud.SDK.Dyplsapi20170525 and
-// its .Models): each call is written to the outbox (aliyun.log) and answered as the service answers when it
-// accepts. The upload form for identity photos is not handed out here (no outside storage): its Host,
-// Policy and Signature stay empty.
+// its .Models): each call is written to the outbox (aliyun.log). No identity check can be made here, so an
+// identity report (CreatePhoneNoAReport) is answered refused. The upload form for identity photos is not
+// handed out here (no outside storage): its Host, Policy and Signature stay empty.
 using System;
 using AlibabaCloud.OpenApiClient.Models;
 using AlibabaCloud.SDK.Dyplsapi20170525.Models;
@@ -92,7 +92,7 @@ namespace AlibabaCloud.SDK.Dyplsapi20170525
             return new CreatePhoneNoAReportResponse
             {
                 StatusCode = 200,
-                Body = new CreatePhoneNoAReportResponseBody { Code = "OK", Success = true }
+                Body = new CreatePhoneNoAReportResponseBody { Code = "Refused", Success = false }
             };
         }
     }

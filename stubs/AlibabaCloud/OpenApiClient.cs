@@ -1,9 +1,12 @@
 // Stands in for the Alibaba Cloud OpenAPI client (AlibabaCloud.OpenApiClient, .OpenApiClient.Models,
 // AlibabaCloud.OpenApiUtil, AlibabaCloud.TeaUtil.Models, Tea) as the number-privacy calls use it: each call
-// is written to the outbox (aliyun.log) and answered as the service answers when it accepts. A BindAxb
-// answer carries a new binding id (SubsId); no pool of privacy numbers is here, so the number handed out
-// (SecretNo) is PhoneNoB itself, the number that the caller A reaches.
+// is written to the outbox (aliyun.log). A BindAxb is accepted and its answer carries a new binding id
+// (SubsId), kept while the process runs; no pool of privacy numbers is here, so the number handed out
+// (SecretNo) is PhoneNoB itself, the number that the caller A reaches. UpdateSubscription of a kept SubsId
+// is accepted, UnbindSubscription of one is accepted and forgets it; a SubsId that no BindAxb gave (or that
+// was unbound) is answered with an error code.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -61,6 +64,8 @@ namespace AlibabaCloud.OpenApiClient
 {
     public class Client
     {
+        /// <summary>Bindings handed out by BindAxb while the process runs: SubsId → SecretNo.</summary>
+        private static readonly ConcurrentDictionary<string, string> bindings = new ConcurrentDictionary<string, string>();
         private readonly Config config;
 
         public Client(Config config)
@@ -74,16 +79,24 @@ namespace AlibabaCloud.OpenApiClient
             var query = request.Query ?? new Dictionary<string, string>();
             Outbox.Append("aliyun", config.Endpoint + "\t" + params_.Action + "\t" + params_.Version + "\t" + string.Join("&", query.Select(p => p.Key + "=" + p.Value)));
             var body = new Dictionary<string, object> { { "Code", "OK" } };
+            string subsId, secretNo;
             if (params_.Action == "BindAxb")
             {
                 string phoneNoB;
                 query.TryGetValue("PhoneNoB", out phoneNoB);
+                subsId = Guid.NewGuid().ToString("N");
+                bindings[subsId] = phoneNoB;
                 body["SecretBindDTO"] = new Dictionary<string, object>
                 {
-                    { "SubsId", Guid.NewGuid().ToString("N") },
+                    { "SubsId", subsId },
                     { "SecretNo", phoneNoB },
                     { "Extension", "" }
                 };
+            }
+            else if (!query.TryGetValue("SubsId", out subsId) || !(params_.Action == "UnbindSubscription" ? bindings.TryRemove(subsId, out secretNo) : bindings.ContainsKey(subsId)))
+            {
+                body["Code"] = "SubsIdNotFound";
+                body["Message"] = "no binding with this SubsId";
             }
             return new Dictionary<string, object> { { "body", body } };
         }

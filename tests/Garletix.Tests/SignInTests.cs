@@ -146,6 +146,11 @@ namespace Garletix.Tests
             b.Get("index.aspx").Post("index.aspx", "__EVENTTARGET", "lbtnExit", "__EVENTARGUMENT", "");
             Assert.EndsWith("/admin/login.aspx", b.Location);
             Assert.Contains(LoginScript, b.Get("index.aspx").Html);
+            // handlers sign in from the cookie: the one of before the log out is refused, a new sign-in is taken
+            const string handler = "ajax/BigMoveLog.ashx?action=list&page=1&limit=1";
+            Assert.Contains(LoginScript, b.Get(handler).Html);
+            b.SignIn(m.user_name, "pw3", m.real_name);
+            Assert.StartsWith("{", b.Get(handler).Html);
         }
 
         [Fact]

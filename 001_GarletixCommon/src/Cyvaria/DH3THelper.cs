@@ -1,7 +1,7 @@
 namespace Garletix.Common.Cyvaria
 {
     /// <summary>
-    /// 大汉三通短信。短信网关在此不可达：短信写入发件箱的 sms.txt
+    /// 大汉三通短信。短信网关在此不可达：短信写入发件箱的 sms.log
     /// </summary>
     public static class DH3THelper
     {

@@ -25,7 +25,7 @@
             <tr><th>经停地</th><td colspan="3"><%= HttpUtility.HtmlEncode(GetOrderListData(OrderModel.orderNo)) %>
                 <% foreach (var s in OrderStopAddressInfoModel) { %><%= s.lng %>,<%= s.lat %>（<%= s.insertTime %>） <% } %></td></tr>
             <tr><th>预估</th><td colspan="3">里程 <%= OrderEstimateModel.totalDistance %>，金额 <%= OrderEstimateModel.totalAmount %>，运费 <%= OrderEstimateModel.freight %>，人工 <%= OrderEstimateModel.manualPrice %></td></tr>
-            <tr><th>拒单司机</th><td colspan="3"><%= HttpUtility.HtmlEncode(GetSnapWorkers(OrderModel.snapDriverIds, OrderModel.OrderTypes)) %></td></tr>
+            <tr><th>抢单司机</th><td colspan="3"><%= HttpUtility.HtmlEncode(GetSnapWorkers(OrderModel.snapDriverIds, OrderModel.OrderTypes)) %></td></tr>
         </table>
         <h3>修改</h3>
         <div id="Div1" runat="server">

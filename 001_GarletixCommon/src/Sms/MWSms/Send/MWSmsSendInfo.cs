@@ -1,7 +1,7 @@
 namespace Garletix.Common.Sms.MWSms.Send
 {
     /// <summary>
-    /// 梦网短信。短信网关在此不可达：短信写入发件箱的 sms.txt
+    /// 梦网短信。短信网关在此不可达：短信写入发件箱的 sms.log
     /// </summary>
     public static class MWSmsSendInfo
     {
