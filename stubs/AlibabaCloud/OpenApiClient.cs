@@ -79,7 +79,7 @@ namespace AlibabaCloud.OpenApiClient
             var query = request.Query ?? new Dictionary<string, string>();
             Outbox.Append("aliyun", config.Endpoint + "\t" + params_.Action + "\t" + params_.Version + "\t" + string.Join("&", query.Select(p => p.Key + "=" + p.Value)));
             var body = new Dictionary<string, object> { { "Code", "OK" } };
-            string subsId, secretNo;
+            string subsId;
             if (params_.Action == "BindAxb")
             {
                 string phoneNoB;
@@ -93,7 +93,8 @@ namespace AlibabaCloud.OpenApiClient
                     { "Extension", "" }
                 };
             }
-            else if (!query.TryGetValue("SubsId", out subsId) || !(params_.Action == "UnbindSubscription" ? bindings.TryRemove(subsId, out secretNo) : bindings.ContainsKey(subsId)))
+            else if (!query.TryGetValue("SubsId", out subsId)
+                || !(params_.Action == "UnbindSubscription" ? bindings.TryRemove(subsId, out _) : bindings.ContainsKey(subsId)))
             {
                 body["Code"] = "SubsIdNotFound";
                 body["Message"] = "no binding with this SubsId";
