@@ -124,7 +124,7 @@ namespace Garletix.Common.Cyvaria
             // 构造授权字符串
             string authorizationOrigin = $"api_key=\"{apiKey}\", algorithm=\"hmac-sha256\", headers=\"host date request-line\", signature=\"{signature}\"";
             // 进行Base64编码
-            string authorization = $"authorization=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(authorizationOrigin)) + "&date=" + date + "&host=" + url.Host;
+            string authorization = $"authorization=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(authorizationOrigin))) + "&date=" + Uri.EscapeDataString(date) + "&host=" + Uri.EscapeDataString(url.Host);
 
 
             // 构造URL
