@@ -73,9 +73,8 @@ namespace Garletix.Common.Cyvaria
             ssd.Add("Version", "2019-02-28");
             ssd.Add("Format", "JSON");
             ssd.Add("RegionId", "cn-shanghai");
-            // Shifts local time back eight hours to get a UTC stamp, so the stamp is only right
-            // when the host clock runs at UTC+8.
-            ssd.Add("Timestamp", DateTime.Now.AddHours(-8).ToString("yyyy-MM-ddTHH:mm:ssZ"));
+            // The stamp is taken from the UTC clock, whatever the host time zone.
+            ssd.Add("Timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"));
             ssd.Add("SignatureMethod", "HMAC-SHA1");
             ssd.Add("SignatureVersion", "1.0");
             ssd.Add("SignatureNonce", Guid.NewGuid().ToString(""));
@@ -152,7 +151,7 @@ namespace Garletix.Common.Cyvaria
             var afs = new List<string>();
             foreach (var item in ssd)
             {
-                afs.Add(string.Format($"{item.Key}={item.Value}"));
+                afs.Add(string.Format($"{item.Key}={Uri.EscapeDataString(item.Value.ToString())}"));
             }
             using (WebClient mywebclient = new WebClient())
             {
