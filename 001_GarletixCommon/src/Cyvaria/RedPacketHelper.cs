@@ -19,9 +19,9 @@ namespace Garletix.Common.Cyvaria
                 {
                     using (var client = new WebClient())
                     {
-                        // This line needs HttpContext.Current, so from a background thread it
-                        // throws every time and all 5 tries fail. The url it builds is never used.
-                        var url = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host;
+                        // This line reads HttpContext.Current only when a request is present.
+                        // The url it builds is never used.
+                        var url = HttpContext.Current != null ? HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host : null;
                         // orderNo is added to the query without URL encoding.
                         client.DownloadString("https://services.renlero.com.cn/RedPacket/AddPacketPool?orderNo=" + orderNo);
                     }
@@ -46,7 +46,7 @@ namespace Garletix.Common.Cyvaria
                 {
                     using (var client = new WebClient())
                     {
-                        var url = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host;
+                        var url = HttpContext.Current != null ? HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host : null;
                         client.DownloadString("https://services.renlero.com.cn/RedPacket/AddPacketCountFromOpenWorkerMember?tradeNo=" + orderTradeNo);
                     }
                     break;
@@ -70,7 +70,7 @@ namespace Garletix.Common.Cyvaria
                 {
                     using (var client = new WebClient())
                     {
-                        var url = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host;
+                        var url = HttpContext.Current != null ? HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host : null;
                         client.DownloadString("https://services.renlero.com.cn/RedPacket/AddPacketCountFromOpenDriverMember?tradeNo=" + orderTradeNo);
                     }
                     break;
@@ -95,7 +95,7 @@ namespace Garletix.Common.Cyvaria
                 {
                     using (var client = new WebClient())
                     {
-                        var url = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host;
+                        var url = HttpContext.Current != null ? HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host : null;
                         client.DownloadString("https://services.renlero.com.cn/RedPacket/AddPacketCountFromSubscribePublicNumber?userId=" + uid);
                     }
                     break;
