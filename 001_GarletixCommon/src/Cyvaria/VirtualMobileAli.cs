@@ -197,7 +197,12 @@ namespace Garletix.Common.Cyvaria
         {
             #region 阿里云安全合规 OSS───临时上传身份信息
             //实名认证信息录入       接入方式：OSS直传
-            var headImgOssPath = UploadImageFromUrl(GetReportOssConfig(), headImgUrl);
+            var ossConfig = GetReportOssConfig();
+            if (ossConfig == null)
+            {
+                return false;
+            }
+            var headImgOssPath = UploadImageFromUrl(ossConfig, headImgUrl);
             #endregion
 
             #region 阿里云安全合规 隐私保护
@@ -207,8 +212,8 @@ namespace Garletix.Common.Cyvaria
         }
 
         /// <summary>
-        /// Returns null on any failure or on a non-"OK" code. The caller passes that null straight
-        /// into the upload.
+        /// Returns null on any failure or on a non-"OK" code. The caller then reports failure
+        /// without uploading.
         /// </summary>
         private static AlibabaCloud.SDK.Dyplsapi20170525.Models.GetDyplsOSSInfoForUploadFileResponseBody.GetDyplsOSSInfoForUploadFileResponseBodyData GetReportOssConfig()
         {
