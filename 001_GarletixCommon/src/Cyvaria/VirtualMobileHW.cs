@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Garletix.Common;
@@ -47,8 +48,8 @@ namespace Garletix.Common.Cyvaria
             {
                 {"callerNum","+86"+telA },
                 {"areaMatchMode","1" },
-                {"calleeNum",telB },
-                {"duration",(expireTime-DateTime.Now).Days },
+                {"calleeNum","+86"+telB },
+                {"duration",(int)Math.Ceiling((expireTime-DateTime.Today).TotalDays) },
                 {"recordFlag","true" },
             };
             try
@@ -64,9 +65,9 @@ namespace Garletix.Common.Cyvaria
 
                     client2.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", "AKSK realm=\"SDP\",profile=\"UsernameToken\",type=\"Appkey\"");
                     string Nonce = Guid.NewGuid().ToString("N");
-                    // Created uses the local culture's default date format. The same string is
+                    // Created is the UTC time in ISO 8601 format. The same string is
                     // both hashed and sent, so the two always agree.
-                    string Created = DateTime.Now.ToString();
+                    string Created = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
                     // The digest is a Base64 HMAC-SHA256, keyed with the app secret, over the
                     // nonce followed by the created time.
                     string PasswordDigest = Sha256(APP_Secret, Nonce + Created);
@@ -144,6 +145,7 @@ namespace Garletix.Common.Cyvaria
             var apiParams = CreateApiInfo("UpdateSubscription");
             var body = new Dictionary<string, object>()
             {
+                {"PoolKey","YOUR_POOL_KEY" },
                 {"SubsId",bindid},
                 {"PhoneNoX",bindPhone },
                 {"Expiration",expireTime.ToString("yyyy-MM-dd HH:mm:ss")},
