@@ -32,10 +32,10 @@ namespace Garletix.Common.Cyvaria
         }
 
         /// <summary>
-        /// Cache keyed by agentId. Entries are never evicted or refreshed, so a token stays in use
-        /// for the life of the process.
+        /// Cache keyed by agentId. An entry is refreshed once the expiry time reported with it has passed.
         /// </summary>
         private static Dictionary<string, string> AccessToken = new Dictionary<string, string>();
+        private static Dictionary<string, DateTime> AccessTokenExpire = new Dictionary<string, DateTime>();
 
         /// <summary> 
         /// 区域班长审核通知————企业微信通知公众号上活动组
@@ -97,7 +97,7 @@ namespace Garletix.Common.Cyvaria
         {
             // A cached token is returned without checking agentId against secret, so a different
             // secret for the same agentId still gets the first token.
-            if (AccessToken.ContainsKey(agentId))
+            if (AccessToken.ContainsKey(agentId) && AccessTokenExpire.ContainsKey(agentId) && AccessTokenExpire[agentId] > DateTime.Now)
             {
                 return AccessToken[agentId];
             }
@@ -114,6 +114,15 @@ namespace Garletix.Common.Cyvaria
                     if (data.ContainsKey("access_token"))
                     {
                         AccessToken[agentId] = data["access_token"];
+                        int expiresIn;
+                        if (data.ContainsKey("expires_in") && int.TryParse(data["expires_in"], out expiresIn))
+                        {
+                            AccessTokenExpire[agentId] = DateTime.Now.AddSeconds(expiresIn);
+                        }
+                        else
+                        {
+                            AccessTokenExpire.Remove(agentId);
+                        }
                     }
                     return AccessToken[agentId];
                 }
