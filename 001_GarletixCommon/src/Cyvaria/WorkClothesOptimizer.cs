@@ -205,7 +205,7 @@ namespace Garletix.Common.Cyvaria
                 try
                 {
                     var result = CheckWorkClothes(path, config, 
-                        saveResults ? Path.GetDirectoryName(path) + "\\result_" + Path.GetFileName(path) : "");
+                        saveResults && !path.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? Path.GetDirectoryName(path) + "\\result_" + Path.GetFileName(path) : "");
                     results.Add(result);
                 }
                 catch (Exception ex)
