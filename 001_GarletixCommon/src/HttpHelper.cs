@@ -32,7 +32,7 @@ namespace Garletix.Common
                     instream.Close();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 if (TryCount > 5)
                 {
@@ -40,6 +40,16 @@ namespace Garletix.Common
                 }
                 else
                 {
+                    if (WebResp != null)
+                    {
+                        WebResp.Close();
+                        WebResp = null;
+                    }
+                    WebException webEx = ex as WebException;
+                    if (webEx != null && webEx.Response != null)
+                    {
+                        webEx.Response.Close();
+                    }
                     TryCount++;
                     string result = HttpGet(url, TryCount);
                     return result;
@@ -48,6 +58,10 @@ namespace Garletix.Common
             }
             finally
             {
+                if (WebResp != null)
+                {
+                    WebResp.Close();
+                }
                 WebReq = null;
                 WebResp = null;
             }
