@@ -480,7 +480,10 @@ namespace WxPayAPI
                 {
                     Stream stream = response.GetResponseStream();
                     //将图片转化为控制的Image
-                    return System.Drawing.Image.FromStream(stream);
+                    MemoryStream ms = new MemoryStream();
+                    stream.CopyTo(ms);
+                    ms.Position = 0;
+                    return System.Drawing.Image.FromStream(ms);
                 }
             }
             finally
@@ -532,7 +535,10 @@ namespace WxPayAPI
                 {
                     Stream stream = response.GetResponseStream();
                     //将图片转化为控制的Image
-                    return System.Drawing.Image.FromStream(stream);
+                    MemoryStream ms = new MemoryStream();
+                    stream.CopyTo(ms);
+                    ms.Position = 0;
+                    return System.Drawing.Image.FromStream(ms);
                 }
             }
             finally
@@ -576,7 +582,10 @@ namespace WxPayAPI
                 {
                     Stream stream = response.GetResponseStream();
                     //将图片转化为控制的Image
-                    return System.Drawing.Image.FromStream(stream);
+                    MemoryStream ms = new MemoryStream();
+                    stream.CopyTo(ms);
+                    ms.Position = 0;
+                    return System.Drawing.Image.FromStream(ms);
                 }
             }
             finally
@@ -619,7 +628,10 @@ namespace WxPayAPI
                 {
                     Stream stream = response.GetResponseStream();
                     //将图片转化为控制的Image
-                    return System.Drawing.Image.FromStream(stream);
+                    MemoryStream ms = new MemoryStream();
+                    stream.CopyTo(ms);
+                    ms.Position = 0;
+                    return System.Drawing.Image.FromStream(ms);
                 }
             }
             finally
