@@ -89,7 +89,7 @@ namespace WxPayAPI
 
 
             WxPayData jsApiParam = new WxPayData();
-            jsApiParam.SetValue("mweb_url", result.GetValue("mweb_url").ToString());
+            if (result.IsSet("mweb_url")) jsApiParam.SetValue("mweb_url", result.GetValue("mweb_url").ToString());
             jsApiParam.SetValue("appid", wxPayConfig.AppId);
             jsApiParam.SetValue("noncestr", WxPayApi.GenerateNonceStr());
             // package is the fixed literal Sign=WXPay and is not derived from the order.
@@ -242,7 +242,7 @@ namespace WxPayAPI
             {
                 data.SetValue("out_trade_no", out_trade_no); //微信定单号
             }
-            data.SetValue("total_fee", _refund_fee);
+            data.SetValue("total_fee", Convert.ToInt32(Math.Round(Convert.ToDecimal(total_fee) * 100, 0)));
             data.SetValue("refund_fee", _refund_fee);
             data.SetValue("out_refund_no", out_refund_no);
             data.SetValue("op_user_id", wxPayConfig.MchId);
