@@ -16,11 +16,13 @@ namespace Garletix.Common.wechat.h5
     public class WxH5ConfigApi
     {
         /// <summary>
-        /// These cached values are static, so every caller in the process shares them. The cache is
-        /// not keyed by appid, so a token fetched for one appid is returned for any other appid
-        /// until it expires.
+        /// These cached values are static, so every caller in the process shares them. The cache
+        /// holds one appid at a time; a call with another appid fetches a new token, and a new
+        /// token fetches a new ticket.
         /// </summary>
         static string tempaccess_token = "";         //access_token临时变量
+        static string tempaccess_tokenAppid = "";
+        static string tempjsapi_ticketToken = "";
         /// <summary>
         /// Starting one day back puts the first call past both refresh windows, so the first
         /// request always fetches a new token.
@@ -209,7 +211,7 @@ namespace Garletix.Common.wechat.h5
             {
                 //access_token存活时间，默认2小时
                 //规则：时间获取2小时之差，或者强制获取
-                if (force || DateTime.Now.Subtract(getaccess_tokenTime).TotalSeconds > 7000)
+                if (force || appid != tempaccess_tokenAppid || DateTime.Now.Subtract(getaccess_tokenTime).TotalSeconds > 7000)
                 {
                     var data = HttpService.Get(string.Format("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid={0}&secret={1}", appid, appsecret));
                     JsonTextReader reader = new JsonTextReader(new StringReader(data));
@@ -221,6 +223,7 @@ namespace Garletix.Common.wechat.h5
                         if (reader.Value != null && !reader.Value.Equals("access_token") && reader.Path.Equals("access_token"))
                         {
                             tempaccess_token = reader.Value.ToString();
+                            tempaccess_tokenAppid = appid;
                             getaccess_tokenTime = DateTime.Now;
                             break;
                         }
@@ -244,7 +247,7 @@ namespace Garletix.Common.wechat.h5
             {
                 //jsapi_ticke存活时间，默认2小时
                 //规则：时间获取2小时之差
-                if (DateTime.Now.Subtract(getjsapi_ticketTime).TotalSeconds > 7200)
+                if (access_token != tempjsapi_ticketToken || DateTime.Now.Subtract(getjsapi_ticketTime).TotalSeconds > 7200)
                 {
                     var data = HttpService.Get(string.Format("https://api.weixin.qq.com/cgi-bin/ticket/getticket?access_token={0}&type=jsapi", access_token));
                     JsonTextReader reader = new JsonTextReader(new StringReader(data));
@@ -253,6 +256,7 @@ namespace Garletix.Common.wechat.h5
                         if (reader.Value != null && !reader.Value.Equals("ticket") && reader.Path.Equals("ticket"))
                         {
                             tempjsapi_ticket = reader.Value.ToString();
+                            tempjsapi_ticketToken = access_token;
                             getjsapi_ticketTime = DateTime.Now;
                             break;
                         }
