@@ -33,16 +33,31 @@ namespace Garletix.Common
 
                     // 接收服务器的响应
                     byte[] receiveBuffer = new byte[1024000];
-                    // Only this one receive is parsed, so the whole JSON reply must arrive in it
-                    // and fit in 1,024,000 bytes.
-                    WebSocketReceiveResult result = await client.ReceiveAsync(new ArraySegment<byte>(receiveBuffer), CancellationToken.None);
-                    string response = Encoding.UTF8.GetString(receiveBuffer, 0, result.Count);
-                    var json = JsonConvert.DeserializeObject<Dictionary<string, string>>(response);
-                    var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(json["data"].ToString());
-                    string audioBase = data["audio"].ToString();
+                    // Frames are gathered until each JSON reply is whole, and the audio of the
+                    // replies is joined until the one with status 2.
+                    string response;
+                    string status;
+                    MemoryStream audioStream = new MemoryStream();
+                    do
+                    {
+                        MemoryStream messageStream = new MemoryStream();
+                        WebSocketReceiveResult result;
+                        do
+                        {
+                            result = await client.ReceiveAsync(new ArraySegment<byte>(receiveBuffer), CancellationToken.None);
+                            messageStream.Write(receiveBuffer, 0, result.Count);
+                        } while (!result.EndOfMessage);
+                        response = Encoding.UTF8.GetString(messageStream.ToArray());
+                        var json = JsonConvert.DeserializeObject<Dictionary<string, object>>(response);
+                        var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(json["data"].ToString());
+                        string audioBase = data["audio"].ToString();
+                        byte[] chunk = Convert.FromBase64String(audioBase);
+                        audioStream.Write(chunk, 0, chunk.Length);
+                        status = data["status"];
+                    } while (status != "2");
                     // The same order number overwrites the earlier file.
                     string outputFilePath = "e:/Apps/byb_v6/Assets/upload/" + orderno + ".wav";
-                    byte[] audioBytes = Convert.FromBase64String(audioBase);
+                    byte[] audioBytes = audioStream.ToArray();
                     // A failed write is logged and the connection is still closed normally.
                     try
                     {
@@ -88,7 +103,7 @@ namespace Garletix.Common
                 string authorization = "api_key=\"" + apiKey + "\", algorithm=\"hmac-sha256\", headers=\"host date request-line\", signature=\"" + signature + "\"";
                 // The authorization header text travels Base64-encoded inside the query string.
                 string encodedAuthorization = Convert.ToBase64String(Encoding.UTF8.GetBytes(authorization));
-                string author = "authorization=" + encodedAuthorization + "&date=" + date + "&host=" + uri.Host;
+                string author = "authorization=" + Uri.EscapeDataString(encodedAuthorization) + "&date=" + Uri.EscapeDataString(date) + "&host=" + uri.Host;
                 string url = uri.Scheme + "://" + uri.Host + uri.PathAndQuery + "?" + author;
                 return url;
             }
