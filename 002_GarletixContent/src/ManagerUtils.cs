@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using System.Text;
 using System.Web;
+using System.Web.Security;
 using Garletix.Common;
 using Garletix.Content.Model;
 using static Garletix.Content.Service.AppService;
@@ -45,7 +47,7 @@ namespace Garletix.Content
                 if (user.is_lock == 0)
                 {
                     if (MD5Encrypt.MD5(DTRequest.GetIP() + "#" + user.user_name + "#" + user.id + "#" + DateTime.Now.ToString("yyyyMMdd"))
-                        == signature)
+                        == UnprotectSignature(signature))
                     {
                         managerModel = user;
                         if (HttpContext.Current.Session != null)
@@ -90,7 +92,7 @@ namespace Garletix.Content
             }
             else
             {
-                token = model.id + "$" + MD5Encrypt.MD5(DTRequest.GetIP() + "#" + model.user_name + "#" + model.id + "#" + DateTime.Now.ToString("yyyyMMdd"));
+                token = model.id + "$" + HttpServerUtility.UrlTokenEncode(MachineKey.Protect(Encoding.UTF8.GetBytes(MD5Encrypt.MD5(DTRequest.GetIP() + "#" + model.user_name + "#" + model.id + "#" + DateTime.Now.ToString("yyyyMMdd"))), "bybmgr_token"));
                 LoginOutTokens.Remove(token);
                 HttpContext.Current.Response.Cookies.Add(new HttpCookie("bybmgr_token", token));
                 HttpContext.Current.Session["dt_session_admin_info_sig"] = MD5Encrypt.MD5(DTRequest.GetIP() + "#" + model.user_name);
@@ -241,6 +243,24 @@ namespace Garletix.Content
             HttpContext.Current.Session["dt_session_sms_info_Login_Code"] = null;
 
             return true;
+        }
+
+        private static string UnprotectSignature(string signature)
+        {
+            try
+            {
+                var data = HttpServerUtility.UrlTokenDecode(signature);
+                if (data == null)
+                {
+                    return null;
+                }
+                var bytes = MachineKey.Unprotect(data, "bybmgr_token");
+                return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         private static readonly string IsDev = ConfigurationManager.AppSettings["IsDev"];
