@@ -23,7 +23,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [AccountLog] set {0}";
+            string sql = string.Format("update [AccountLog] set {0}", strWhere);
             int n = Execute(sql);
             return n > 0;
         }
@@ -254,7 +254,7 @@ namespace Garletix.Content.Service
                                         i++;
                                         ps.Add(item);
                                     }
-                                    sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
+                                    sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -334,7 +334,7 @@ namespace Garletix.Content.Service
                                         i++;
                                         ps.Add(item);
                                     }
-                                    sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
+                                    sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -481,7 +481,7 @@ namespace Garletix.Content.Service
                                         i++;
                                         ps.Add(item);
                                     }
-                                    sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
+                                    sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -554,7 +554,7 @@ namespace Garletix.Content.Service
                                         i++;
                                         ps.Add(item);
                                     }
-                                    sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
+                                    sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", area.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -702,7 +702,7 @@ namespace Garletix.Content.Service
             try
             {
                 string startDate = DateTime.Today.AddDays(-30).ToString("yyyy-MM-dd");
-                string queryEndDate = DateTime.Today.ToString("yyyy-MM-dd");
+                string queryEndDate = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
                 string sql = "SELECT SUM(amount) FROM [AccountLog] WHERE userId=@0 AND usertype=2  AND type =1 AND createTime >= '" + startDate + "' AND createTime <= '" + queryEndDate + "'";
 
                 return DbHelper.CurrentDb.ExecuteScalar<decimal>(sql, userid);
