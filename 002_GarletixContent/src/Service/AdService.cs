@@ -31,7 +31,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [Ad] set {0}";
+            var sql = string.Format("update [Ad] set {0}", strWhere);
             var count = Execute(sql);
             return count > 0;
         }
