@@ -136,7 +136,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.BeginTransaction();
                 //复制区域
-                aread.id = new Guid();
+                aread.id = Guid.NewGuid();
                 // All source rows are read before anything is written, so the copy loops below
                 // never see rows added for the new city. The second argument 1 limits the car
                 // settings to whatever GetAreaByAreaId takes that value to mean.
@@ -203,9 +203,9 @@ namespace Garletix.Content.Service
             }
             catch (Exception)
             {
-                // The exception is swallowed, so a caller cannot tell a failed copy from a
-                // successful one.
+                // The transaction is rolled back and the exception is passed on to the caller.
                 DbHelper.CurrentDb.AbortTransaction();
+                throw;
             }
         }
         /// <summary>
@@ -282,6 +282,7 @@ namespace Garletix.Content.Service
                         }
                     }
                 }
+                DbHelper.CurrentDb.CompleteTransaction();
             }
             catch (Exception)
             {
@@ -289,12 +290,6 @@ namespace Garletix.Content.Service
                 // reports false without rethrowing.
                 DbHelper.CurrentDb.AbortTransaction();
                 return false;
-            }
-            finally
-            {
-                // Runs even after the catch block has aborted the transaction and returned false,
-                // so a failed save also reaches CompleteTransaction.
-                DbHelper.CurrentDb.CompleteTransaction();
             }
 
             return true;
@@ -318,17 +313,12 @@ namespace Garletix.Content.Service
                         }
                     }
                 }
+                DbHelper.CurrentDb.CompleteTransaction();
             }
             catch (Exception)
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 return false;
-            }
-            finally
-            {
-                // Runs even after the catch block has aborted the transaction and returned false,
-                // so a failed save also reaches CompleteTransaction.
-                DbHelper.CurrentDb.CompleteTransaction();
             }
 
             return true;
