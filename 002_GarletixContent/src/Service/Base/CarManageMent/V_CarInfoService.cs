@@ -31,7 +31,7 @@ namespace Garletix.Content.Service.Base.CarManageMent
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sqlStr = @"update [C_V_CarInfo] set {0}";
+            var sqlStr = string.Format(@"update [C_V_CarInfo] set {0}", strWhere);
             var count = Execute(sqlStr);
             return count > 0;
         }
