@@ -34,7 +34,7 @@ namespace Garletix.Content.Service.Base.CarManageMnet
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             var sqlStr = @"update [C_CarCostsDetails] set {0}";
-            var count = Execute(sqlStr);
+            var count = Execute(string.Format(sqlStr, strWhere));
             return count > 0;
         }
 
