@@ -33,7 +33,7 @@ namespace Garletix.Content.Service.Base.CarManageMnet
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sqlStr = @"update [C_CarInsurance] set {0}";
+            var sqlStr = $@"update [C_CarInsurance] set {strWhere}";
             var count = Execute(sqlStr);
             return count > 0;
         }
