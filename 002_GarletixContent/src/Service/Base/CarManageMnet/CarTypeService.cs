@@ -39,7 +39,7 @@ namespace Garletix.Content.Service.Base.CarManageMnet
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [C_CarType] set {0}";
+            string sql = string.Format("update [C_CarType] set {0}", strWhere);
             var res = this.Execute(sql);
             return res > 0;
         }
