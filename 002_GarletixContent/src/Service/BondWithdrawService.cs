@@ -277,7 +277,7 @@ namespace Garletix.Content.Service
 			}
 			catch (Exception)
 			{
-				return 1;
+				return default(decimal);
 			}
 		}
 
@@ -291,7 +291,7 @@ namespace Garletix.Content.Service
 			}
 			catch (Exception)
 			{
-				return 1;
+				return default(decimal);
 			}
 		}
 		/// <summary>
