@@ -27,7 +27,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [C_CarImageDetail] set {0}";
+            string sql = string.Format("update [C_CarImageDetail] set {0}", strWhere);
             var count = this.Execute(sql);
             return count > 0;
         }
