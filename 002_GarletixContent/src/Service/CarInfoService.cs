@@ -31,7 +31,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [C_CarInfo] set {0}";
+            string sql = string.Format("update [C_CarInfo] set {0}", strWhere);
             var count = this.Execute(sql);
             return count > 0;
         }
@@ -142,6 +142,7 @@ namespace Garletix.Content.Service
                 }
                 else
                 {
+                    DbHelper.CurrentDb.AbortTransaction();
                     return false;
                 }
 
