@@ -113,7 +113,7 @@ namespace Garletix.Content.Service
                 // Rows under area "1" are checked first. A matching car type with checkBondStatus
                 // set returns true whatever the driver's city.
                 var areList = this.GetPushByAreaId("1");
-                var model = areList.Find(s => s.carTypeData.code.Equals(driver.carType) && s.checkBondStatus);
+                var model = areList.Find(s => s.carTypeData?.code.Equals(driver.carType) == true && s.checkBondStatus);
                 if(model != null)
                 {
                     return true;
@@ -124,7 +124,7 @@ namespace Garletix.Content.Service
                 var area = new AreaService().GetAreaByName(position?.city?? driver.city);
                 var code =area?.cityId.ToString();
                 var areaList = this.GetPushByAreaId(code);
-                var model1 = areaList.Find(s => s.carTypeData.code.Equals(driver.carType) && s.checkBondStatus);
+                var model1 = areaList.Find(s => s.carTypeData?.code.Equals(driver.carType) == true && s.checkBondStatus);
                 if (model1 != null)
                 {
                     return true;
@@ -132,9 +132,9 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-
+                throw;
             }
-            // Reached when no setting requires a deposit, and also when any lookup throws.
+            // Reached when no setting requires a deposit.
             return false;
         }
 
