@@ -193,10 +193,9 @@ namespace Garletix.Content.Service
                         var name = GetModelById(k.ToString().ToGuid())?.name;
                         if (name != null)
                         {
-                            // The whole carTypeId string is appended once per matching part, so
-                            // "a,b" with both active gives "a,b,a,b,". Both outputs end with a
-                            // trailing comma.
-                            typeId = typeId + m.carTypeId.ToString() + ",";
+                            // Each matching part is appended alongside its name, so ids line up
+                            // one-to-one with names. Both outputs end with a trailing comma.
+                            typeId = typeId + k + ",";
                             typeName = typeName + name + ",";
                         }
                     }
