@@ -181,7 +181,7 @@ namespace Garletix.Content.Service
                         var cartype = this.GetModelById(StringExt.ToGuid(id1.ToString()))?.name;
                         if (cartype != null)
                         {
-                            id = id + item.carTypeId.ToString() + ",";
+                            id = id + id1 + ",";
                             name = name + cartype + ",";
                         }
                     }
