@@ -18,8 +18,8 @@ namespace Garletix.Content.Service
 
         public List<CustomerCenterUnsolved> GetListById(Guid id)
         {
-            // The filter has no placeholder, so the id argument does not narrow the result.
-            string where = " WHERE 1=1 ";
+            // The filter narrows the result to rows matching the id argument.
+            string where = " WHERE Id=@0 ";
             var list = this.Query(where, id).ToList();
             return list;
         }
