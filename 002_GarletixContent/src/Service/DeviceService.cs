@@ -35,7 +35,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [Device] set {0}";
+            string strSql = string.Format("update [Device] set {0}", strWhere);
             int sessionid = Execute(strSql);
 
             return sessionid > 0;
