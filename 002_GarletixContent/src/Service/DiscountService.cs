@@ -40,7 +40,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var strSql = "update [Discount] set {0}";
+            var strSql = string.Format("update [Discount] set {0}", strWhere);
             var result = Execute(strSql);
             return result > 0;
         }
@@ -203,7 +203,7 @@ namespace Garletix.Content.Service
         public int GetMaxId()
         {
             string sql = "select Max(no) from Discount ";
-            return DbHelper.CurrentDb.Execute(sql);
+            return DbHelper.CurrentDb.ExecuteScalar<int>(sql);
         }
 
         public List<Discount> GetModelByEnabled()
