@@ -192,6 +192,10 @@ namespace Garletix.Content.Service
                     }
                     catch (Exception)
                     {
+                        if (apply != 3)
+                        {
+                            throw;
+                        }
                     }
                     if (apply == 3)
                     {
