@@ -34,7 +34,7 @@ namespace Garletix.Content.Service
 							param.Add(item.Value);
 							break;
 						default:
-							if (!string.IsNullOrEmpty(item.Value))
+							if (!string.IsNullOrEmpty(item.Value) && IsSafeSql(item.Key, "."))
 							{
 								sql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
 								index += 1;
@@ -44,8 +44,18 @@ namespace Garletix.Content.Service
 					}
 				}
 			}
-			sql += orderby;
+			if (!string.IsNullOrEmpty(orderby) && IsSafeSql(orderby, " \t,.[]"))
+				sql += orderby;
 			return DbHelper.CurrentDb.Page<DriverAwardSettting>(page, pageSize, sql, param.ToArray());
+		}
+		private static bool IsSafeSql(string text, string extra)
+		{
+			foreach (var c in text)
+			{
+				if (!char.IsLetterOrDigit(c) && c != '_' && extra.IndexOf(c) < 0)
+					return false;
+			}
+			return true;
 		}
 		public void Add(DriverAwardSettting model)
 		{
