@@ -42,7 +42,7 @@ namespace Garletix.Content.Service
         public Boolean UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var strSql = "update [DriverBonus] set {0}";
+            var strSql = string.Format("update [DriverBonus] set {0}", strWhere);
             int result = this.Execute(strSql);
             return result > 0;
         }
@@ -191,7 +191,7 @@ namespace Garletix.Content.Service
             searchTimePrm.Value = searchTime;
             SqlParameter prmTotalCount = new SqlParameter("@totalCount", SqlDbType.Int);
             prmTotalCount.Direction = ParameterDirection.Output;
-            string sql = "EXEC [dbo].[GetDriverBondsDetailInfo] @0,@1,@2,@3,@4,@5";
+            string sql = "EXEC [dbo].[GetDriverBondsDetailInfo] @0,@1,@2,@3 OUTPUT,@4,@5";
             var result = DbHelper.CurrentDb.Query(sql, inparam, prmPageSize, prmPageIndex, prmTotalCount, prmCityName, searchTimePrm);
             int count = 0;
 
