@@ -135,6 +135,7 @@ namespace Garletix.Content.Service
         private static readonly object _lockobj = new object();//加锁
         public void DoWithdraw(Guid id, int apply, int deal, string c, string m)
         {
+            bool inTransaction = false;
             try
             {
                 lock (_lockobj)
@@ -151,12 +152,13 @@ namespace Garletix.Content.Service
                         throw new BybExecptionExt("该司机不存在");
                     }
                     DbHelper.CurrentDb.BeginTransaction();
+                    inTransaction = true;
 
                     try
                     {
-                        var amount = decimal.Parse(m);
+                        var amount = apply == 3 ? 0 : decimal.Parse(m);
                         //修改钱包
-                        int result = new UserBusinessService().UpdateUserAmountByDriver(amount, model.userId,model.type);
+                        int result = apply == 3 ? 0 : new UserBusinessService().UpdateUserAmountByDriver(amount, model.userId,model.type);
                         if (result > 0)
                         {
                             //添加操作日志
@@ -176,6 +178,7 @@ namespace Garletix.Content.Service
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     if (apply == 3)
                     {
@@ -210,7 +213,11 @@ namespace Garletix.Content.Service
             {
                 //添加日志
                 Log.Error(this.GetType().ToString(), "司机推荐奖励发放错误：" + ex.Message);
-                DbHelper.CurrentDb.AbortTransaction();
+                if (inTransaction)
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
+                throw;
             }
         }
         public void SendPassMessage(UserBusiness user, string m)
