@@ -27,7 +27,7 @@ namespace Garletix.Content.Service
 		{
 			strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
 			string sql = "update [DriverPoint] set {0}";
-			int i = Execute(sql);
+			int i = Execute(string.Format(sql, strWhere));
 			return i > 0;
 		}
 		public bool Remove(string id)
@@ -55,7 +55,7 @@ namespace Garletix.Content.Service
 					switch (key)
 					{
 						default:
-							if(!string.IsNullOrEmpty(c.Value))
+							if(!string.IsNullOrEmpty(c.Value) && c.Key.All(ch => char.IsLetterOrDigit(ch) || ch == '_'))
                             {
 								strSql += string.Format(" AND {0} like '%'+@{1}+'%' ", c.Key,dbParaIndex);
 								dbParaIndex++;
