@@ -48,7 +48,8 @@ namespace Garletix.Content.Service
                     }
                 }
             }
-            where += orderby;
+            if (!String.IsNullOrEmpty(orderby) && Regex.IsMatch(orderby, @"^\s*order\s+by\s+\[?[A-Za-z_][A-Za-z0-9_\.]*\]?(\s+(asc|desc))?(\s*,\s*\[?[A-Za-z_][A-Za-z0-9_\.]*\]?(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                where += orderby;
             return DbHelper.CurrentDb.Page<DriverSchoolSettingRead>(pageIndex, pageSize, where, args.ToArray());
         }
         /// <summary>
