@@ -110,8 +110,11 @@ namespace Garletix.Content.Service
                 }
             }
 
-            // orderby is appended as raw text and must begin with ORDER BY when given.
-            queryStr += orderby;
+            // orderby is appended only when it is ORDER BY followed by plain column names, each with optional ASC or DESC.
+            if (!string.IsNullOrEmpty(orderby) && Regex.IsMatch(orderby, @"^\s*ORDER\s+BY\s+[A-Za-z_][A-Za-z0-9_.]*(\s+(ASC|DESC))?(\s*,\s*[A-Za-z_][A-Za-z0-9_.]*(\s+(ASC|DESC))?)*\s*$", RegexOptions.IgnoreCase))
+            {
+                queryStr += orderby;
+            }
             return DbHelper.CurrentDb.Page<Model.DriverValidateSetting>(pageIndex, pageSize,
                 queryStr, args.ToArray());
         }
