@@ -46,6 +46,7 @@ namespace Garletix.Content.Service
         {
             lock (lockPayPreOrderObject)
             {
+                int stage = 0;
                 try
                 {
                     var applyModel = base.FirstOrDefault("where id=@0 ", orderNo);
@@ -58,8 +59,10 @@ namespace Garletix.Content.Service
                     applyModel.payTime = System.DateTime.Now;
                     applyModel.payType = type;
                     DbHelper.CurrentDb.BeginTransaction();
+                    stage = 1;
                     DbHelper.CurrentDb.Save(applyModel);
                     DbHelper.CurrentDb.CompleteTransaction();
+                    stage = 2;
                     new OrderService().SendMsg(applyModel.shipperId, applyModel.orderNo, $"【支付成功】尊贵的雇主：感谢使用搬运帮，期待下次继续为您服务！搬运帮送您一张15元优惠券！", MsgGetType.发送给雇主, applyModel.status, (int)MsgCode.支付成功提醒, 0, "");
                     new OrderService().SendMsg(applyModel.workerId, applyModel.orderNo, $"【支付成功】客户已成功支付订单；继续新的征程吧！", MsgGetType.发送给工人, applyModel.status, (int)MsgCode.订单状态通知, 0, "");
                     return true;
@@ -67,8 +70,11 @@ namespace Garletix.Content.Service
                 catch (Exception e)
                 {
                     Log.Info(this.GetType().ToString(), "订单处理结果: " + e.Message + e.StackTrace, "");
-                    DbHelper.CurrentDb.AbortTransaction();
-                    return false;
+                    if (stage == 1)
+                    {
+                        DbHelper.CurrentDb.AbortTransaction();
+                    }
+                    return stage == 2;
                 }
             }
 
