@@ -27,8 +27,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public Page<EmployOrder> GetShipperOrderList(string userId, int page, int pageSize, int status)
         {
-            string sqlwhere = " where shipperId=@0 order by createTime desc";
-            return DbHelper.CurrentDb.Page<EmployOrder>(page, pageSize, sqlwhere, userId);
+            string sqlwhere = " where shipperId=@0 and status=@1 order by createTime desc";
+            return DbHelper.CurrentDb.Page<EmployOrder>(page, pageSize, sqlwhere, userId, status);
         }
         public Page<EmployOrder> GetTaskOrderList(int page, int pageSize, int tasktype, string areaname, int workercode = 0, int sortType = 0, decimal lng = 0, decimal lat = 0)
         {
