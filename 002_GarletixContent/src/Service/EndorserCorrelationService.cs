@@ -38,7 +38,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = @"update [EndorserCorrelation] set {0}";
+            string sql = string.Format(@"update [EndorserCorrelation] set {0}", strWhere);
             int count = Execute(sql);
             return count > 0;
         }
@@ -206,7 +206,7 @@ namespace Garletix.Content.Service
             pEndorserId.Value = endorserId;
             pPageSize.Value = pageSize;
             pPageIndex.Value = pageIndex;
-            string sql = "EXEC [dbo].[getUserListByEndorser] @0,@1,@2,@3";
+            string sql = "EXEC [dbo].[getUserListByEndorser] @0,@1,@2,@3 OUTPUT";
             var result = DbHelper.CurrentDb.Query(sql, pEndorserId, pPageSize, pPageIndex, pTotalCount);
             int count = 0;
             int.TryParse(pTotalCount.Value?.ToString(), out count);
