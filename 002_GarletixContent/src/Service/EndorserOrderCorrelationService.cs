@@ -37,7 +37,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = @"update [EndorserOrderCorrelation] set {0}";
+            string sql = string.Format(@"update [EndorserOrderCorrelation] set {0}", strWhere);
             int count = Execute(sql);
             return count > 0;
         }
@@ -192,16 +192,22 @@ namespace Garletix.Content.Service
                             }
                             break;
                         case "star":
-                            var d0 = dic.Value.Split(',');
-                            strSql.AppendFormat(" AND {0}>=@{1}", QuoteIdentifier(d0[0]), i);
-                            i++;
-                            paras.Add(d0[1]);
+                            var d0 = (dic.Value ?? string.Empty).Split(',');
+                            if (d0.Length > 1)
+                            {
+                                strSql.AppendFormat(" AND {0}>=@{1}", QuoteIdentifier(d0[0]), i);
+                                i++;
+                                paras.Add(d0[1]);
+                            }
                             break;
                         case "end":
-                            var d = dic.Value.Split(',');
-                            strSql.AppendFormat(" AND {0}<=@{1}", QuoteIdentifier(d[0]), i);
-                            i++;
-                            paras.Add(d[1]);
+                            var d = (dic.Value ?? string.Empty).Split(',');
+                            if (d.Length > 1)
+                            {
+                                strSql.AppendFormat(" AND {0}<=@{1}", QuoteIdentifier(d[0]), i);
+                                i++;
+                                paras.Add(d[1]);
+                            }
                             break;
                         case "status":
                             int statu = dic.Value.ToInt();
