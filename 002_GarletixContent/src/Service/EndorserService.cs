@@ -27,7 +27,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-             string strSql = "update [ActiveUser] set {0}";
+             string strSql = string.Format("update [ActiveUser] set {0}", strWhere);
             int sessionid = Execute(strSql);
 
             return sessionid > 0;
@@ -229,6 +229,7 @@ namespace Garletix.Content.Service
             }
             catch
             {
+                throw;
             }
             if (!IsExistCode(earticle.uniqcode))
             {
@@ -285,6 +286,7 @@ namespace Garletix.Content.Service
             }
             catch
             {
+                throw;
             }
             if (!IsExistCode(earticle.uniqcode))
             {
