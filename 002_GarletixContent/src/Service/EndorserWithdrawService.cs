@@ -26,6 +26,8 @@ namespace Garletix.Content.Service
 		{
 			Endorser user;//代言人信息
 			UserBank bank;//银行卡信息
+			lock (_lockobj)
+			{
 			Validate(input, out user, out bank);
 			try
 			{
@@ -52,6 +54,7 @@ namespace Garletix.Content.Service
 			{
 				DbHelper.CurrentDb.AbortTransaction();
 				throw new BybExecptionExt("提现失败" + e.Message);
+			}
 			}
 		}
 
@@ -190,7 +193,9 @@ namespace Garletix.Content.Service
 					{
 						throw new BybExecptionExt("请确认是代言人提现信息");
 					}
-					if (model.dealStatus == (int)DTEnums.BondDealStatus.Finish && model.applyStatus == (int)DTEnums.BondWithdrawStatus.Agree)
+					if ((model.dealStatus == (int)DTEnums.BondDealStatus.Finish && model.applyStatus == (int)DTEnums.BondWithdrawStatus.Agree)
+						|| model.applyStatus == (int)DTEnums.BondWithdrawStatus.Refuse
+						|| (model.remark != null && model.remark.StartsWith("转账失败原因:")))
 					{
 						throw new BybExecptionExt("已经处理了该笔代言人的提现申请");
 					}
