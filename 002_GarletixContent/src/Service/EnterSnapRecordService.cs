@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using Model = Garletix.Content.Model;
@@ -42,6 +43,8 @@ namespace Garletix.Content.Service
 
                             if (!string.IsNullOrEmpty(item.Value))
                             {
+                                if (!Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_]*\z"))
+                                    throw new ArgumentException("Invalid condition key: " + item.Key, "conditions");
                                 where += string.Format(" AND {0}=@{1} ", item.Key, i);
                                 i++;
                                 obj.Add(item.Value);
@@ -206,6 +209,8 @@ namespace Garletix.Content.Service
                         default:
                             if (!string.IsNullOrEmpty(item.Value))
                             {
+                                if (!Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_]*\z"))
+                                    throw new ArgumentException("Invalid condition key: " + item.Key, "conditions");
                                 where += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, i);
                                 i++;
                                 obj.Add(item.Value);
