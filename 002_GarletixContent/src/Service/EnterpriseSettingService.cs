@@ -145,8 +145,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool PayCharge(string orderNo, int type, decimal amount, string companyId, int paytype, decimal payAmount)
         {
-            // The balance is read, increased in memory and saved whole, so two concurrent top-ups
-            // without the lock could lose one increment.
+            // The balance is increased in SQL and then read back for the log row, so concurrent
+            // balance changes are not overwritten.
             lock (lockPayOrderObject)
             {
                 try
@@ -156,9 +156,8 @@ namespace Garletix.Content.Service
                     var balance = amount;
                     // A companyId that does not parse or matches no company leaves companyModel
                     // null; the exception falls into the catch and the call returns false.
+                    UpdateBalance(companyId.ToGuid(), balance);
                     var companyModel = new EnterpriseSettingService().GetModel(companyId.ToGuid());
-                    companyModel.balance += balance;
-                    DbHelper.CurrentDb.Save(companyModel);
                     // The log row keeps the post-top-up balance as totalBalance, so it must be
                     // written after the balance change and inside the same transaction.
                     new UserShipperChargeLogService().Insert(
