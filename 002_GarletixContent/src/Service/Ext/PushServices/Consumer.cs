@@ -74,10 +74,17 @@ namespace Garletix.Content.Service.Ext.PushServices
 
                                     if (orderService != null)
                                     {
-                                        orderService.PushOrderMsgByDistance(order.shipperId,order.orderNo, pushDistance);
-                                        log.InfoFormat("推送订单消息:\r\n orderNo:{0},用户id:{1}", order.orderNo,order.shipperId);
+                                        try
+                                        {
+                                            orderService.PushOrderMsgByDistance(order.shipperId,order.orderNo, pushDistance);
+                                            log.InfoFormat("推送订单消息:\r\n orderNo:{0},用户id:{1}", order.orderNo,order.shipperId);
 
-                                        count++;
+                                            count++;
+                                        }
+                                        catch (Exception pushExp)
+                                        {
+                                            log.Error("Consumer Thread Push Error:", pushExp);
+                                        }
                                     }
                                 }
                             }
