@@ -115,9 +115,10 @@ namespace Garletix.Content.Service.Ext
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT UB.* FROM [UserBlockRecord] ");
             sb.Append("AS UB INNER JOIN [UserBusiness] AS U ON UB.userid = U.id ");
-            // Unlike the worker version, this query has no interval or remarks filter, so records
-            // that are already closed but have expired are returned too.
+            // Unlike the worker version, this query has no interval or remarks filter; only the
+            // user's record with the latest createTime is considered.
             sb.Append("AND UB.finishedTime <= GETDATE() AND U.isBlock = 1 ");
+            sb.Append("AND UB.createTime = (SELECT MAX(createTime) FROM [UserBlockRecord] WHERE userid = UB.userid) ");
             return this.Query<UserBlockRecord>(sb.ToString()).ToList<UserBlockRecord>();
         }
         /// <summary>
