@@ -26,7 +26,7 @@ namespace Garletix.Content.Service
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             var strSql = @"update [Favorites] set {0}";
 
-            var ri = base.Execute(strSql);
+            var ri = base.Execute(string.Format(strSql, strWhere));
             return ri > 0;
 
         }
