@@ -71,14 +71,14 @@ namespace Garletix.Content.Service
                             {
                                 sql += string.Format(" AND (friendname like @Kwd OR friendIdCard like @Kwd OR friendtel like @Kwd)", count);
                                 count++;
-                                parms.Add(new { kstr = item.Value });
+                                parms.Add(new { Kwd = item.Value });
                             }
                             break;
                         case "star":
                             string starttime = item.Value;
                             sql += string.Format(" AND createTime>=@Time", starttime);
                             count++;
-                            parms.Add(new { time = starttime });
+                            parms.Add(new { Time = starttime });
                             break;
                         case "province":
                             if (item.Value != "-1")
