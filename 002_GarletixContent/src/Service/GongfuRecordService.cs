@@ -14,7 +14,7 @@ namespace Garletix.Content.Service
         /// </summary>
         public List<GongfuRecord> GetCityPhotoTypeList(string city)
         {
-            string query = " where isopen=1 and areas like '%'+@0+'%' or areas like '%全国%' order by sortid asc ";
+            string query = " where isopen=1 and (areas like '%'+@0+'%' or areas like '%全国%') order by sortid asc ";
             var list = Query(query, city);
             return list.ToList();
         }
