@@ -32,7 +32,7 @@ namespace Garletix.Content.Service
 		{
 			strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
 			string sql = @"update [HelpDiscountLog] set {0}";
-			int i = this.Execute(sql);
+			int i = this.Execute(string.Format(sql, strWhere));
 			return i > 0;
 		}
 		public bool Remove(string id)
