@@ -179,7 +179,7 @@ namespace Garletix.Content.Service
             }
             sb.Append(" GROUP BY IA.yearDate,IA.monthDate");
             // page 1 gives numberIndex > 0, the first rows; page 0 or lower skips nothing.
-            sb.Append(" ) AS TAB WHERE numberIndex>((@0-1)*@1)");
+            sb.Append(" ) AS TAB WHERE numberIndex>((@0-1)*@1) ORDER BY numberIndex");
 
             var result = Query<TotalIncomeAndPaymentDataDetail>(sb.ToString(), values.ToArray()).ToList();
 
