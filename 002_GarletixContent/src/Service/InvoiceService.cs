@@ -39,7 +39,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [Invoice] set {0}";
+            string sql = string.Format("update [Invoice] set {0}", strWhere);
             int result = this.Execute(sql);
             return result > 0;
         }
