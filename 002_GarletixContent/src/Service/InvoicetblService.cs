@@ -24,7 +24,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var strSql = @"update [Invoicetbl] set {0}";
+            var strSql = string.Format(@"update [Invoicetbl] set {0}", strWhere);
 
             var ri = base.Execute(strSql);
             return ri > 0;
@@ -201,7 +201,7 @@ namespace Garletix.Content.Service
             decimal totalamount = 0;
             
             var model = GetModel(input.invoiceId);
-            model.amount = totalamount;
+            totalamount = Convert.ToDecimal(model.amount);
             model.type = 1;//代表后台录入的发票
             if (string.IsNullOrEmpty(input.taxCode))
             {
