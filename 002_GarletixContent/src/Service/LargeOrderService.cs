@@ -33,7 +33,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [LargeOrder] set {0}";
+            var sql = string.Format("update [LargeOrder] set {0}", strWhere);
             var count = Execute(sql);
             return count > 0;
         }
@@ -88,9 +88,9 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             var star = condition.Value.Split(',');
-                            where += string.Format(" AND star>=@star", star[0], star[1]);
+                            where += string.Format(" AND {0}>=@{1}", star[0], i);
                             i += 1;
-                            args.Add(new { star = star[1] });
+                            args.Add(star[1]);
                             break;
                         case "end":
                             var end = condition.Value.Split(',');
@@ -121,9 +121,8 @@ namespace Garletix.Content.Service
                                 where += " AND status=" + status + "" + " AND cancelStatus =0";
                             }
                             break;
-                        case "cancelLargeOrder":
+                        case "cancellargeorder":
                             where += string.Format(" AND {0} ", condition.Value);
-                            i += 1;
                             break;
                         default:
                             if (!string.IsNullOrEmpty(condition.Value))
@@ -187,18 +186,15 @@ namespace Garletix.Content.Service
                             i += 1;
                             args.Add(condition.Value);
                             break;
-                        case "hungLargeOrder"://挂起
+                        case "hunglargeorder"://挂起
                             where += " AND status!=8 AND cancelStatus=0 ";
-                            i += 1;
                             break;
-                        case "finishedLargeOrder":
+                        case "finishedlargeorder":
                             where += " AND status=8 ";//订单完成
-                            i += 1;
                             break;
-                        case "cancelLargeOrder":
+                        case "cancellargeorder":
                             where += " AND cancelStatus!=0 ";//订单取消
                             groupby = " GROUP BY shipperId,carType ";
-                            i += 1;
                             break;
                         case "cartype":
                             where += string.Format(" AND carType=@{0} ", i);
