@@ -41,7 +41,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [LoginToken] set {0}";
+            string sql = string.Format("update [LoginToken] set {0}", strWhere);
             int result = this.Execute(sql);
             return result > 0;
         }
