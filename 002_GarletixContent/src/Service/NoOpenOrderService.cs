@@ -81,14 +81,14 @@ namespace Garletix.Content.Service
                             // "createTime,2020-01-01". A value without a comma makes index 1
                             // throw.
                             var startvalue = cond.Value.Split(',');
-                            whereBuilder += string.Format(@" AND {0}>=@{1}", QuoteColumn(startvalue[0]), i);
+                            whereBuilder += string.Format(@" AND {0}>=@{1} ", QuoteColumn(startvalue[0]), i);
                             i += 1;
                             lstArgs.Add(startvalue[1]);
                             break;
                         case "end":
                             // Same "column,upperBound" format as star, and the bound is inclusive.
                             var endvalue = cond.Value.Split(',');
-                            whereBuilder += string.Format(@" AND {0}<=@{1}", QuoteColumn(endvalue[0]), i);
+                            whereBuilder += string.Format(@" AND {0}<=@{1} ", QuoteColumn(endvalue[0]), i);
                             i += 1;
                             lstArgs.Add(endvalue[1]);
                             break;
