@@ -164,6 +164,7 @@ namespace Garletix.Content.Service
                         && order.cancelStatus == 0//订单不是取消状态
                         && orderDyplsapiSetting != null)
                         {
+                            return UpdateBind(orderDyplsapiSetting, type, order, out isOpen);
                         }
                     }
                     else if (order.OrderTypes == 2)
@@ -172,6 +173,7 @@ namespace Garletix.Content.Service
                        && order.cancelStatus == 0//订单不是取消状态
                        && orderDyplsapiSetting != null)
                         {
+                            return UpdateBind(orderDyplsapiSetting, type, order, out isOpen);
                         }
                     }
                     else if (order.OrderTypes == 3)
@@ -180,12 +182,13 @@ namespace Garletix.Content.Service
                        && order.cancelStatus == 0//订单不是取消状态
                        && orderDyplsapiSetting != null)
                         {
+                            return UpdateBind(orderDyplsapiSetting, type, order, out isOpen);
                         }
                     }
                 }
 
-                // Every path that gets here requests a new binding under a fresh id, whatever the
-                // list checks found.
+                // Paths that find no reusable binding for the order request a new binding under a
+                // fresh id.
                 return Bind(Guid.NewGuid().ToString(), type, order, out isOpen, stopTel);
             }
             catch (Exception ex)
