@@ -35,7 +35,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [OrderGroup] set {0}";
+            var sql = string.Format("update [OrderGroup] set {0}", strWhere);
             int result = Execute(sql);
             return result > 0;
         }
