@@ -34,7 +34,7 @@ namespace Garletix.Content.Service
         public Boolean UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [OrderPre] set {0}";
+            string strSql = string.Format("update [OrderPre] set {0}", strWhere);
             int result = this.Execute(strSql);
             return result > 0;
         }
@@ -124,7 +124,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -136,7 +136,7 @@ namespace Garletix.Content.Service
                             }
                             break;
 
-                        case "IsMatchOrder":
+                        case "ismatchorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -147,7 +147,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "FollowOrder":
+                        case "followorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
