@@ -24,8 +24,8 @@ namespace Garletix.Content.Service
         const string orderPrivacyPoolKey = "YOUR_POOL_KEY";
 
         /// <summary>
-        /// Never read or written by any shown method; the retry path in Bind does not use it or
-        /// canTryCount.
+        /// Counts BIND_CONFLICT retries in Bind, which stop at canTryCount; reset before each new
+        /// bind.
         /// </summary>
         int tempCount = 0;
         /// <summary>
@@ -202,6 +202,7 @@ namespace Garletix.Content.Service
                 }
 
                 // 绑定新的隐私号码
+                tempCount = 0;
                 return Bind(aliyunDyplsapiAXB, type, order, setting.orderPrivacyTelNums, orderPrivacyPoolKey, out isOpen);
             }
             catch(Exception ex)
@@ -263,13 +264,16 @@ namespace Garletix.Content.Service
             else if (bindResponse.Code != null && bindResponse.Code == "isv.BIND_CONFLICT")
             {
                 // 尝试重新绑定
-                return Bind(aliyunDyplsapiAXB, type, order, telNums, poolKey, out isOpen);
+                if (++tempCount < canTryCount)
+                {
+                    return Bind(aliyunDyplsapiAXB, type, order, telNums, poolKey, out isOpen);
+                }
 
             }
 
             // Reached on any code other than OK or BIND_CONFLICT, or when the check after an OK
-            // bind fails. A BIND_CONFLICT retries through recursion with no count limit, drawing a
-            // new random X each time.
+            // bind fails. A BIND_CONFLICT retries through recursion up to canTryCount attempts,
+            // drawing a new random X each time.
             isOpen = false;
             return FinalResult(type, order);
         }
