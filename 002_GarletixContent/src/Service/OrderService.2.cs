@@ -510,9 +510,9 @@ namespace Garletix.Content.Service
             }
             if (orderEndAddress == null)
             {
-                // With no end address the start is used as the end; the duplicate start is removed
-                // when the distance is worked out.
-                orderEndAddress = input.Addresses.FirstOrDefault(m => m.Type == OrderAddressType.start);
+                // With no end address the last passing point, or the start if there is none, is
+                // used as the end; the repeated point is removed when the distance is worked out.
+                orderEndAddress = orderPassAddresses.LastOrDefault() ?? input.Addresses.FirstOrDefault(m => m.Type == OrderAddressType.start);
             }
 
             //计算行驶轨迹
@@ -592,8 +592,8 @@ namespace Garletix.Content.Service
 
             //总的距离
             decimal totalDistance = 0;
-            //去掉行驶轨迹重复的点
-            RunningTrack = RunningTrack.Distinct(new Garletix.Common.EqualityComparer<OrderLocation>((p, q) => ((p.lat == q.lat) && (p.lng == q.lng) ? true : false))).ToList();
+            //去掉行驶轨迹相邻重复的点
+            RunningTrack = RunningTrack.Where((p, i) => i == 0 || p.lat != RunningTrack[i - 1].lat || p.lng != RunningTrack[i - 1].lng).ToList();
             //根据时间顺序排序
             RunningTrack.OrderBy(p => p.insertTime).ToList();
             // The OrderBy above is never assigned back, so the legs are summed in list order:
