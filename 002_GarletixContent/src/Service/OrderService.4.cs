@@ -59,7 +59,7 @@ namespace Garletix.Content.Service
                         new DriverInviteAccountLogService().Add(new DriverInviteAccountLog()
                         {
                             userId = model.userId,
-                            totalBalance = AppService.UserBusinessService.GetById(order.businessId.ToString()).totalBalance + setting.finishedOrderAmount,
+                            totalBalance = AppService.UserBusinessService.GetById(model.userId.ToString()).totalBalance + setting.finishedOrderAmount,
                             amount = setting.finishedOrderAmount,
                             createTime = DateTime.Now,
                             applyStatus = 1,
@@ -282,7 +282,13 @@ namespace Garletix.Content.Service
                                 }
                             }
                         }
-
+                    }
+                    catch(Exception ex)
+                    {
+                        WxPayAPI.Log.Error(this.GetType().Name, string.Format("获取区域佣金规则出错:{0}", ex.Message));
+                    }
+                    try
+                    {
                         // 使用优惠券，更改优惠券状态
                         if (order.userDiscount != null)
                         {
@@ -587,7 +593,13 @@ namespace Garletix.Content.Service
                             // later, so it is the rate actually charged for worker orders.
                             commission = user.isVIPUser ? areaRule.SysCommissionPrice1 / allowOrderCount : areaRule.SysCommissionPrice2 / allowOrderCount;
                         }
-
+                    }
+                    catch(Exception ex)
+                    {
+                        WxPayAPI.Log.Error(this.GetType().Name, string.Format("获取区域佣金规则出错:{0}", ex.Message));
+                    }
+                    try
+                    {
                         // 使用优惠券，更改优惠券状态
                         if (order.userDiscount != null)
                         {
