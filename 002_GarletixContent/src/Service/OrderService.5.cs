@@ -298,6 +298,7 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool PayScanOrder(string orderNo, string transNo)
         {
+            bool inTransaction = false;
             try
             {
                 var model = DbHelper.CurrentDb.FirstOrDefault<Model.ScanOrder>("where no=@0", orderNo);
@@ -308,6 +309,7 @@ namespace Garletix.Content.Service
                     return true;
                 }
                 DbHelper.CurrentDb.BeginTransaction();
+                inTransaction = true;
                 model.payCount += 1;
                 var business = new UserBusinessService().GetById(model.userId.ToString());
                 UserBusiness business1 = new UserBusiness();
@@ -345,8 +347,9 @@ namespace Garletix.Content.Service
             }
             catch (Exception e)
             {
-                // Errors are rethrown to the caller, but this catch does not abort a transaction
-                // that has already been started.
+                // Errors are rethrown to the caller after a transaction that has already been
+                // started is aborted.
+                if (inTransaction) DbHelper.CurrentDb.AbortTransaction();
                 throw new ObreliaExecptionExt(e.Message);
             }
         }
@@ -778,11 +781,11 @@ namespace Garletix.Content.Service
                        areaName = areaName
                    }).ToList();
 
-                // result is replaced with the 12-hour list before the 24-hour list is added, so an
-                // order in both lists can appear twice.
+                // result is replaced with the 12-hour list before the 24-hour orders not already
+                // in it are added.
                 result = lstScano;
 
-                result.AddRange(lst);
+                result.AddRange(lst.Where(o => !lstScano.Any(s => s.orderNo == o.orderNo)).ToList());
                 #endregion
                 if (result.Count >= limitCount)
                     return result;
