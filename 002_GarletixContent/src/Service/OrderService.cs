@@ -147,6 +147,7 @@ namespace Garletix.Content.Service
                     addr.detailAddr = it.detailAddr;
                     addr.contactPerson = it.contactPerson;
                     addr.contactTel = it.contactTel;
+                    DbHelper.CurrentDb.Insert(addr);
                     model.Addresses.Add(addr);
                 }
                 model.CanServicesPeopleCount = 0;
@@ -287,6 +288,7 @@ namespace Garletix.Content.Service
                     addr.detailAddr = it.detailAddr;
                     addr.contactPerson = it.contactPerson;
                     addr.contactTel = it.contactTel;
+                    DbHelper.CurrentDb.Insert(addr);
                     model.Addresses.Add(addr);
                 }
                 model.CanServicesPeopleCount = 0;
@@ -502,8 +504,6 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "生成订单", "");
-                SetOrderGeo(orderNo, model.lng, model.lat);
-                PushWorkerOrderMsgByDistance(model.shipperId, model.orderNo, 0);
             }
             catch (Exception ex)
             {
@@ -511,6 +511,15 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+                PushWorkerOrderMsgByDistance(model.shipperId, model.orderNo, 0);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             return model.orderNo;
         }
