@@ -31,17 +31,16 @@ namespace Garletix.Content.Service
         public bool AddOrderStopAddressInfoLocation(Model.OrderStopAddressInfo model)
         {
             int flag = 0;
-            // Earlier records at the exact same coordinates, newest first; only an exact lng/lat
-            // match is found.
-            var ordersLocationlist = DbHelper.CurrentDb.Query<Model.OrderStopAddressInfo>("where  orderNo=@0 and lng=@1 and lat=@2 order by insertTime desc", model.orderNo, model.lng, model.lat).ToList<Model.OrderStopAddressInfo>();
+            // Earlier records for the same order, newest first.
+            var ordersLocationlist = DbHelper.CurrentDb.Query<Model.OrderStopAddressInfo>("where  orderNo=@0 order by insertTime desc", model.orderNo).ToList<Model.OrderStopAddressInfo>();
             if (ordersLocationlist.Any())
             {
                 flag = 1;
             }
             decimal distance = 0.0M;
             var orderLocation = ordersLocationlist.FirstOrDefault();
-            // The distance check runs only for a leave event that has an earlier record at the
-            // same point.
+            // The distance check runs only for a leave event that has an earlier record for the
+            // same order.
             if (model.type == (int)pathwayType.离开 && orderLocation != null)
             {
                 PointHelper pointHelper = new PointHelper();
