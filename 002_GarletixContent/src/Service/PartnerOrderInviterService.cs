@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Garletix.Content.Model;
 using Garletix.Repository;
 
@@ -12,8 +13,16 @@ namespace Garletix.Content.Service
         {
             var wheresql = @" WHERE 1=1 ";
             var parmsList = new List<object>();
-            wheresql += orderby;
+            if (IsSafeOrderBy(orderby))
+                wheresql += orderby;
             return DbHelper.CurrentDb.Page<PartnerOrderInviter>(pageIndex, pageSize, wheresql, parmsList.ToArray());
+        }
+
+        private static bool IsSafeOrderBy(string orderby)
+        {
+            return string.IsNullOrWhiteSpace(orderby) || Regex.IsMatch(orderby,
+                @"^\s*(order\s+by\s+)?[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$",
+                RegexOptions.IgnoreCase);
         }
 
         public Page<PartnerOrderInviter> GetPartnerOrderInviterList(string userId,int page, int pageSize)
