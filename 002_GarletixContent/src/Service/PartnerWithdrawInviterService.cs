@@ -175,6 +175,7 @@ namespace Garletix.Content.Service
             try
             {
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0)
                 {
                     user.onBalance = 0;
@@ -214,6 +215,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (id != Guid.Empty)
                 {
                     var ll = FirstOrDefault("where id=@0", id);
@@ -223,7 +225,6 @@ namespace Garletix.Content.Service
                     DbHelper.CurrentDb.Save(ll);
                 }
 
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
         }
@@ -307,9 +308,9 @@ namespace Garletix.Content.Service
 
                 PartnerWithdrawInviter ww = new PartnerWithdrawInviter();
                 ww.amount = input.Amount;
-                ww.bankName = user.bankName;
+                ww.bankName = "支付宝";
                 ww.bankNo = user.bankNo;
-                ww.bankUser = user.name;
+                ww.bankUser = user.bankName;
                 ww.userId = user.id;
                 ww.applyStatus = 1;
                 ww.dealStatus = 1;
@@ -358,7 +359,7 @@ namespace Garletix.Content.Service
                 throw new BybExecptionExt("提现金额超过余额");
             }
 
-            var ssyAmount = new PartnerOrderService().GetPartnerTotalAmount(user.id.ToString());
+            var ssyAmount = new PartnerOrderInviterService().GetPartnerTotalAmount(user.id.ToString());
             var oldAmount = GetPartnerWithdrawInviter(user.id.ToString());
 
             if (ssyAmount + 6 - oldAmount < input.Amount)
