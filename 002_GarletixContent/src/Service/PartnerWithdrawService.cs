@@ -37,7 +37,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [PartnerWithdraw] set {0}";
+            string sql = string.Format("update [PartnerWithdraw] set {0}", strWhere);
             int result = Execute(sql);
             return result > 0;
         }
@@ -111,6 +111,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWxWithdraw(AddWithdrawInput input, string wxminiopenid)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -203,6 +205,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     var model2 = FirstOrDefault("where id=@0", lastid);
@@ -211,8 +214,8 @@ namespace Garletix.Content.Service
                     model2.dealTime = DateTime.Now;
                     DbHelper.CurrentDb.Save(model2);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -339,6 +342,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     var model2 = FirstOrDefault("where id=@0", lastid);
@@ -347,7 +351,6 @@ namespace Garletix.Content.Service
                     model2.dealTime = DateTime.Now;
                     DbHelper.CurrentDb.Save(model2);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
         }
@@ -832,7 +835,7 @@ namespace Garletix.Content.Service
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(wf.tel, wf.name, model.amount.ToString());
                     }
-                    if (apply == 3)
+                    if (apply == 3 && (deal != 3 || string.IsNullOrEmpty(str)))
                     {
                         wf.totalBalance += model.amount;
                         wf.onBalance += model.amount;
