@@ -15,7 +15,7 @@ namespace Garletix.Content.Service
         public List<PhotoType> GetCityPhotoTypeList(string city)
         {
 
-            var sql = " where isopen=1 and areas like '%'+@0+'%' or areas like '%全国%' order by sortid asc ";
+            var sql = " where isopen=1 and (areas like '%'+@0+'%' or areas like '%全国%') order by sortid asc ";
 
             var r = Query<PhotoType>(sql, city);
             return r.ToList();
