@@ -29,7 +29,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = @"update [Picture] set {0}";           
+            string strSql = string.Format(@"update [Picture] set {0}", strWhere);
             int rows = Execute(strSql);
             return rows > 0;
         }
