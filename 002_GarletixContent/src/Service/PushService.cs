@@ -29,6 +29,8 @@ namespace Garletix.Content.Service
             List<Message> msgList = new List<Message>();
             //发送消息 
             DbHelper.CurrentDb.BeginTransaction();
+            try
+            {
             workerIdList.ForEach(workerId =>
             {
                 // Each worker gets its own message row; Guid.Parse throws on an id that is not a
@@ -51,6 +53,12 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.Insert(msg);
             });
             DbHelper.CurrentDb.CompleteTransaction();
+            }
+            catch
+            {
+                DbHelper.CurrentDb.AbortTransaction();
+                throw;
+            }
 
             //推送通知
             List<string> mobileIdList = new List<string>();
