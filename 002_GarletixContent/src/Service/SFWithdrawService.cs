@@ -19,6 +19,8 @@ namespace Garletix.Content.Service
         {
             UserBusiness user;
             UserBank bank;
+            lock (_lockobj)
+            {
             Validate(input, out user, out bank);
 
             try
@@ -45,11 +47,11 @@ namespace Garletix.Content.Service
 
                 if (user.onBalance <= 0)
                 {
-                    user.onBalance = 0;
                     if (user.offBalance > 0)
                     {
-                        user.offBalance = user.offBalance - input.Amount + user.onBalance;
+                        user.offBalance = user.offBalance + user.onBalance;
                     }
+                    user.onBalance = 0;
                 }
 
                 DbHelper.CurrentDb.Save(user);
@@ -60,6 +62,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -244,7 +247,7 @@ namespace Garletix.Content.Service
         private void CheckTransInfo(List<string> id)
         {
             string sql = "where id in(@0)";
-            var transList = Query<V_SFWithdraw>(sql, id.ToArray()).ToArray();
+            var transList = Query<V_SFWithdraw>(sql, id).ToArray();
 
             if (transList != null ? !transList.Any() : false)
             {
@@ -268,7 +271,7 @@ namespace Garletix.Content.Service
         private decimal GetTrnasTotalAmountInfo(List<string> id)
         {
             string sql = "where id in(@0) AND dealStatus=1 AND applyStatus= 2";
-            var transList = Query<V_SFWithdraw>(sql, id.ToArray()).ToArray();
+            var transList = Query<V_SFWithdraw>(sql, id).ToArray();
 
             if (transList == null)
             {
@@ -484,7 +487,7 @@ namespace Garletix.Content.Service
                 {
                     throw new BybExecptionExt("请确认是否司机提现信息");
                 }
-                if (model.dealStatus == (int)TAWCDealStatus.DealSuccess && model.applyStatus == (int)TAWCApplyStatus.Agree)
+                if ((model.dealStatus == (int)TAWCDealStatus.DealSuccess && model.applyStatus == (int)TAWCApplyStatus.Agree) || model.applyStatus == (int)TAWCApplyStatus.Disgree || model.dealStatus == (int)TAWCDealStatus.RefuseWC)
                 {
                     throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                 }
