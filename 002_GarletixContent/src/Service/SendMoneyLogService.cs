@@ -39,7 +39,7 @@ namespace Garletix.Content.Service
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             string strSql = @"update [SendMoneyLog] set {0}";
 
-            int result = Execute(strSql);
+            int result = Execute(string.Format(strSql, strWhere));
             return result > 0;
         }
 
@@ -103,7 +103,7 @@ namespace Garletix.Content.Service
                                     objs.Add(city);
                                 }
 
-                                condiStr += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                condiStr += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                             }
                             else
                             {
@@ -1072,6 +1072,9 @@ namespace Garletix.Content.Service
                     log.userType = 1;
                     if (giveMoney > 5)
                         giveMoney = 5;
+
+                    if (string.IsNullOrEmpty(ushipper.miniOpenid))
+                        return 0;
 
                     if (!string.IsNullOrEmpty(ushipper.miniOpenid)
                         && giveMoney <= 5)
