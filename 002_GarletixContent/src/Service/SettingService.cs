@@ -32,7 +32,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [Setting] set {0}";
+            string strSql = string.Format("update [Setting] set {0}", strWhere);
             var result=Execute(strSql);
             return result > 0;
         }
@@ -131,7 +131,7 @@ namespace Garletix.Content.Service
             setModel.key = key.ToLower();
             setModel.value = value;
             setModel.remark = remark;
-            this.Insert(setModel);
+            this.Save(setModel);
             UpdateConfig();
         }
 
