@@ -46,7 +46,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             string strSql = "update [Sms] set {0}";
-            var result = Execute(strSql);
+            var result = Execute(string.Format(strSql, strWhere));
             return result > 0;
         }
         /// <summary>
@@ -371,6 +371,10 @@ namespace Garletix.Content.Service
 
                 isSend = model.success;
             }
+            catch (BybExecptionExt)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 model.success = false;
@@ -417,7 +421,7 @@ namespace Garletix.Content.Service
             {
                 return;
             }
-            string where = " where tel=@0 and content=@1 and Type=@2 ";
+            string where = " where tel=@0 and content=@1 and Type=@2 and success=1 ";
             Sms model = DbHelper.CurrentDb.FirstOrDefault<Sms>(where, tel, code, type);
             if (model == null)
             {
