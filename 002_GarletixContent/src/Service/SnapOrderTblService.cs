@@ -33,7 +33,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [SnapOrderTbl] set {0}";
+            var sql = string.Format("update [SnapOrderTbl] set {0}", strWhere);
             var count = Execute(sql);
             return count > 0;
         }
