@@ -40,7 +40,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var strSql = "update [SpecialUser] set {0}";
+            var strSql = string.Format("update [SpecialUser] set {0}", strWhere);
             var result = Execute(strSql);
             return result > 0;
         }
@@ -167,7 +167,7 @@ namespace Garletix.Content.Service
 
         public bool GetByWhere(string field, string content, Guid id)
         {
-            var sql = string.Format("SELECT * FROM [UserBusiness] WHERE {0} =@0 and id !=@1", field);
+            var sql = string.Format("SELECT * FROM [SpecialUser] WHERE {0} =@0 and id !=@1", field);
 
             return FirstOrDefault(sql, content, id) == null ? true : false;
         }
