@@ -43,7 +43,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var strSql = "update [StevedoreCorrelation] set {0}";
+            var strSql = string.Format("update [StevedoreCorrelation] set {0}", strWhere);
             var result = Execute(strSql);
             return result > 0;
         }
