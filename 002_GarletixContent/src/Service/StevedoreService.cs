@@ -36,7 +36,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [Stevedore] set {0}";
+            var sql = string.Format("update [Stevedore] set {0}", strWhere);
             var success = base.Execute(sql);
             if (success > 0)
                 return true;
@@ -445,6 +445,7 @@ namespace Garletix.Content.Service
             {
                 int star = content.IndexOf("/upload");
                 int len = content.LastIndexOf("?");
+                if (len < 0) len = content.Length;
                 return content.Substring(star, len - star);
             }
             catch { }
@@ -561,7 +562,7 @@ namespace Garletix.Content.Service
         public List<Stevedore> GetUserListByCity(string city)
         {
             List<Stevedore> stevedoreList = new List<Stevedore>();
-            if (!string.IsNullOrEmpty(city) && city.Contains(','))
+            if (!string.IsNullOrEmpty(city))
             {
                 for (int i = 0, j = city.Split(',').Count(); i < j; i++)
                 {
@@ -619,7 +620,7 @@ namespace Garletix.Content.Service
         public bool ValidaePostAccountInfo(string userId, string bondTradeNo)
         {
             var exists = GetByWhereBondStatus("bondTradeNo", bondTradeNo, userId.ToGuid());
-            return (DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo) == 0 || exists) ? true : false;
+            return (DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(*) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo) == 0 || exists) ? true : false;
         }
 
         /// <summary>
