@@ -54,7 +54,7 @@ namespace Garletix.Content.Service
 						}
 						string[] aliascode = null;
 						List<string> client = new List<string>();
-                        if (item.getType == 1)
+                        if (item.getType == 1 || item.getType == 3)
                         {
 							List<Model.UserShipper> list1 = new List<Model.UserShipper>();
 							if (!string.IsNullOrEmpty(item.areaName))
@@ -66,7 +66,7 @@ namespace Garletix.Content.Service
 								client.AddRange(aliascode);
 							}
 						}
-						if (item.getType == 2)
+						if (item.getType == 2 || item.getType == 3)
 						{
 							List<Model.UserBusiness> list2 = new List<Model.UserBusiness>();
 							if (!string.IsNullOrEmpty(item.areaName))
@@ -76,7 +76,7 @@ namespace Garletix.Content.Service
 								client.AddRange(aliascode);
 							}
 						}
-						if (item.getType == 4)
+						if (item.getType == 4 || item.getType == 3)
 						{
 							List<Model.UserWorker> list3 = new List<Model.UserWorker>();
 							if (!string.IsNullOrEmpty(item.areaName))
@@ -97,8 +97,8 @@ namespace Garletix.Content.Service
 								strMsg.Append("推送后台系统消息：\r\n");
 								strMsg.AppendFormat("推送内容:{0}\r\n", item.content);
                         {
-									// A getType of 3 is logged as all three ends, yet no
-									// recipients are collected for it above.
+									// A getType of 3 is logged as all three ends, and
+									// recipients of all three ends are collected for it above.
 									strMsg.AppendFormat("推送端:{0}\r\n", item.getType==1? "c端" : item.getType == 4? "工人端" : item.getType == 2 ? "司机端" : "三端");
 								}
 								strMsg.AppendFormat("推送数量:{0}\r\n", client.Count());
