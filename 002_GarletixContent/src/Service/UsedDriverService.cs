@@ -44,7 +44,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             var sql = @"update [UsedDriver] set {0}";
-            var count = Execute(sql);
+            var count = Execute(string.Format(sql, strWhere));
             return count > 0;
         }
 
@@ -279,8 +279,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            var sql = $"SELECT * FROM [UsedDriver] WHERE @0 =@1  and id =@2";
-            return FirstOrDefault(sql, field, content, id) != null ? false : true;
+            var sql = $"SELECT * FROM [UsedDriver] WHERE {field} =@0  and id =@1";
+            return FirstOrDefault(sql, content, id) != null ? false : true;
         }
         /// <summary>
         /// 获取用户列表
