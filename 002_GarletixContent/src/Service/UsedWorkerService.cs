@@ -38,7 +38,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [UsedWorker] set {0}";
+            string strSql = string.Format("update [UsedWorker] set {0}", strWhere);
             int i = Execute(strSql);
             if (i > 0)
             {
