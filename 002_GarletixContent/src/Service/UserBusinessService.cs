@@ -54,7 +54,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [UserBusiness] set {0}";
+            var sql = string.Format("update [UserBusiness] set {0}", strWhere);
         
             int result = this.Execute(sql);
             return result>0;
@@ -1184,7 +1184,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
 			UserBusiness user = GetById(id);
 			if(user != null)
 			{
-			    user.SettledPayType = user.SettledPayType+1;
+			    user.isBlock = islock == 1;
 			    Save(user);
 			}
 		}
@@ -1695,7 +1695,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
 
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            return FirstOrDefault("SELECT * FROM [UserBusiness] WHERE @0 =@1  and id =@2", field, content, id) != null ? false : true;
+            return FirstOrDefault("SELECT * FROM [UserBusiness] WHERE " + field + " =@0  and id =@1", content, id) != null ? false : true;
         }
        /// <summary>
         /// 根据城市车型获得用户列表
@@ -2843,7 +2843,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                         strWhere.Append(string.Format(" and isCanManaul=@2", IsCanManaul));   
                     }
                     strWhere.Append(" and [id] not in(SELECT [businessId] FROM [Order] where (([status]>0 and [status]<10901) or ([status]>20099 and [status]<20601)) and cancelStatus =0 and carType =3 and ");
-                    strWhere.Append("([bookType] = 1 or [bookType]=2) and(DATEADD(HOUR,3,bookTime) >= '@3' and DATEADD(HOUR,-3,bookTime) <= '@3'))");
+                    strWhere.Append("([bookType] = 1 or [bookType]=2) and(DATEADD(HOUR,3,bookTime) >= @3 and DATEADD(HOUR,-3,bookTime) <= @3))");
                 }
 
                 var dirverSql = strWhere.ToString();
@@ -3398,7 +3398,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             //判断当前流水号是否存在
             var whereStatus = GetByWhereBondStatus("bondTradeNo", bondTradeNo, userId.ToGuid());
 
-            return (DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo) == 0 || whereStatus) ?true:false;
+            return (DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo) == 0 || whereStatus) ?true:false;
         }
 
         /// <summary>
@@ -3485,6 +3485,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             catch (Exception)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                return false;
             }
             return true;
         }
@@ -3534,6 +3535,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             catch (Exception)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                return 0;
             }
             return 1;
         }
@@ -3673,8 +3675,8 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                             ujob.isVipUser2 = true;
                             ujob.freeSnapCount2 = ujob.freeSnapCount2 + canUseDays;
                         }
+                        new UserDriverJobCheckService().Save(ujob);
                     }
-                    new UserDriverJobCheckService().Save(ujob);
                 }
                 else
                 {
@@ -4076,6 +4078,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             catch (Exception)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                return 0;
             }
 			return 1;
         }
@@ -4099,8 +4102,8 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             {
                 //开启事务
                 DbHelper.CurrentDb.BeginTransaction();
-                Execute("UPDATE [UserBusiness] SET isValidate =0 , validateStatus =0  WHERE  isValidate =1 AND validateStatus =2 ");
                 var list = GetUserListByValidate();
+                Execute("UPDATE [UserBusiness] SET isValidate =0 , validateStatus =0  WHERE  isValidate =1 AND validateStatus =2 ");
                 if (list != null && list.Any())
                 {
                    
