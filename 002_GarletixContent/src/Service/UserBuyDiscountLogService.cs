@@ -23,8 +23,8 @@ namespace Garletix.Content.Service
                 {
                     switch (item.Key.ToLower())
                     {
-                        // Unlike the default branch, the named keys here are added even when their
-                        // value is empty or null.
+                        // Unlike the default branch, the named keys here other than end are added
+                        // even when their value is empty or null.
                         case "userid":
                             where += string.Format(" AND userid=@{0}", idx);
                             idx++;
@@ -36,6 +36,7 @@ namespace Garletix.Content.Service
                             valueList.Add(item.Value);
                             break;
                         case "end":
+                            if (string.IsNullOrEmpty(item.Value)) break;
                             where += string.Format(" AND createTime<=@{0}", idx);
                             idx++;
                             valueList.Add(item.Value);
@@ -88,6 +89,7 @@ namespace Garletix.Content.Service
                             valueList.Add(item.Value);
                             break;
                         case "end":
+                            if (string.IsNullOrEmpty(item.Value)) break;
                             where += string.Format(" AND createTime<=@{0}", idx);
                             idx++;
                             valueList.Add(item.Value);
