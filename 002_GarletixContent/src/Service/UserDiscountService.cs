@@ -32,7 +32,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [UserDiscount] set {0}";
+            var sql = string.Format("update [UserDiscount] set {0}", strWhere);
             var result = this.Execute(sql);
             return result > 0;
         }
