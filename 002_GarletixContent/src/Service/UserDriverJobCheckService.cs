@@ -34,7 +34,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [UserDriverJobCheck] set {0}";
+            string sql = string.Format("update [UserDriverJobCheck] set {0}", strWhere);
             var res = Execute(sql);
             return res > 0;
         }
@@ -902,6 +902,7 @@ namespace Garletix.Content.Service
             {
                 int frontIndex = content.IndexOf("/upload");
                 int last = content.LastIndexOf("?");
+                if (last < 0) last = content.Length;
                 return content.Substring(frontIndex, last - frontIndex);
 
 
@@ -1051,7 +1052,7 @@ namespace Garletix.Content.Service
                         }
                     }
 
-                    var jobCheckinfo = GetByWorkerTypeId(userID, workerTypeIitem.workerTypeId.ToString());
+                    var jobCheckinfo = GetByUserAndType(userID, workerTypeIitem.workerTypeId.ToString());
                     if (jobCheckinfo != null)
                     {
                         jobCheckinfo.status = workerTypeIitem.jobCheckStatus;
@@ -1162,7 +1163,7 @@ namespace Garletix.Content.Service
 
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [UserDriverJobCheck] WHERE @0 =@1  and id =@2";
+            var sql = string.Format("SELECT * FROM [UserDriverJobCheck] WHERE {0} =@1  and id =@2", field);
             return FirstOrDefault(sql, field, content, id) == null ? true : false;
         }
         public List<UserDriverJobCheck> GetUserListByCity(string city, string carCode)
@@ -1311,13 +1312,13 @@ namespace Garletix.Content.Service
 
         public bool ValidaePostUserAwardInfo(string userId, string orderTradeNo)
         {
-            var result = DbHelper.CurrentDb.Execute("SELECT * FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo);
+            var result = DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo);
             return result == 1 ? true : false;
         }
 
         public bool GetUesrAwardStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [UserDriverJobCheck] WHERE @0 =@1 and id =@2";
+            var sql = string.Format("SELECT * FROM [UserDriverJobCheck] WHERE {0} =@1 and id =@2", field);
             return FirstOrDefault(sql, field, content, id) == null ? true : false;
         }
     }
