@@ -44,7 +44,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [UserInviter] set {0}";
+            string sql = string.Format("update [UserInviter] set {0}", strWhere);
             int result = Execute(sql);
             return result > 0;
         }
@@ -89,8 +89,8 @@ namespace Garletix.Content.Service
 
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            string sql = "SELECT * FROM [UserInviter] WHERE @0 =@1  and id =@2";
-            bool flag = FirstOrDefault(sql, field, content, id) == null ? true : false;
+            string sql = string.Format("SELECT * FROM [UserInviter] WHERE {0} =@0  and id =@1", field);
+            bool flag = FirstOrDefault(sql, content, id) == null ? true : false;
             return flag;
         }
         /// <summary>
@@ -633,9 +633,9 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public Page<UserInviter> GetAllInviteUserList(string userId, int page, int pageSize)
         {
-            string sql = " where firstParent is not null and firstParent!='00000000-0000-0000-0000-000000000000'  order by createtime desc";
+            string sql = " where firstParent is not null and firstParent!='00000000-0000-0000-0000-000000000000' and firstParent=@0  order by createtime desc";
 
-            var list = DbHelper.CurrentDb.Page<UserInviter>(page, pageSize, sql);
+            var list = DbHelper.CurrentDb.Page<UserInviter>(page, pageSize, sql, userId);
             return list;
         }
         /// <summary>
@@ -678,7 +678,7 @@ namespace Garletix.Content.Service
             List<UserInviter> results = new List<UserInviter>();
 
             //目标城市对应4个
-            if (!string.IsNullOrEmpty(city) && city.Contains(",") && city.Split(',').Count() > 0)
+            if (!string.IsNullOrEmpty(city) && city.Split(',').Count() > 0)
             {
                 int data = city.Split(',').Count();
                 //车型4个
