@@ -54,6 +54,10 @@ namespace Garletix.Content.Service
         public List<UserWorker> GetsWorkerByUserLeavelId(List<PushAreaLeavelSetting> userLeavelIds, int carType) {
             IEnumerable<Guid> ways = userLeavelIds.Select(ids => ids.userLeavelId);
             string wayIds = "'" + string.Join("','", ways) + "'";
+            if (wayIds == "''")
+            {
+                return new List<UserWorker>();
+            }
             string sql = string.Format("SELECT U.* FROM  [UserLeavelCorrelation] AS UC LEFT JOIN  [USERWorker] AS U ON UC.useid=U.id WHERE userLeavelId IN({0}) AND U.carType={1}",wayIds,carType);
             return Query<UserWorker>(sql).ToList();
         }
