@@ -121,7 +121,7 @@ namespace Garletix.Content.Service
                         count++;
                     }
                 }
-                if (lineItems.settingItem.Equals("carAttribute") && driver.carAttribute.Equals(3))
+                if (lineItems.settingItem.Equals("carAttribute") && driver.carAttribute.Equals(3) && !lineItems.settingItemValue.Equals(driver.carAttribute.ToString()))
                 {
                     count++;
                 }
