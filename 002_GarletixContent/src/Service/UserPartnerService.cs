@@ -24,7 +24,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [UserPartner] set {0}";
+            string sql = string.Format("update [UserPartner] set {0}", strWhere);
             int count = this.Execute(sql);
             return count > 0;
         }
@@ -722,8 +722,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            string sql = "SELECT * FROM [UserPartner] WHERE @0 =@1  and id =@2";
-            UserPartner model = this.FirstOrDefault(sql, field, content, id);
+            string sql = $"SELECT * FROM [UserPartner] WHERE {field} =@0  and id =@1";
+            UserPartner model = this.FirstOrDefault(sql, content, id);
             if (model != null)
                 return false;
             return true;
@@ -826,6 +826,11 @@ namespace Garletix.Content.Service
             {
                 Log.Debug(this.GetType().ToString(), string.Format("login parameter:\r\n tel:{0},code:{1}", tel, code));
             }
+            if (string.IsNullOrEmpty(code))
+            {
+                throw new ObreliaExecptionExt("请输入验证码");
+            }
+            AppService.SmsService.CheckCode(tel, code, SendType.Login);
             UserPartner user = this.GetByTel(tel);
             if (user == null)
             {
