@@ -26,7 +26,7 @@ namespace Garletix.Content.Service
 		public bool UpdateFiled(string strWhere)
 		{
 			strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-			string sql = "update [UserPoint] set {0}";
+			string sql = string.Format("update [UserPoint] set {0}", strWhere);
 			int i = Execute(sql);
 			return i > 0;
 		}
