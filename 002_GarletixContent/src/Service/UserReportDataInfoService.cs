@@ -77,13 +77,13 @@ namespace Garletix.Content.Service
                         case "yeardatestar":
                             if (!string.IsNullOrEmpty(keywordPair.Value))
                             {
-                                sb.Append(" AND yearDate>=@" + i);
+                                sb.Append(" AND (yearDate*10000+monthDate*100+dayDate)>=@" + i);
                                 i++;
-                                parms.Add(keywordPair.Value);
+                                parms.Add(DateKey(conditions, "yeardatestar", "monthdatestar", "daydatestar", 1, 1));
                             }
                             break;
                         case "monthdatestar":
-                            if (!string.IsNullOrEmpty(keywordPair.Value))
+                            if (!string.IsNullOrEmpty(keywordPair.Value) && string.IsNullOrEmpty(GetConditionValue(conditions, "yeardatestar")))
                             {
                                 sb.Append(" AND monthDate>=@" + i);
                                 i++;
@@ -91,7 +91,7 @@ namespace Garletix.Content.Service
                             }
                             break;
                         case "daydatestar":
-                            if (!string.IsNullOrEmpty(keywordPair.Value))
+                            if (!string.IsNullOrEmpty(keywordPair.Value) && string.IsNullOrEmpty(GetConditionValue(conditions, "yeardatestar")))
                             {
                                 sb.Append(" AND dayDate>=@" + i);
                                 i++;
@@ -101,13 +101,13 @@ namespace Garletix.Content.Service
                         case "yeardateend":
                             if (!string.IsNullOrEmpty(keywordPair.Value))
                             {
-                                sb.Append(" AND yearDate<=@" + i);
+                                sb.Append(" AND (yearDate*10000+monthDate*100+dayDate)<=@" + i);
                                 i++;
-                                parms.Add(keywordPair.Value);
+                                parms.Add(DateKey(conditions, "yeardateend", "monthdateend", "daydateend", 12, 31));
                             }
                             break;
                         case "monthdateend":
-                            if (!string.IsNullOrEmpty(keywordPair.Value))
+                            if (!string.IsNullOrEmpty(keywordPair.Value) && string.IsNullOrEmpty(GetConditionValue(conditions, "yeardateend")))
                             {
                                 sb.Append(" AND monthDate<=@" + i);
                                 i++;
@@ -115,7 +115,7 @@ namespace Garletix.Content.Service
                             }
                             break;
                         case "daydateend":
-                            if (!string.IsNullOrEmpty(keywordPair.Value))
+                            if (!string.IsNullOrEmpty(keywordPair.Value) && string.IsNullOrEmpty(GetConditionValue(conditions, "yeardateend")))
                             {
                                 sb.Append(" AND dayDate<=@" + i);
                                 i++;
@@ -134,6 +134,15 @@ namespace Garletix.Content.Service
                 }
             }
             return sb.ToString();
+        }
+        private static string GetConditionValue(Dictionary<string, string> conditions, string key)
+        {
+            return conditions.FirstOrDefault(p => p.Key.ToLower() == key).Value;
+        }
+        private static int DateKey(Dictionary<string, string> conditions, string year, string month, string day, int defaultMonth, int defaultDay)
+        {
+            string m = GetConditionValue(conditions, month), d = GetConditionValue(conditions, day);
+            return int.Parse(GetConditionValue(conditions, year)) * 10000 + (string.IsNullOrEmpty(m) ? defaultMonth : int.Parse(m)) * 100 + (string.IsNullOrEmpty(d) ? defaultDay : int.Parse(d));
         }
         /// <summary>
         /// 查询排名前5的地区
@@ -179,11 +188,11 @@ namespace Garletix.Content.Service
         {
             string sql = "";
             if(type==2){
-              sql= " SELECT COUNT(1) everyMonthRegisterCount FROM UserReportDataInfo WHERE devicesSysType=2 AND yearDate=YEAR(GETDATE())  GROUP BY monthDate ORDER BY monthDate ASC ";
+              sql= " SELECT COUNT(u.monthDate) everyMonthRegisterCount FROM (VALUES(1),(2),(3),(4),(5),(6),(7),(8),(9),(10),(11),(12)) m(monthNo) LEFT JOIN UserReportDataInfo u ON u.monthDate=m.monthNo AND u.devicesSysType=2 AND u.yearDate=YEAR(GETDATE()) WHERE m.monthNo<=MONTH(GETDATE()) GROUP BY m.monthNo ORDER BY m.monthNo ASC ";
             
             }
             else{
-              sql= " SELECT COUNT(1) everyMonthRegisterCount FROM UserReportDataInfo WHERE devicesSysType=3 AND yearDate=YEAR(GETDATE())  GROUP BY monthDate ORDER BY monthDate ASC ";
+              sql= " SELECT COUNT(u.monthDate) everyMonthRegisterCount FROM (VALUES(1),(2),(3),(4),(5),(6),(7),(8),(9),(10),(11),(12)) m(monthNo) LEFT JOIN UserReportDataInfo u ON u.monthDate=m.monthNo AND u.devicesSysType=3 AND u.yearDate=YEAR(GETDATE()) WHERE m.monthNo<=MONTH(GETDATE()) GROUP BY m.monthNo ORDER BY m.monthNo ASC ";
 
             }
             return Query<EveryMonthRegister>(sql).ToList();
