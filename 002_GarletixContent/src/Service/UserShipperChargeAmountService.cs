@@ -28,7 +28,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [UserShipperChargeAmount] set {0}";
+            string sql = $"update [UserShipperChargeAmount] set {strWhere}";
             var count = this.Execute(sql);
             return count > 0;
         }
