@@ -178,7 +178,37 @@ namespace Garletix.Content.Service
         public decimal GetUserTotalAmount(Dictionary<string, string> query)
         {
             var sql = " SELECT SUM(payamount) FROM UserShipperChargeLog  WHERE  payType=1 ";
-            return ExecuteScalar<decimal>(sql);
+
+            List<object> parms = new List<object> { };
+
+            if (query.Count > 0)
+            {
+                var index = 0;
+                foreach (var item in query)
+                {
+                    switch (item.Key.ToLower())
+                    {
+                        case "star":
+                            sql += string.Format(" AND createTime>=@{0}", index);
+                            index++;
+                            parms.Add(item.Value);
+                            break;
+                        case "end":
+                            sql += string.Format(" AND createTime<=@{0}", index);
+                            index++;
+                            parms.Add(item.Value);
+                            break;
+                        case "city":
+                            sql += string.Format(" AND city like '%'+@{0}+'%' ", index);
+                            index++;
+                            parms.Add(item.Value);
+                            break;
+                    }
+
+                }
+
+            }
+            return ExecuteScalar<decimal>(sql, parms.ToArray());
 
         }
 
