@@ -39,7 +39,7 @@ namespace Garletix.Content.Service
 		public Boolean UpdateFiled(string strWhere)
 		{
 			strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-			var strSql = "update [UserShipperLine] set {0}";
+			var strSql = string.Format("update [UserShipperLine] set {0}", strWhere);
 			int result = this.Execute(strSql);
 			return result > 0;
 		}
