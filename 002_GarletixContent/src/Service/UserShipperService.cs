@@ -29,7 +29,7 @@ namespace Garletix.Content.Service {
         public bool UpdateFiled(string strWhere) {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
 
-            var sql = "update [UserShipper] set {0}";
+            var sql = string.Format("update [UserShipper] set {0}", strWhere);
 
             var result = Execute(sql);
 
@@ -763,14 +763,14 @@ namespace Garletix.Content.Service {
             return FirstOrDefault(sql, field, content, id) == null ? true : false;
         }
         public bool GetByWhereBondStatus(string field, string content, Guid id) {
-            var sql = "SELECT * FROM [UserShipper] WHERE @0 =@1  and id =@2";
+            var sql = string.Format("SELECT * FROM [UserShipper] WHERE {0} =@1  and id =@2", field);
             return FirstOrDefault(sql, field, content, id) == null ? true : false;
         }
 
         public List<UserShipper> GetUserListByCity(string city) {
             List<UserShipper> list = new List<UserShipper>(); ;
             if (!string.IsNullOrEmpty(city)) {
-                if (city.Contains(','))  //如果传来的city是多个
+                //传来的city可以是一个或多个
                 {
                     var count = city.Split(',').Count();
                     for (int i = 0; i < count; i++) {
