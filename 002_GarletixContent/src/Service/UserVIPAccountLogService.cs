@@ -48,7 +48,7 @@ namespace Garletix.Content.Service
                         default://模糊查询其他字段
                             if (!string.IsNullOrEmpty(keywordPair.Value))
                             {
-                                sql += string.Format(" AND {0} like '%'+@{1}+'%' ", keywordPair.Key, i);
+                                sql += string.Format(" AND [{0}] like '%'+@{1}+'%' ", keywordPair.Key.Replace("]", "]]"), i);
                                 i++;
                                 parms.Add(keywordPair.Value);
                             }
@@ -98,7 +98,7 @@ namespace Garletix.Content.Service
                         default://模糊查询其他字段
                             if (!string.IsNullOrEmpty(keywordPair.Value))
                             {
-                                sql += string.Format(" AND {0} like '%'+@{1}+'%' ", keywordPair.Key, i);
+                                sql += string.Format(" AND [{0}] like '%'+@{1}+'%' ", keywordPair.Key.Replace("]", "]]"), i);
                                 i++;
                                 parms.Add(keywordPair.Value);
                             }
