@@ -78,7 +78,7 @@ namespace Garletix.Content.Service
         {
             var areaModel = new AreaService().GetAreaByName(areaname);
             var areaId = areaModel?.cityId.ToString();
-            cartypeid = new CarTypeDictionaryService().GetModelByCarCode(cartypeid).id.ToString();
+            cartypeid = new CarTypeDictionaryService().GetModelByCarCode(cartypeid)?.id.ToString();
             string sql = @"select * from UserVIPGroupSetting a join  UserVIPGroupSettingCorrelation b on a.id=b.userVIPGroupSettingId where  a.name like '%百天%' and b.carTypeId=@0 and b.areaId=@1 ";
             return FirstOrDefault(sql, cartypeid, areaId);
         }
