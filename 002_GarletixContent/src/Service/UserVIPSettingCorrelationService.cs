@@ -45,7 +45,6 @@ namespace Garletix.Content.Service
                             if (item.Value == "1")
                             {
                                 sql += string.Format(" AND 1=2 ");
-                                p++;
                             }else  {
                                 string[] citys = item.Value.Split(',');
                                 string cityString = "";
