@@ -36,7 +36,7 @@ namespace Garletix.Content.Service
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
 
             const string sqlClause = "update [UserWorkerJobCheck] set {0}";
-            var reuslt = Execute(sqlClause);
+            var reuslt = Execute(string.Format(sqlClause, strWhere));
             return reuslt > 0;
 
         }
@@ -902,6 +902,7 @@ namespace Garletix.Content.Service
             {
                 var start = content.IndexOf("/upload"); //开始的位置
                 var end = content.LastIndexOf("?"); //结束的位置
+                if (end < start) end = content.Length;
                 return content.Substring(start, end - start);
             }
             catch
@@ -1245,8 +1246,8 @@ namespace Garletix.Content.Service
         }
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [UserWorkerJobCheck] WHERE @0 =@1  and id =@2";
-            return FirstOrDefault(sql, field, content, id) == null;
+            var sql = "SELECT * FROM [UserWorkerJobCheck] WHERE " + field + " =@0  and id =@1";
+            return FirstOrDefault(sql, content, id) == null;
         }
 
 
@@ -1269,8 +1270,8 @@ namespace Garletix.Content.Service
                                 List<UserWorkerJobCheck> findlist = new List<UserWorkerJobCheck>();
                                 if (!string.IsNullOrEmpty(carCode.Split(',')[y]))
                                 {
-                                    sqlClause = @"SELECT M.*,U.city FROM [workerPoint] AS U RIGHT JOIN [UserWorkerJobCheck] AS M ON U.userId =M.id WHERE M.type=1 union all ( SELECT M.*,D.city FROM [workerPoint] AS D RIGHT JOIN [UserWorkerJobCheck] AS M ON D.userId =M.id WHERE M.type=2 AND D.workerType=@0 ) ";
-                                    findlist = Query<UserWorkerJobCheck>(sqlClause, carCode.Split(',')[y]).ToList();
+                                    sqlClause = @"SELECT M.*,U.city FROM [workerPoint] AS U RIGHT JOIN [UserWorkerJobCheck] AS M ON U.userId =M.id WHERE M.type=1 AND @1=0 union all ( SELECT M.*,D.city FROM [workerPoint] AS D RIGHT JOIN [UserWorkerJobCheck] AS M ON D.userId =M.id WHERE M.type=2 AND D.workerType=@0 ) ";
+                                    findlist = Query<UserWorkerJobCheck>(sqlClause, carCode.Split(',')[y], carCode.Split(',').Take(y).Any(c => !string.IsNullOrEmpty(c)) ? 1 : 0).ToList();
                                     listUser.AddRange(findlist);
                                 }
                                 else
@@ -1283,8 +1284,8 @@ namespace Garletix.Content.Service
                             if (!string.IsNullOrEmpty(city.Split(',')[i]) && !string.IsNullOrEmpty(carCode.Split(',')[y]))
                             {
 
-                                var sqlClause = @"SELECT M.*,U.city FROM [workerPoint] AS U RIGHT JOIN [UserWorkerJobCheck] AS M ON U.userId =M.id WHERE U.city LIKE '%' +@0 + '%' AND M.type = 1 UNION ALL (SELECT M.*, D.city FROM[workerPoint] AS D RIGHT JOIN[UserWorkerJobCheck] AS M ON D.userId = M.id WHERE D.city LIKE '%' +@0 + '%' AND M.type = 2 AND D.workerType =@1 ) ";
-                                var findlist = Query<UserWorkerJobCheck>(sqlClause, city.Split(',')[i], carCode.Split(',')[y]).ToList();
+                                var sqlClause = @"SELECT M.*,U.city FROM [workerPoint] AS U RIGHT JOIN [UserWorkerJobCheck] AS M ON U.userId =M.id WHERE U.city LIKE '%' +@0 + '%' AND M.type = 1 AND @2 = 0 UNION ALL (SELECT M.*, D.city FROM[workerPoint] AS D RIGHT JOIN[UserWorkerJobCheck] AS M ON D.userId = M.id WHERE D.city LIKE '%' +@0 + '%' AND M.type = 2 AND D.workerType =@1 ) ";
+                                var findlist = Query<UserWorkerJobCheck>(sqlClause, city.Split(',')[i], carCode.Split(',')[y], carCode.Split(',').Take(y).Any(c => !string.IsNullOrEmpty(c)) ? 1 : 0).ToList();
                                 listUser.AddRange(findlist);
                             }
                         }
@@ -1397,16 +1398,16 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool ValidaePostUserAwardInfo(string userId, string orderTradeNo)
         {
-            var userAwardPayCount = Repository.DbHelper.CurrentDb.Execute("SELECT * FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo);
-            return userAwardPayCount == 1 ? true : false;
+            var userAwardPayCount = Repository.DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo);
+            return userAwardPayCount > 0 ? true : false;
         }
 
 
 
         public bool GetUesrAwardStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [UserWorkerJobCheck] WHERE @0 =@1 and id =@2";
-            return FirstOrDefault(sql, field, content, id) == null;
+            var sql = "SELECT * FROM [UserWorkerJobCheck] WHERE " + field + " =@0 and id =@1";
+            return FirstOrDefault(sql, content, id) == null;
         }
 
     }
