@@ -49,7 +49,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [Usertbl] set {0}";
+            string strSql = string.Format("update [Usertbl] set {0}", strWhere);
             int result = Execute(strSql);
             return result > 0;
         }
@@ -541,7 +541,7 @@ namespace Garletix.Content.Service
         public bool ValidaePostSettleFeeInfo(string userId, string serviceTradeNo)
         {
             bool flag = GetByWhereBondStatus("SettledTradeNo", serviceTradeNo, userId.ToGuid());
-            return ((DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, serviceTradeNo)) == 0 || flag) ? true : false;
+            return ((ExecuteScalar<int>("SELECT COUNT(1) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, serviceTradeNo)) == 0 || flag) ? true : false;
         }
         /// <summary>
         /// 更新场地保证金交纳情况
@@ -1310,6 +1310,10 @@ namespace Garletix.Content.Service
 
             if (areaname == "全国"  )
             {
+                if (sortType == 2)
+                {
+                    ordersql = " order by dbo.GetDistance(@1,@2,lng,lat) asc";
+                }
                 strSql = " where skillStr is not null  and baseinfostatus=1 and  skillStr like '%'+@0+'%'  " + ordersql;
                 return DbHelper.CurrentDb.Page<Usertbl>(page, pageSize, strSql, workertypename, lng, lat);
             }
@@ -1597,8 +1601,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [Usertbl] WHERE @0 =@1  and id =@2";
-            return FirstOrDefault(sql, field, content, id) == null ? true : false;
+            var sql = string.Format("SELECT * FROM [Usertbl] WHERE {0} =@0  and id =@1", field);
+            return FirstOrDefault(sql, content, id) == null ? true : false;
         }
         /// <summary>
         /// 查询用户
@@ -1915,7 +1919,7 @@ namespace Garletix.Content.Service
             {
                 throw new Exception("请输入验证码");
             }
-            if (!string.IsNullOrEmpty(code) && tel != "13000000000")
+            if (!string.IsNullOrEmpty(code))
             {
                 AppService.SmsService.CheckCode(tel, code, DTEnum.SendType.LoginCode);
             }
@@ -3340,7 +3344,7 @@ namespace Garletix.Content.Service
         public bool ValidaePostAccountInfo(string userId, string bondTradeNo)
         {
             bool flag = GetByWhereBondStatus("bondTradeNo", bondTradeNo, userId.ToGuid());
-            return ((DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo)) == 0 || flag) ? true : false;
+            return ((ExecuteScalar<int>("SELECT COUNT(1) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, bondTradeNo)) == 0 || flag) ? true : false;
         }
 
         /// <summary>
@@ -3393,6 +3397,7 @@ namespace Garletix.Content.Service
             catch (Exception e)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                return false;
             }
 
             return true;
@@ -3438,7 +3443,7 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool ValidaePostUserAwardInfo(string userId, string orderTradeNo)
         {
-            return ((DbHelper.CurrentDb.Execute("SELECT * FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo)) == 1 ? true : false);
+            return ((ExecuteScalar<int>("SELECT COUNT(1) FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo)) > 0 ? true : false);
         }
         /// <summary>
         /// 查询用户VIP状态
@@ -3491,6 +3496,7 @@ namespace Garletix.Content.Service
             catch (Exception e)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                return 0;
             }
 
             return 1;
