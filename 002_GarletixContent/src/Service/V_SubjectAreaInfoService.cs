@@ -12,8 +12,9 @@ namespace Garletix.Content.Service
     {
         public List<V_SubjectAreaInfo> Page(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
         {
-            string sql = "SELECT TOP (@1) * FROM (SELECT *,ROW_NUMBER() OVER(ORDER BY SubjectAreaSetting_createTime) AS numberIndex FROM (SELECT *,ROW_NUMBER() OVER(partition by areaId,carTypeId order by SubjectAreaSetting_createTime DESC)as new_index FROM V_SubjectAreaInfo) A WHERE A.new_index=1) B  WHERE numberIndex> ((@0-1)*@1)";
+            string sql = "SELECT TOP (@1) * FROM (SELECT *,ROW_NUMBER() OVER(ORDER BY SubjectAreaSetting_createTime) AS numberIndex FROM (SELECT *,ROW_NUMBER() OVER(partition by areaId,carTypeId order by SubjectAreaSetting_createTime DESC)as new_index FROM V_SubjectAreaInfo) A WHERE A.new_index=1{0}) B  WHERE numberIndex> ((@0-1)*@1)";
             var list = new List<object> { pageIndex, pageSize };
+            string where = "";
             if (conditions.Count > 0)
             {
                 int p = 2;
@@ -24,7 +25,7 @@ namespace Garletix.Content.Service
                         default:
                             if (!string.IsNullOrEmpty(item.Value))
                             {
-                                sql += string.Format(" AND {0}=@{1} ", item.Key, p);
+                                where += string.Format(" AND {0}=@{1} ", item.Key, p);
                                 p++;
                                 list.Add(item.Value);
                             }
@@ -32,6 +33,7 @@ namespace Garletix.Content.Service
                     }
                 }
             }
+            sql = string.Format(sql, where);
             sql += orderby;
             return Query<V_SubjectAreaInfo>(sql, list.ToArray()).ToList();
         }
