@@ -12,7 +12,7 @@ namespace Garletix.Content.Service
     {
         public List<V_SubjectInfo> PageList(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
         {
-            string sql = "SELECT top (@1) * FROM (SELECT *,ROW_NUMBER() OVER(ORDER BY SubjectQuestion_createTime) AS numberIndex FROM (SELECT *,ROW_NUMBER() OVER(partition by SubjectQuestion_id order by SubjectQuestion_createTime)as new_index FROM V_SubjectInfo) A WHERE A.new_index=1) B WHERE numberIndex>((@0-1)*@1) ";
+            string sql = "SELECT * FROM (SELECT *,ROW_NUMBER() OVER(partition by SubjectQuestion_id order by SubjectQuestion_createTime)as new_index FROM V_SubjectInfo) A WHERE A.new_index=1";
             var list = new List<object> { pageIndex, pageSize };
             if (conditions.Count > 0)
             {
@@ -55,6 +55,7 @@ namespace Garletix.Content.Service
                     }
                 }
             }
+            sql = "SELECT top (@1) * FROM (SELECT *,ROW_NUMBER() OVER(ORDER BY SubjectQuestion_createTime) AS numberIndex FROM (" + sql + ") C) B WHERE numberIndex>((@0-1)*@1) ";
             sql += orderby;
             return Query<V_SubjectInfo>(sql, list.ToArray()).ToList();
         }
