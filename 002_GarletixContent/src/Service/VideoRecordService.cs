@@ -27,7 +27,7 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public List<VideoRecord> GetCityPhotoTypeList(string city)
         {
-            var wheresql = @" where isopen=1 and areas like '%'+@0+'%' or areas like '%全国%' order by sortid asc ";
+            var wheresql = @" where isopen=1 and (areas like '%'+@0+'%' or areas like '%全国%') order by sortid asc ";
             IEnumerable<VideoRecord> list = Query<VideoRecord>(wheresql, city);
             return list.ToList();
         }
