@@ -305,9 +305,9 @@ namespace Garletix.Content.Service
             }
             else
             {
-                // The update sets only the start time, finish time, duration and ending status.
-                // FinishState from the end push is written only on the insert path above.
-                DbHelper.CurrentDb.Execute("update VirtualMobileCallLog set StartTime=@StartTime,FinishTime=@FinishTime,Duration=@Duration,StatusMessage='通话结束',CallIng=0 where CallId=@CallId", new { StartTime = ParseTime(requestEntity.startTime), FinishTime = ParseTime(requestEntity.finishTime), Duration = requestEntity.callDuration, CallId = requestEntity.callId });
+                // The update sets only the start time, finish time, duration, finish state and ending status.
+                // FinishState from the end push is written on both the insert path and this update.
+                DbHelper.CurrentDb.Execute("update VirtualMobileCallLog set StartTime=@StartTime,FinishTime=@FinishTime,Duration=@Duration,FinishState=@FinishState,StatusMessage='通话结束',CallIng=0 where CallId=@CallId", new { StartTime = ParseTime(requestEntity.startTime), FinishTime = ParseTime(requestEntity.finishTime), Duration = requestEntity.callDuration, FinishState = requestEntity.finishState, CallId = requestEntity.callId });
             }
         }
 
