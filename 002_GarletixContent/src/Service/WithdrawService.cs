@@ -39,7 +39,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strsql = "update [Withdraw] set {0}";
+            string strsql = string.Format("update [Withdraw] set {0}", strWhere);
             int i = this.Execute(strsql);
             return i > 0;
         }
@@ -187,11 +187,11 @@ namespace Garletix.Content.Service
                     user.onBalance = user.onBalance - input.Amount;
                     if (user.onBalance <= 0)
                     {
-                        user.onBalance = 0;
                         if (user.offBalance > 0)
                         {
-                            user.offBalance = user.offBalance - input.Amount + user.onBalance;
+                            user.offBalance = user.offBalance + user.onBalance;
                         }
+                        user.onBalance = 0;
 
                     }
                     DbHelper.CurrentDb.Save(user);
@@ -202,11 +202,11 @@ namespace Garletix.Content.Service
                 catch (System.Exception ex)
                 {
                     message = ex.Message;
+                    DbHelper.CurrentDb.AbortTransaction();
                     if (id != Guid.Empty)
                     {
                         new WithdrawService().DoWithdrawSelf(id, 2, 3, string.Empty, input.Banktype);
                     }
-                    DbHelper.CurrentDb.AbortTransaction();
                     throw new BybExecptionExt("提现失败" + ex.Message);
                 }
 
@@ -219,6 +219,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (lockWithdrawObject)
+            {
             UserBusiness user;
             UserBank bank;
             Validate(input, out user, out bank);
@@ -253,11 +255,11 @@ namespace Garletix.Content.Service
                 user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0)
                 {
-                    user.onBalance = 0;
                     if (user.offBalance > 0)
                     {
-                        user.offBalance = user.offBalance - input.Amount + user.onBalance;
+                        user.offBalance = user.offBalance + user.onBalance;
                     }
+                    user.onBalance = 0;
 
                 }
 
@@ -268,6 +270,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -727,6 +730,8 @@ namespace Garletix.Content.Service
                         accountLog.userType = (int)UserTypeEnum.司机;
                         DbHelper.CurrentDb.Save(accountLog);
                         TodoExecute(accountLog, model);
+                        try
+                        {
                         new MessageService().AddMsg(new AddMsgInput
                         {
                             Content = "您的提现款项已到支付宝账户，请注意查收.",
@@ -739,6 +744,10 @@ namespace Garletix.Content.Service
                         }, "");
                         //发短信给司机
                         Aliyu.SendMsg(userWorker.tel.ToString(), userWorker.name, model.amount.ToString());
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                     if (apply == (int)ApplyStatusEnum.拒绝)
                     {
