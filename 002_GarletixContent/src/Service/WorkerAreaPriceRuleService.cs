@@ -34,7 +34,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             string sql = "update [WorkerAreaPriceRule] set {0}";
-            var count = this.Execute(sql);
+            var count = this.Execute(string.Format(sql, strWhere));
             return count > 0;
         }
         /// <summary>
