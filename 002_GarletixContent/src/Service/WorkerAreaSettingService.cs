@@ -60,7 +60,7 @@ namespace Garletix.Content.Service
         public List<WorkerAreaSettings> GetWorkerAreaSettingsInfo(string areaId)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("SELECT C.id AS areaSettingsId,C.workerTypeId AS workerTypeId,C.areaId,C.sortId,C.status,C.insertTime,C.updateTime,C.location,")
+            sb.Append("SELECT C.id AS areaSettingsId,C.workerTypeId AS workerTypeId,C.workerTypeId AS areaSettingsCarTypeId,C.areaId,C.sortId,C.status,C.insertTime,C.updateTime,C.location,")
             .Append("CP.checkBondStatus,CP.startKilometres AS pushstartKilometres,CP.pushInterval,CP.remorks,CP.firstKilometers,CP.secondKilometers,CP.isMovePrivacyOrderTel,cp.thridKilometers,cp.firstInterval,cp.secondInterval,cp.thridInterval,cp.isOpenGreenChanel,cp.isPrivacyOrderTel,cp.orderDistanceStrategy,cp.checkBondValue,cp.orderPrivacyTelNums,")
             .Append("ap.*")
             .Append(" FROM [CarAreaSetting] AS C,[workerPushAreaSetting] AS CP,AreaPriceRule AS AP ")
