@@ -240,7 +240,7 @@ namespace Garletix.Content.Service
                         default:
                             if (!String.IsNullOrEmpty(item.Value))
                             {
-                                sql += string.Format(" AND B.{0} like '%'+@{1}+'%' ", item.Key, index);
+                                sql += string.Format(" AND B.[{0}] like '%'+@{1}+'%' ", item.Key.Replace("]", "]]"), index);
                                 index++;
                                 parms.Add(item.Value);
                             }
@@ -314,7 +314,7 @@ namespace Garletix.Content.Service
                         default:
                             if (!String.IsNullOrEmpty(item.Value))
                             {
-                                sql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                                sql += string.Format(" AND [{0}] like '%'+@{1}+'%' ", item.Key.Replace("]", "]]"), index);
                                 index++;
                                 parms.Add(item.Value);
                             }
