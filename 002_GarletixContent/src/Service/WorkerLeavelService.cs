@@ -147,7 +147,7 @@ namespace Garletix.Content.Service
                 }
 
                 //特殊处理
-                if(temp.settingItem.Equals("carAttribute") && driver.carAttribute.Equals(3))
+                if(temp.settingItem.Equals("carAttribute") && driver.carAttribute.Equals(3) && !temp.settingItemValue.Equals(driver.carAttribute.ToString()))
                 {
                     iRightCorrectNumber++;
                 }
