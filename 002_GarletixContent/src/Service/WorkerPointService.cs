@@ -50,7 +50,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = @"update [WorkerPoint] set {0}";
+            string sql = string.Format(@"update [WorkerPoint] set {0}", strWhere);
             int count = Execute(sql);
             return count > 0;
         }
