@@ -29,7 +29,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sqlUpdate = "update [WorkerReport] set {0}";
+            var sqlUpdate = string.Format("update [WorkerReport] set {0}", strWhere);
             var result = this.Execute(sqlUpdate);
             return result > 0;
         }
