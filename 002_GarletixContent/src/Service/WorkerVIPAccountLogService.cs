@@ -87,7 +87,7 @@ namespace Garletix.Content.Service
         {
             // SUM over no matching rows yields NULL in SQL Server, so this total has no rows to
             // count when the filters exclude everything.
-            var sql = " SELECT SUM(amount) FROM WorkerVIPAccountLog  WHERE 1=1 ";
+            var sql = " SELECT ISNULL(SUM(amount),0) FROM WorkerVIPAccountLog  WHERE 1=1 ";
             var args = new List<object>();
             if (query.Count > 0)
             {
@@ -202,7 +202,7 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public decimal GeWorkerMonthVipAmount(DateTime dt1, DateTime dt2)
         {
-            string sql = "SELECT sum(amount) FROM dbo.[WorkerVIPAccountLog] WHERE createTime>=@0 and  createTime<@1";
+            string sql = "SELECT ISNULL(sum(amount),0) FROM dbo.[WorkerVIPAccountLog] WHERE createTime>=@0 and  createTime<@1";
             return ExecuteScalar<decimal>(sql, dt1, dt2);
         }
 
