@@ -69,7 +69,6 @@ namespace Garletix.Content.Service
                             if (item.Value=="1")
                             {
                                 strWhere += string.Format(" AND 1=2 ");
-                                i++;
                             }
                             else
                             {
@@ -105,7 +104,6 @@ namespace Garletix.Content.Service
                         case "cbvip":
                             // Keeps only users with exactly one record in this table.
                             strWhere += string.Format("  AND userid IN (SELECT userid FROM workerVIPSettingCorrelation group by userid HAVING  COUNT(*) =1) ");
-                            i++;
                             break;
                         default:
                             // The key goes into the SQL as a column name. So only word characters,
@@ -195,7 +193,6 @@ namespace Garletix.Content.Service
                             if (item.Value=="1")
                             {
                                 strWhere += string.Format(" AND 1=2 ");
-                                i++;
                             }
                             else
                             {
@@ -228,7 +225,6 @@ namespace Garletix.Content.Service
                             break;
                         case "cbvip":
                             strWhere += string.Format("  AND userid IN (SELECT userid FROM workerVIPSettingCorrelation group by userid HAVING  COUNT(*) =1) ");
-                            i++;
                             break;
                         default:
                             if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[\w\.\[\]]+$"))
