@@ -47,7 +47,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             var sql = "update [Message] set {0}";
-            int result = Execute(sql);
+            int result = Execute(string.Format(sql, strWhere));
             return result > 0;
         }
 

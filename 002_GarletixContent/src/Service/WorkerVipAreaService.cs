@@ -31,7 +31,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             var sqlUpdate = "update [WorkerVipArea] set {0}";
-            var result = this.Execute(sqlUpdate);
+            var result = this.Execute(string.Format(sqlUpdate, strWhere));
             return result > 0;
         }
 

@@ -50,7 +50,7 @@ namespace Garletix.Content.Service
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             string sql = "update [WorkerWithdraw] set {0}";
-            int i = Execute(sql);
+            int i = Execute(string.Format(sql, strWhere));
             return i > 0;
         }
 
