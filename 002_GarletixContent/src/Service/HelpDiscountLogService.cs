@@ -102,7 +102,7 @@ namespace Garletix.Content.Service
 								{
 									areaName = areaName + "'" + EscapeQuote(item) + "',";
 								}
-								strsql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+								strsql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 							}
 
 							break;
@@ -171,7 +171,7 @@ namespace Garletix.Content.Service
 								{
 									areaName = areaName + "'" + EscapeQuote(item) + "',";
 								}
-								sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+								sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 							}
 
 							break;
@@ -241,7 +241,7 @@ namespace Garletix.Content.Service
 								{
 									areaName = areaName + "'" + EscapeQuote(item) + "',";
 								}
-								sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+								sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 							}
 
 							break;
@@ -463,7 +463,7 @@ namespace Garletix.Content.Service
 									{
 										areaName = areaName + "'" + EscapeQuote(item) + "',";
 									}
-									sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+									sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 								}
 
 								break;
@@ -544,7 +544,7 @@ namespace Garletix.Content.Service
 									{
 										areaName = areaName + "'" + EscapeQuote(item) + "',";
 									}
-									sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+									sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 								}
 
 								break;
@@ -625,7 +625,7 @@ namespace Garletix.Content.Service
 									{
 										areaName = areaName + "'" + EscapeQuote(item) + "',";
 									}
-									sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+									sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 								}
 
 								break;
@@ -699,7 +699,7 @@ namespace Garletix.Content.Service
 									{
 										areaName = areaName + "'" + EscapeQuote(item) + "',";
 									}
-									sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+									sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 								}
 
 								break;
@@ -780,7 +780,7 @@ namespace Garletix.Content.Service
 									{
 										areaName = areaName + "'" + EscapeQuote(item) + "',";
 									}
-									sql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
+									sql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", areaName.TrimEnd(','));
 								}
 
 								break;

@@ -172,7 +172,7 @@ namespace Garletix.Content.Service
                                     index++;
                                     objs.Add(city);
                                 }
-                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
+                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
                             }
                             else
                             {
@@ -239,7 +239,7 @@ namespace Garletix.Content.Service
                                     index++;
                                     objs.Add(city);
                                 }
-                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
+                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
                             }
                             else
                             {
@@ -436,7 +436,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -527,7 +527,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -611,7 +611,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSqlDiscountAmount += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSqlDiscountAmount += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -688,7 +688,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSqlAmount += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSqlAmount += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -771,7 +771,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
