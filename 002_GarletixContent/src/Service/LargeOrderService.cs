@@ -70,7 +70,7 @@ namespace Garletix.Content.Service
                                 args.Add(new { Kwd = condition.Value });
                             }
                             break;
-                        case "Orderno":
+                        case "orderno":
                             if (!string.IsNullOrEmpty(condition.Value))
                             {
                                 where += string.Format(" AND {0} like @Kwd ", condition.Key, i);

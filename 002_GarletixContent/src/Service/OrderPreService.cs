@@ -317,7 +317,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -329,7 +329,7 @@ namespace Garletix.Content.Service
                             }
                             break;
 
-                        case "IsMatchOrder":
+                        case "ismatchorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -340,7 +340,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "FollowOrder":
+                        case "followorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -556,7 +556,7 @@ namespace Garletix.Content.Service
                                 sql += "AND (status=30700 or status=30800 ) AND cancelStatus =0";
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -691,7 +691,7 @@ namespace Garletix.Content.Service
                                 sql += "AND (status=30700 or status=30800 ) AND cancelStatus =0";
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
