@@ -73,7 +73,6 @@ namespace Garletix.Content.Service
                             if (item.Value=="1")
                             {
                                 strWhere += string.Format(" AND 1=2 ");
-                                i++;
                             }
                             else
                             {
@@ -109,7 +108,6 @@ namespace Garletix.Content.Service
                         case "cbvip":
                             // Keeps only users with exactly one purchase record.
                             strWhere += string.Format("  AND userid IN (SELECT userid FROM WorkerVIPSnapBuyLog group by userid HAVING  COUNT(*) =1) ");
-                            i++;
                             break;
                            
                         default:
