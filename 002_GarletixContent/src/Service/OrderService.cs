@@ -171,7 +171,6 @@ namespace Garletix.Content.Service
 
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
-                SetOrderGeo(orderNo, model.lng, model.lat);
             }
             catch (Exception ex)
             {
@@ -179,6 +178,14 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             string result = "{\"No\":\"" + model.orderNo + "\",\"Freight\":\"" + model.freight.ToString() + "\"}";
             return result;
@@ -312,7 +319,6 @@ namespace Garletix.Content.Service
 
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
-                SetOrderGeo(orderNo, model.lng, model.lat);
             }
             catch (Exception ex)
             {
@@ -320,6 +326,14 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             string result = "{\"No\":\"" + model.orderNo + "\",\"Freight\":\"" + model.freight.ToString() + "\"}";
             return result;
