@@ -88,15 +88,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             var star = condition.Value.Split(',');
-                            where += string.Format(" AND {0}>=@{1}", star[0], i);
-                            i += 1;
-                            args.Add(star[1]);
+                            if (star.Length > 1)
+                            {
+                                where += string.Format(" AND {0}>=@{1}", star[0], i);
+                                i += 1;
+                                args.Add(star[1]);
+                            }
                             break;
                         case "end":
                             var end = condition.Value.Split(',');
-                            where += string.Format(" AND {0}<=@{1}", end[0], i);
-                            i += 1;
-                            args.Add(end[1]);
+                            if (end.Length > 1)
+                            {
+                                where += string.Format(" AND {0}<=@{1}", end[0], i);
+                                i += 1;
+                                args.Add(end[1]);
+                            }
                             break;
                         case "status":
                             int status = condition.Value.ToInt();

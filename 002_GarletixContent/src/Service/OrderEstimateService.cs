@@ -103,15 +103,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] arrStart = item.Value.Split(',');
-                            where += string.Format(" AND {0}>=@{1}", arrStart[0], i);
-                            i++;
-                            conditionslist.Add(arrStart[1]);
+                            if (arrStart.Length > 1)
+                            {
+                                where += string.Format(" AND {0}>=@{1}", arrStart[0], i);
+                                i++;
+                                conditionslist.Add(arrStart[1]);
+                            }
                             break;
                         case "end":
                             string[] arrEnd = item.Value.Split(',');
-                            where += string.Format(" AND {0}<=@{1}", arrEnd[0], i);
-                            i++;
-                            conditionslist.Add(arrEnd[1]);
+                            if (arrEnd.Length > 1)
+                            {
+                                where += string.Format(" AND {0}<=@{1}", arrEnd[0], i);
+                                i++;
+                                conditionslist.Add(arrEnd[1]);
+                            }
                             break;
 
                         case "status":

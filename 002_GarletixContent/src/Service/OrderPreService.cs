@@ -161,15 +161,21 @@ namespace Garletix.Content.Service
                         case "star":
                             
                                 string[] b = item.Value.Split(',');
-                                sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
-                                i++;
-                                values.Add(b[1]);
+                                if (b.Length > 1)
+                                {
+                                    sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
+                                    i++;
+                                    values.Add(b[1]);
+                                }
                                 break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -354,15 +360,21 @@ namespace Garletix.Content.Service
                         case "star":
 
                             string[] b = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -504,15 +516,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] b = item.Value.Split(',');
-                            sql += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sql += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -639,15 +657,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] b = item.Value.Split(',');
-                            sql += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sql += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
