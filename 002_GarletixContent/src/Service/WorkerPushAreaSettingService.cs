@@ -90,7 +90,7 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-
+                throw;
             }
 
 
