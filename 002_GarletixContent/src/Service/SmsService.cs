@@ -459,7 +459,7 @@ namespace Garletix.Content.Service
             }
 
 
-            string where = " where tel=@0 and content=@1";
+            string where = " where tel=@0 and content=@1 and success=1 ";
             Sms model = DbHelper.CurrentDb.FirstOrDefault<Sms>(where, tel, code);
             if (model == null)
             {
