@@ -132,6 +132,7 @@ namespace Garletix.Content.Service
             { 
         int pos1 = content.IndexOf("/upload");
         int pos2 = content.LastIndexOf("?");
+        if (pos2 < 0) pos2 = content.Length;
         var aa = content.Substring(pos1, pos2 - pos1);
         return aa;
             }

@@ -165,6 +165,7 @@ namespace Garletix.Content.Service
             {
                 int startIndex = content.IndexOf("/upload");
                 int endIndex = content.LastIndexOf("?");
+                if (endIndex < 0) endIndex = content.Length;
                 var result = content.Substring(startIndex, endIndex - startIndex);
                 return result;
             }

@@ -1714,7 +1714,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                 int.TryParse(baseinfoStatus, out statusValue);
                 qume = " and M.mobileId!='' and M.baseInfoStatus=" + statusValue.ToString();
             }
-            if (!string.IsNullOrEmpty(city) && city.Contains(','))
+            if (!string.IsNullOrEmpty(city))
             {
                 int cityCount = city.Split(',').Count();
                 if (!string.IsNullOrEmpty(carCode) && carCode.Contains(','))
@@ -2662,6 +2662,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             {
                 var last = content.IndexOf("/upload");
                 var first = content.LastIndexOf("?");
+                if (first < 0) first = content.Length;
                 path = content.Substring(last, first - last);
                 
             }
@@ -3069,7 +3070,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                 if(carType==3)
                 {            
                     strWhere.Append(" and [id] not in(SELECT [businessId] FROM [Order] where (([status]>0 and [status]<10901) or ([status]>20099 and [status]<20601)) and cancelStatus =0 and [businessId] is not null and carType =3 and ");
-                    strWhere.Append("([bookType] = 1 or [bookType]=2) and(DATEADD(HOUR,3,bookTime) >= '@2' and DATEADD(HOUR,-3,bookTime) <= '@2'))");
+                    strWhere.Append("([bookType] = 1 or [bookType]=2) and(DATEADD(HOUR,3,bookTime) >= @2 and DATEADD(HOUR,-3,bookTime) <= @2))");
                     if(IsCanManaul == 1)
                     {        
                         strWhere.Append(string.Format(" and isCanManaul=@3", IsCanManaul));     
@@ -3412,7 +3413,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             //判断当前流水号是否存在
             var whereStatus = GetByWhereBondStatus("serviceTradeNo", serviceTradeNo, userId.ToGuid());
 
-            return (DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, serviceTradeNo) == 0 || whereStatus)?true:false;
+            return (DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, serviceTradeNo) == 0 || whereStatus)?true:false;
         }
 
         /// <summary>
@@ -3426,7 +3427,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             //判断当前流水号是否存在
             var whereStatus = GetByWhereBondStatus("settledTradeNo", settledTradeNo, userId.ToGuid());
 
-            return (DbHelper.CurrentDb.Execute("SELECT * FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, settledTradeNo) == 0 || whereStatus)?true:false;
+            return (DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [BargainLog] WHERE userid =@0 AND bargainNo =@1", userId, settledTradeNo) == 0 || whereStatus)?true:false;
         }
 
 
@@ -3608,7 +3609,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
         /// <returns></returns>
         public bool ValidaePostUserAwardInfo(string userId, string orderTradeNo)
         {
-            return (DbHelper.CurrentDb.Execute("SELECT * FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo) == 1) ? true : false;
+            return (DbHelper.CurrentDb.ExecuteScalar<int>("SELECT COUNT(1) FROM [UserVIPAccountLog] WHERE userid =@0 AND orderTradeNo =@1", userId, orderTradeNo) > 0) ? true : false;
         }
 
         /// <summary>
@@ -3620,7 +3621,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
         /// <returns></returns>
         public bool GetUesrAwardStatus(string field, string content, Guid id)
         {
-            return FirstOrDefault("SELECT * FROM [UserBusiness] WHERE @0 =@1 and id =@2", field, content, id) != null ? false : true;
+            return FirstOrDefault("SELECT * FROM [UserBusiness] WHERE " + field + " =@0 and id =@1", content, id) != null ? false : true;
         }
 
         /// <summary>
@@ -4021,7 +4022,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                 new DriverInviteAccountLogService().Add(new DriverInviteAccountLog
                 {
                     userId = model.userId,
-                    totalBalance = AppService.UserBusinessService.GetById(user.id.ToString()).totalBalance + settingInvite.amount,
+                    totalBalance = AppService.UserBusinessService.GetById(model.userId.ToString()).totalBalance + settingInvite.amount,
                     amount = settingInvite.amount,
                     createTime = DateTime.Now,
                     applyStatus = (int)ApplyStatus.Passed,

@@ -1169,7 +1169,7 @@ namespace Garletix.Content.Service
         public List<UserDriverJobCheck> GetUserListByCity(string city, string carCode)
         {
             var userList = new List<UserDriverJobCheck>();
-            if (!string.IsNullOrEmpty(city) && city.Contains(','))
+            if (!string.IsNullOrEmpty(city))
             {
                 var cityCount = city.Split(',').Count();
                 if (!string.IsNullOrEmpty(carCode) && carCode.Contains(','))

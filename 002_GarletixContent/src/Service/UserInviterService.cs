@@ -509,6 +509,7 @@ namespace Garletix.Content.Service
             {
                 var from = content.IndexOf("/upload");
                 var end = content.LastIndexOf("?");
+                if (end < 0) end = content.Length;
                 var top_img = content.Substring(from, end - from);
                 return top_img;
             }

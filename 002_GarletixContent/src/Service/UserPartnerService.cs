@@ -483,6 +483,7 @@ namespace Garletix.Content.Service
             {
                 index = content.IndexOf("/upload");
                 lastIndex = content.LastIndexOf("?");
+                if (lastIndex < 0) lastIndex = content.Length;
                 res = content.Substring(index, lastIndex - index);
             }
             catch
@@ -738,7 +739,7 @@ namespace Garletix.Content.Service
         {
             List<UserPartner> list = new List<UserPartner>();
 
-            if (!string.IsNullOrEmpty(city) && city.Contains(","))
+            if (!string.IsNullOrEmpty(city))
             {
                 var count = city.Split(',').Count();
                 if (!string.IsNullOrEmpty(carCode) && carCode.Contains(","))

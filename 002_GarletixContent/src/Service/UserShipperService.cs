@@ -692,6 +692,7 @@ namespace Garletix.Content.Service {
             try {
                 var indexOf = content.IndexOf("/upload");
                 var lastIndexOf = content.LastIndexOf("?");
+                if (lastIndexOf < 0) lastIndexOf = content.Length;
 
                 return content.Substring(indexOf, lastIndexOf - indexOf);
             }

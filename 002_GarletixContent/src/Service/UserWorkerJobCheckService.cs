@@ -1254,7 +1254,7 @@ namespace Garletix.Content.Service
         public List<UserWorkerJobCheck> GetUserListByCity(string city, string carCode)
         {
             List<UserWorkerJobCheck> listUser = new List<UserWorkerJobCheck>();
-            if (!string.IsNullOrEmpty(city) && city.Contains(","))
+            if (!string.IsNullOrEmpty(city))
             {
                 var cityCount = city.Split(',').Count();
                 if (!string.IsNullOrEmpty(carCode) && carCode.Contains(","))

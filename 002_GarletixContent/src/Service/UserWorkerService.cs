@@ -128,7 +128,7 @@ namespace Garletix.Content.Service
         public List<UserWorker> GetUserListByCity(string city, string carCode)
         {
             List<UserWorker> userList = new List<UserWorker>();
-            if (!string.IsNullOrEmpty(city) && city.Contains(','))
+            if (!string.IsNullOrEmpty(city))
             {
                 foreach (var name in city.Split(','))
                 {

@@ -1411,6 +1411,7 @@ namespace Garletix.Content.Service
             {
                 var indexBegin = content.IndexOf("/upload");
                 var indexEnd = content.LastIndexOf("?");
+                if (indexEnd < 0) indexEnd = content.Length;
                 return content.Substring(indexBegin, indexEnd - indexBegin);
             }
             catch { }
@@ -1612,7 +1613,7 @@ namespace Garletix.Content.Service
         public List<Usertbl> GetUserListByCity(string city)
         {
             var list = new List<Usertbl>();
-            if (string.IsNullOrEmpty(city) || !city.Contains(',')) return list;
+            if (string.IsNullOrEmpty(city)) return list;
             var citys = city.Split(',').Count();
             for (int m = 0; m < citys; m++)
             {
@@ -2753,7 +2754,7 @@ namespace Garletix.Content.Service
         public List<Usertbl> GetUserListByCity(string city, string carCode)
         {
             var list = new List<Usertbl>();
-            if (!string.IsNullOrEmpty(city) && city.Contains(','))
+            if (!string.IsNullOrEmpty(city))
             {
                 var citys = city.Split(',').Count();
 
@@ -3453,8 +3454,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool GetUesrAwardStatus(string field, string content, Guid id)
         {
-            var sql = "SELECT * FROM [Usertbl] WHERE @0 =@1 and id =@2";
-            return FirstOrDefault(sql, field, content, id) == null ? true : false;
+            var sql = string.Format("SELECT * FROM [Usertbl] WHERE {0} =@0 and id =@1", field);
+            return FirstOrDefault(sql, content, id) == null ? true : false;
         }
 
         /// <summary>
