@@ -25,12 +25,14 @@ namespace Garletix.Content.Service
 		/// <returns></returns>
 		public bool AddBondWithdraw(string userid)
 		{
+			bool inTransaction = false;
 			try
 			{
 				var user = ValidateUser(userid);
 				var bank = ValidateUserBank(user.id.ToString());
 				decimal amount = ValidateBondWithdrawRecord(userid, user);
 				DbHelper.CurrentDb.BeginTransaction();
+				inTransaction = true;
 				var bondModel = new BondWithdraw
 				{
 					amount = amount,
@@ -52,7 +54,10 @@ namespace Garletix.Content.Service
 			}
 			catch (Exception e)
 			{
-				DbHelper.CurrentDb.AbortTransaction();
+				if (inTransaction)
+				{
+					DbHelper.CurrentDb.AbortTransaction();
+				}
 				throw e;
 			}
 		}
@@ -303,6 +308,7 @@ namespace Garletix.Content.Service
 		/// <param name="c"></param>
 		public void DoWithdraw(Guid id, int apply, int deal, string c)
 		{
+			bool inTransaction = false;
 			try
 			{
 				lock (_lockobj)
@@ -323,6 +329,7 @@ namespace Garletix.Content.Service
 						throw new BybExecptionExt("该司机不存在");
 					}
 					DbHelper.CurrentDb.BeginTransaction();
+					inTransaction = true;
 					#region 管理员日志
 					if (ConfigService.IsDev)
 					{
@@ -438,7 +445,10 @@ namespace Garletix.Content.Service
 			catch (Exception e)
 			{
 				Log.Error(this.GetType().ToString(), "保证金转账错误：" + e.Message);
-				DbHelper.CurrentDb.AbortTransaction();
+				if (inTransaction)
+				{
+					DbHelper.CurrentDb.AbortTransaction();
+				}
 				throw e;
 			}
 		}

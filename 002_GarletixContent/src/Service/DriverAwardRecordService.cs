@@ -151,6 +151,7 @@ namespace Garletix.Content.Service
         private static readonly object _lockobj = new object();//加锁
         public void DoWithdraw(Guid id,int apply,int deal,string c,string m)
         {
+            bool inTransaction = false;
             try
             {
                 lock (_lockobj)
@@ -167,12 +168,13 @@ namespace Garletix.Content.Service
                         throw new BybExecptionExt("该司机不存在");
                     }
                     DbHelper.CurrentDb.BeginTransaction();
+                    inTransaction = true;
 
                     try
                     {
-                        var amount = decimal.Parse(m);
+                        var amount = apply == 3 ? 0 : decimal.Parse(m);
                         //修改钱包
-                        int result = new UserBusinessService().UpdateUserAmountByVerify(amount, model.userId);
+                        int result = apply == 3 ? 0 : new UserBusinessService().UpdateUserAmountByVerify(amount, model.userId);
                         if (result > 0)
                         {
                             //添加操作日志
@@ -230,7 +232,11 @@ namespace Garletix.Content.Service
             {
                 //添加日志
                 Log.Error(this.GetType().ToString(), "车贴补助发放错误：" + ex.Message);
-                DbHelper.CurrentDb.AbortTransaction();
+                if (inTransaction)
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
+                throw;
             }
         }
         public void Add(DriverAwardRecord model)

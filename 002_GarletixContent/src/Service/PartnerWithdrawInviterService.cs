@@ -281,12 +281,12 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (id != Guid.Empty)
                 {
                     new PartnerWithdrawInviterService().DoWithdrawSelf(id, 2, 3, string.Empty);
                 }
 
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
 
@@ -661,7 +661,9 @@ namespace Garletix.Content.Service
                     {
                         throw new BybExecptionExt("请确认是否司机提现信息");
                     }
-                    if (ll.dealStatus == 2 && ll.applyStatus == 2)
+                    if ((ll.dealStatus == 2 && ll.applyStatus == 2)
+                        || ll.applyStatus == 3
+                        || (ll.remark != null && ll.remark.StartsWith("转账失败原因:")))
                     {
                         throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                     }
@@ -733,7 +735,7 @@ namespace Garletix.Content.Service
 
                     //如果是拒绝-把钱打回去  
 
-                    if (apply == 3)
+                    if (apply == 3 && (deal != 3 || string.IsNullOrEmpty(r)))
                     {
                         user.totalBalance += ll.amount;
                         user.onBalance += ll.amount;

@@ -164,6 +164,7 @@ namespace Garletix.Content.Service
             try
             {
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0) user.onBalance = 0;
                 DbHelper.CurrentDb.Save(user);
 
@@ -221,6 +222,8 @@ namespace Garletix.Content.Service
 
         public void WithdrawToBalance(AddWithdrawInput input, string userTel, int userType)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -316,6 +319,7 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.Insert(account);
 
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0) user.onBalance = 0;
                 DbHelper.CurrentDb.Save(user);
 
@@ -352,6 +356,7 @@ namespace Garletix.Content.Service
                     DbHelper.CurrentDb.Save(model2);
                 }
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -396,11 +401,11 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     new PartnerWithdrawService().DoWithdrawSelf(lastid, (int)PartnerApplyStatus.Success, (int)PartnerDealStatus.Fail, string.Empty);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
         }
@@ -418,9 +423,9 @@ namespace Garletix.Content.Service
                 //操作记录表
                 var model = new PartnerWithdraw();
                 model.amount = input.Amount;
-                model.bankName = user.bankName;
+                model.bankName = "支付宝";
                 model.bankNo = user.bankNo;
-                model.bankUser = user.name;
+                model.bankUser = user.bankName;
                 model.userId = user.id;
                 model.applyStatus = (int)PartnerApplyStatus.Wait;//待审核
                 model.dealStatus = (int)PartnerDealStatus.Wait; //待转账
@@ -774,7 +779,9 @@ namespace Garletix.Content.Service
                     {
                         throw new BybExecptionExt("请确认是否司机提现信息");
                     }
-                    if (model.dealStatus == (int)DealStatus.Success && model.applyStatus == (int)ApplyStatus.Success)
+                    if ((model.dealStatus == (int)DealStatus.Success && model.applyStatus == (int)ApplyStatus.Success)
+                        || model.applyStatus == 3
+                        || (model.remark != null && model.remark.StartsWith("转账失败原因:")))
                     {
                         throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                     }

@@ -444,7 +444,7 @@ namespace Garletix.Content.Service
                 {
                     throw new BybExecptionExt("请确认是否司机提现信息");
                 }
-                if (model.dealStatus == (int)TAWCDealStatus.DealSuccess && model.applyStatus == (int)TAWCApplyStatus.Agree)
+                if ((model.dealStatus == (int)TAWCDealStatus.DealSuccess && model.applyStatus == (int)TAWCApplyStatus.Agree) || model.applyStatus == (int)TAWCApplyStatus.Disgree || model.dealStatus == (int)TAWCDealStatus.RefuseWC)
                 {
                     throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                 }

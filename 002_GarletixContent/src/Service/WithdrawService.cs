@@ -663,7 +663,9 @@ namespace Garletix.Content.Service
                     {
                         throw new Common.BybExecptionExt("请确认是否司机提现信息");
                     }
-                    if (model.dealStatus == (int)DealStatusEnum.已处理 && model.applyStatus == (int)ApplyStatusEnum.审核通过)
+                    if ((model.dealStatus == (int)DealStatusEnum.已处理 && model.applyStatus == (int)ApplyStatusEnum.审核通过)
+                        || model.applyStatus == (int)ApplyStatusEnum.拒绝
+                        || (model.remark != null && model.remark.StartsWith("转账失败原因:")))
                     {
                         throw new Common.BybExecptionExt("已经处理了该笔司机的提现申请");
                     }
@@ -749,7 +751,7 @@ namespace Garletix.Content.Service
                         {
                         }
                     }
-                    if (apply == (int)ApplyStatusEnum.拒绝)
+                    if (apply == (int)ApplyStatusEnum.拒绝 && (deal != (int)DealStatusEnum.转账失败 || String.IsNullOrEmpty(c)))
                     {
                         //退款
                         userWorker.totalBalance += model.amount;

@@ -343,7 +343,7 @@ namespace Garletix.Content.Service
             }
             catch (Exception)
             {
-                return decimal.One;
+                return default(decimal);
             }
         }
 
@@ -362,7 +362,7 @@ namespace Garletix.Content.Service
             }
             catch (Exception)
             {
-                return decimal.One;
+                return default(decimal);
             }
         }
 

@@ -156,9 +156,9 @@ namespace Garletix.Content.Service
                     user.onBalance = user.onBalance - input.Amount;
                     if (user.onBalance <= 0)
                     {
-                        user.onBalance = 0;
                         if (user.offBalance > 0)
-                            user.offBalance = user.offBalance - input.Amount + user.onBalance;
+                            user.offBalance = user.offBalance + user.onBalance;
+                        user.onBalance = 0;
                     }
                     DbHelper.CurrentDb.Save(user);
 
@@ -176,9 +176,9 @@ namespace Garletix.Content.Service
                 catch (Exception ex)
                 {
                     result = ex.Message;
+                    DbHelper.CurrentDb.AbortTransaction();
                     //申请成功异常，设置提现状态
                     if (wid != Guid.Empty) new WorkerWithdrawService().DoWithdrawSelf(wid, (int)SendApplyProcess.Agree, (int)SendApplyProcess.FinishFail, string.Empty,input.Banktype);
-                    DbHelper.CurrentDb.AbortTransaction();
                                         
                     throw new BybExecptionExt("提现失败" + ex.Message);
 
@@ -188,6 +188,8 @@ namespace Garletix.Content.Service
         }
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (lockWithdrawObject)
+            {
             UserWorker user = null;
             UserBank bank = null;
             Validate(input, out user, out bank);
@@ -213,9 +215,9 @@ namespace Garletix.Content.Service
                 user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0)
                 {
-                    user.onBalance = 0;
                     if (user.offBalance > 0)
-                        user.offBalance = user.offBalance - input.Amount + user.onBalance;
+                        user.offBalance = user.offBalance + user.onBalance;
+                    user.onBalance = 0;
                 }
                 DbHelper.CurrentDb.Save(user);
                 DbHelper.CurrentDb.CompleteTransaction();
@@ -227,6 +229,7 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
 
+            }
             }
 
 
@@ -664,7 +667,9 @@ namespace Garletix.Content.Service
                 {
                     var withdraw = FirstOrDefault("where id=@0", id);
                     if (withdraw == null) throw new BybExecptionExt("请确认是否工人提现信息");
-                    if (withdraw.dealStatus == (int)SendApplyProcess.Finish && withdraw.applyStatus == (int)SendApplyProcess.Agree)
+                    if ((withdraw.dealStatus == (int)SendApplyProcess.Finish && withdraw.applyStatus == (int)SendApplyProcess.Agree)
+                        || withdraw.applyStatus == (int)SendApplyProcess.Fail
+                        || (withdraw.remark != null && withdraw.remark.StartsWith("转账失败原因:")))
                     {
                         throw new BybExecptionExt("已经处理了该笔工人的提现申请");
                     }
@@ -750,7 +755,7 @@ namespace Garletix.Content.Service
                         //短信
                         Garletix.Common.Sms.Aliyu.SendMsg(user.tel, user.name, withdraw.amount.ToString());
                     }
-                    if (apply == (int)SendApplyProcess.Fail)
+                    if (apply == (int)SendApplyProcess.Fail && (deal != (int)SendApplyProcess.FinishFail || string.IsNullOrEmpty(c)))
                     {
                         user.totalBalance += withdraw.amount;
                         user.onBalance += withdraw.amount;
