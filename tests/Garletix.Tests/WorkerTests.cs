@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text;
+using Garletix.Common;
 using Garletix.Common.Redis;
 using Garletix.Content.Model;
 using Garletix.Content.Model.UserDepositModel;
@@ -169,6 +171,20 @@ namespace Garletix.Tests
             Assert.Contains("<td>30.00</td>", browser.Html);
             browser.Post("other/memberCenter/WorkermemberNoOrder_list.aspx", "txtKey", busy.tel, "btnSearch", "查询");
             Assert.DoesNotContain(busy.name, browser.Html);
+        }
+
+        [Fact]
+        public void MembersWithoutOrdersOfACityOutsideTheManagersAreaAreNoneAlsoWithADate()
+        {
+            // a manager limited to an area: a city outside it sends mycity=1, then the date's parameter
+            string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 12), salt = Utils.GetCheckCode(8);
+            new ManagerService().Add(new Manager { user_name = name, real_name = "测试" + name, salt = salt, password = DESEncrypt.Encrypt("pw", salt), areaname = "深圳市" });
+            var city = new City { name = "测" + name.Substring(1, 4) + "市", level = 2 };
+            DbHelper.CurrentDb.Insert(city);
+            var browser = new Browser().SignIn(name, "pw", "测试" + name).Get("other/memberCenter/WorkermemberNoOrder_list.aspx");
+            browser.Post("other/memberCenter/WorkermemberNoOrder_list.aspx", "isCheckArea", "on", "hfCity", city.id.ToString(), "txtStar", "2026-01-01", "btnSearch", "查询");
+            Assert.Equal(HttpStatusCode.OK, browser.Status);
+            Assert.DoesNotMatch("<td>张三", browser.Html);
         }
 
         [Fact]
