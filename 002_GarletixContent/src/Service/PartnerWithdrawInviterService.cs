@@ -131,6 +131,8 @@ namespace Garletix.Content.Service
         /// <param name="wxminiopenid"></param>
         public void AddWxWithdraw(AddWithdrawInput input, string wxminiopenid)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
             user = new UserInviterService().GetById(input.UserId);
             if (user.isLock)
@@ -227,6 +229,7 @@ namespace Garletix.Content.Service
 
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
+            }
         }
         #endregion
         #region 合伙人提现
@@ -237,6 +240,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdrawShiShi(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
             UserBank userBank;
             //检测
@@ -291,6 +296,7 @@ namespace Garletix.Content.Service
             }
 
 
+            }
         }
 
         /// <summary>
@@ -299,6 +305,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
 
             try
@@ -332,6 +340,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 

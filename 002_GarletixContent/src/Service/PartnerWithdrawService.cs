@@ -362,6 +362,8 @@ namespace Garletix.Content.Service
 
         public void AddWithdrawShiShi(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -408,6 +410,7 @@ namespace Garletix.Content.Service
                 }
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
+            }
         }
 
         /// <summary>
@@ -416,6 +419,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
             try
             {
@@ -445,6 +450,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
