@@ -35,7 +35,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            var sql = "update [OrderEstimate] set {0}";
+            var sql = string.Format("update [OrderEstimate] set {0}", strWhere);
             int result = Execute(sql);
             return result > 0;
         }
@@ -103,15 +103,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] arrStart = item.Value.Split(',');
-                            where += string.Format(" AND {0}>=@{1}", arrStart[0], i);
-                            i++;
-                            conditionslist.Add(arrStart[1]);
+                            if (arrStart.Length > 1)
+                            {
+                                where += string.Format(" AND {0}>=@{1}", arrStart[0], i);
+                                i++;
+                                conditionslist.Add(arrStart[1]);
+                            }
                             break;
                         case "end":
                             string[] arrEnd = item.Value.Split(',');
-                            where += string.Format(" AND {0}<=@{1}", arrEnd[0], i);
-                            i++;
-                            conditionslist.Add(arrEnd[1]);
+                            if (arrEnd.Length > 1)
+                            {
+                                where += string.Format(" AND {0}<=@{1}", arrEnd[0], i);
+                                i++;
+                                conditionslist.Add(arrEnd[1]);
+                            }
                             break;
 
                         case "status":

@@ -34,7 +34,7 @@ namespace Garletix.Content.Service
         public Boolean UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string strSql = "update [OrderPre] set {0}";
+            string strSql = string.Format("update [OrderPre] set {0}", strWhere);
             int result = this.Execute(strSql);
             return result > 0;
         }
@@ -124,7 +124,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -136,7 +136,7 @@ namespace Garletix.Content.Service
                             }
                             break;
 
-                        case "IsMatchOrder":
+                        case "ismatchorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -147,7 +147,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "FollowOrder":
+                        case "followorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -161,15 +161,21 @@ namespace Garletix.Content.Service
                         case "star":
                             
                                 string[] b = item.Value.Split(',');
-                                sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
-                                i++;
-                                values.Add(b[1]);
+                                if (b.Length > 1)
+                                {
+                                    sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
+                                    i++;
+                                    values.Add(b[1]);
+                                }
                                 break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -317,7 +323,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -329,7 +335,7 @@ namespace Garletix.Content.Service
                             }
                             break;
 
-                        case "IsMatchOrder":
+                        case "ismatchorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -340,7 +346,7 @@ namespace Garletix.Content.Service
                                 }
                             }
                             break;
-                        case "FollowOrder":
+                        case "followorder":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -354,15 +360,21 @@ namespace Garletix.Content.Service
                         case "star":
 
                             string[] b = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sqlWhere += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -504,15 +516,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] b = item.Value.Split(',');
-                            sql += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sql += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -556,7 +574,7 @@ namespace Garletix.Content.Service
                                 sql += "AND (status=30700 or status=30800 ) AND cancelStatus =0";
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")
@@ -639,15 +657,21 @@ namespace Garletix.Content.Service
                             break;
                         case "star":
                             string[] b = item.Value.Split(',');
-                            sql += string.Format(" AND {0}>=@{1}", b[0], i);
-                            i++;
-                            values.Add(b[1]);
+                            if (b.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}>=@{1}", b[0], i);
+                                i++;
+                                values.Add(b[1]);
+                            }
                             break;
                         case "end":
                             string[] c = item.Value.Split(',');
-                            sql += string.Format(" AND {0}<=@{1}", c[0], i);
-                            i++;
-                            values.Add(c[1]);
+                            if (c.Length > 1)
+                            {
+                                sql += string.Format(" AND {0}<=@{1}", c[0], i);
+                                i++;
+                                values.Add(c[1]);
+                            }
                             break;
                         case "survivalstate":
                             var state = item.Value.ToInt();
@@ -691,7 +715,7 @@ namespace Garletix.Content.Service
                                 sql += "AND (status=30700 or status=30800 ) AND cancelStatus =0";
                             }
                             break;
-                        case "MoveHomeType":
+                        case "movehometype":
                             if (!string.IsNullOrEmpty(item.Value))
                             {
                                 if (item.Value != "0")

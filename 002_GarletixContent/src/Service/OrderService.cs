@@ -147,6 +147,7 @@ namespace Garletix.Content.Service
                     addr.detailAddr = it.detailAddr;
                     addr.contactPerson = it.contactPerson;
                     addr.contactTel = it.contactTel;
+                    DbHelper.CurrentDb.Insert(addr);
                     model.Addresses.Add(addr);
                 }
                 model.CanServicesPeopleCount = 0;
@@ -170,7 +171,6 @@ namespace Garletix.Content.Service
 
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
-                SetOrderGeo(orderNo, model.lng, model.lat);
             }
             catch (Exception ex)
             {
@@ -178,6 +178,14 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             string result = "{\"No\":\"" + model.orderNo + "\",\"Freight\":\"" + model.freight.ToString() + "\"}";
             return result;
@@ -287,6 +295,7 @@ namespace Garletix.Content.Service
                     addr.detailAddr = it.detailAddr;
                     addr.contactPerson = it.contactPerson;
                     addr.contactTel = it.contactTel;
+                    DbHelper.CurrentDb.Insert(addr);
                     model.Addresses.Add(addr);
                 }
                 model.CanServicesPeopleCount = 0;
@@ -310,7 +319,6 @@ namespace Garletix.Content.Service
 
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
-                SetOrderGeo(orderNo, model.lng, model.lat);
             }
             catch (Exception ex)
             {
@@ -318,6 +326,14 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             string result = "{\"No\":\"" + model.orderNo + "\",\"Freight\":\"" + model.freight.ToString() + "\"}";
             return result;
@@ -502,8 +518,6 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.Insert(model);
                 DbHelper.CurrentDb.CompleteTransaction();
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "生成订单", "");
-                SetOrderGeo(orderNo, model.lng, model.lat);
-                PushWorkerOrderMsgByDistance(model.shipperId, model.orderNo, 0);
             }
             catch (Exception ex)
             {
@@ -511,6 +525,15 @@ namespace Garletix.Content.Service
                 WxPayAPI.Log.Debug(this.GetType().ToString(), "下单失败：\r\n" + ex.Message + ex.StackTrace, "");
 
                 throw new ObreliaExecptionExt("下单失败：" + ex.Message) { HelpLink = ex.StackTrace };
+            }
+            try
+            {
+                SetOrderGeo(orderNo, model.lng, model.lat);
+                PushWorkerOrderMsgByDistance(model.shipperId, model.orderNo, 0);
+            }
+            catch (Exception ex)
+            {
+                WxPayAPI.Log.Debug(this.GetType().ToString(), "下单后处理异常：\r\n" + ex.Message + ex.StackTrace, "");
             }
             return model.orderNo;
         }

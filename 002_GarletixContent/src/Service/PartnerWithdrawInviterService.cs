@@ -131,6 +131,8 @@ namespace Garletix.Content.Service
         /// <param name="wxminiopenid"></param>
         public void AddWxWithdraw(AddWithdrawInput input, string wxminiopenid)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
             user = new UserInviterService().GetById(input.UserId);
             if (user.isLock)
@@ -175,6 +177,7 @@ namespace Garletix.Content.Service
             try
             {
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0)
                 {
                     user.onBalance = 0;
@@ -214,6 +217,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (id != Guid.Empty)
                 {
                     var ll = FirstOrDefault("where id=@0", id);
@@ -223,8 +227,8 @@ namespace Garletix.Content.Service
                     DbHelper.CurrentDb.Save(ll);
                 }
 
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
         #endregion
@@ -236,6 +240,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdrawShiShi(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
             UserBank userBank;
             //检测
@@ -280,16 +286,17 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (id != Guid.Empty)
                 {
                     new PartnerWithdrawInviterService().DoWithdrawSelf(id, 2, 3, string.Empty);
                 }
 
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
             }
 
 
+            }
         }
 
         /// <summary>
@@ -298,6 +305,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserInviterService().GetById(input.UserId);
 
             try
@@ -307,9 +316,9 @@ namespace Garletix.Content.Service
 
                 PartnerWithdrawInviter ww = new PartnerWithdrawInviter();
                 ww.amount = input.Amount;
-                ww.bankName = user.bankName;
+                ww.bankName = "支付宝";
                 ww.bankNo = user.bankNo;
-                ww.bankUser = user.name;
+                ww.bankUser = user.bankName;
                 ww.userId = user.id;
                 ww.applyStatus = 1;
                 ww.dealStatus = 1;
@@ -331,6 +340,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -358,7 +368,7 @@ namespace Garletix.Content.Service
                 throw new BybExecptionExt("提现金额超过余额");
             }
 
-            var ssyAmount = new PartnerOrderService().GetPartnerTotalAmount(user.id.ToString());
+            var ssyAmount = new PartnerOrderInviterService().GetPartnerTotalAmount(user.id.ToString());
             var oldAmount = GetPartnerWithdrawInviter(user.id.ToString());
 
             if (ssyAmount + 6 - oldAmount < input.Amount)
@@ -660,7 +670,9 @@ namespace Garletix.Content.Service
                     {
                         throw new BybExecptionExt("请确认是否司机提现信息");
                     }
-                    if (ll.dealStatus == 2 && ll.applyStatus == 2)
+                    if ((ll.dealStatus == 2 && ll.applyStatus == 2)
+                        || ll.applyStatus == 3
+                        || (ll.remark != null && ll.remark.StartsWith("转账失败原因:")))
                     {
                         throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                     }
@@ -732,7 +744,7 @@ namespace Garletix.Content.Service
 
                     //如果是拒绝-把钱打回去  
 
-                    if (apply == 3)
+                    if (apply == 3 && (deal != 3 || string.IsNullOrEmpty(r)))
                     {
                         user.totalBalance += ll.amount;
                         user.onBalance += ll.amount;

@@ -37,7 +37,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [PartnerWithdraw] set {0}";
+            string sql = string.Format("update [PartnerWithdraw] set {0}", strWhere);
             int result = Execute(sql);
             return result > 0;
         }
@@ -111,6 +111,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWxWithdraw(AddWithdrawInput input, string wxminiopenid)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -162,6 +164,7 @@ namespace Garletix.Content.Service
             try
             {
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0) user.onBalance = 0;
                 DbHelper.CurrentDb.Save(user);
 
@@ -203,6 +206,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     var model2 = FirstOrDefault("where id=@0", lastid);
@@ -211,13 +215,15 @@ namespace Garletix.Content.Service
                     model2.dealTime = DateTime.Now;
                     DbHelper.CurrentDb.Save(model2);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
         public void WithdrawToBalance(AddWithdrawInput input, string userTel, int userType)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -313,6 +319,7 @@ namespace Garletix.Content.Service
                 DbHelper.CurrentDb.Insert(account);
 
                 user.totalBalance = user.totalBalance - input.Amount;
+                user.onBalance = user.onBalance - input.Amount;
                 if (user.onBalance <= 0) user.onBalance = 0;
                 DbHelper.CurrentDb.Save(user);
 
@@ -339,6 +346,7 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     var model2 = FirstOrDefault("where id=@0", lastid);
@@ -347,13 +355,15 @@ namespace Garletix.Content.Service
                     model2.dealTime = DateTime.Now;
                     DbHelper.CurrentDb.Save(model2);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
         public void AddWithdrawShiShi(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
 
             //用户余额
@@ -393,12 +403,13 @@ namespace Garletix.Content.Service
             catch (Exception ex)
             {
                 result = ex.Message;
+                DbHelper.CurrentDb.AbortTransaction();
                 if (lastid != Guid.Empty)
                 {
                     new PartnerWithdrawService().DoWithdrawSelf(lastid, (int)PartnerApplyStatus.Success, (int)PartnerDealStatus.Fail, string.Empty);
                 }
-                DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -408,6 +419,8 @@ namespace Garletix.Content.Service
         /// <param name="input"></param>
         public void AddWithdraw(AddWithdrawInput input)
         {
+            lock (_lockobj)
+            {
             var user = new UserPartnerService().GetById(input.UserId);
             try
             {
@@ -415,9 +428,9 @@ namespace Garletix.Content.Service
                 //操作记录表
                 var model = new PartnerWithdraw();
                 model.amount = input.Amount;
-                model.bankName = user.bankName;
+                model.bankName = "支付宝";
                 model.bankNo = user.bankNo;
-                model.bankUser = user.name;
+                model.bankUser = user.bankName;
                 model.userId = user.id;
                 model.applyStatus = (int)PartnerApplyStatus.Wait;//待审核
                 model.dealStatus = (int)PartnerDealStatus.Wait; //待转账
@@ -437,6 +450,7 @@ namespace Garletix.Content.Service
             {
                 DbHelper.CurrentDb.AbortTransaction();
                 throw new BybExecptionExt("提现失败" + ex.Message);
+            }
             }
         }
 
@@ -771,7 +785,9 @@ namespace Garletix.Content.Service
                     {
                         throw new BybExecptionExt("请确认是否司机提现信息");
                     }
-                    if (model.dealStatus == (int)DealStatus.Success && model.applyStatus == (int)ApplyStatus.Success)
+                    if ((model.dealStatus == (int)DealStatus.Success && model.applyStatus == (int)ApplyStatus.Success)
+                        || model.applyStatus == 3
+                        || (model.remark != null && model.remark.StartsWith("转账失败原因:")))
                     {
                         throw new BybExecptionExt("已经处理了该笔司机的提现申请");
                     }
@@ -832,7 +848,7 @@ namespace Garletix.Content.Service
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(wf.tel, wf.name, model.amount.ToString());
                     }
-                    if (apply == 3)
+                    if (apply == 3 && (deal != 3 || string.IsNullOrEmpty(str)))
                     {
                         wf.totalBalance += model.amount;
                         wf.onBalance += model.amount;

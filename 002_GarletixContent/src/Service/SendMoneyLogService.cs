@@ -39,7 +39,7 @@ namespace Garletix.Content.Service
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
             string strSql = @"update [SendMoneyLog] set {0}";
 
-            int result = Execute(strSql);
+            int result = Execute(string.Format(strSql, strWhere));
             return result > 0;
         }
 
@@ -103,7 +103,7 @@ namespace Garletix.Content.Service
                                     objs.Add(city);
                                 }
 
-                                condiStr += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                condiStr += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                             }
                             else
                             {
@@ -172,7 +172,7 @@ namespace Garletix.Content.Service
                                     index++;
                                     objs.Add(city);
                                 }
-                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
+                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
                             }
                             else
                             {
@@ -239,7 +239,7 @@ namespace Garletix.Content.Service
                                     index++;
                                     objs.Add(city);
                                 }
-                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
+                                strSql.Append(string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(',')));
                             }
                             else
                             {
@@ -436,7 +436,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -527,7 +527,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -611,7 +611,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSqlDiscountAmount += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSqlDiscountAmount += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -688,7 +688,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSqlAmount += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSqlAmount += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -771,7 +771,7 @@ namespace Garletix.Content.Service
                                         objs.Add(city);
                                     }
 
-                                    strSql += string.Format(" AND orderno in (SELECT top 10000 id FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
+                                    strSql += string.Format(" AND orderno in (SELECT top 10000 orderno FROM [order] WHERE areaName  in ({0})) ", cityStr.TrimEnd(','));
                                 }
                                 else
                                 {
@@ -1072,6 +1072,9 @@ namespace Garletix.Content.Service
                     log.userType = 1;
                     if (giveMoney > 5)
                         giveMoney = 5;
+
+                    if (string.IsNullOrEmpty(ushipper.miniOpenid))
+                        return 0;
 
                     if (!string.IsNullOrEmpty(ushipper.miniOpenid)
                         && giveMoney <= 5)

@@ -24,7 +24,7 @@ namespace Garletix.Content.Service
         public bool UpdateFiled(string strWhere)
         {
             strWhere = string.IsNullOrEmpty(strWhere) ? " 1=1 " : strWhere;
-            string sql = "update [UserPartner] set {0}";
+            string sql = string.Format("update [UserPartner] set {0}", strWhere);
             int count = this.Execute(sql);
             return count > 0;
         }
@@ -483,6 +483,7 @@ namespace Garletix.Content.Service
             {
                 index = content.IndexOf("/upload");
                 lastIndex = content.LastIndexOf("?");
+                if (lastIndex < 0) lastIndex = content.Length;
                 res = content.Substring(index, lastIndex - index);
             }
             catch
@@ -722,8 +723,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public bool GetByWhereBondStatus(string field, string content, Guid id)
         {
-            string sql = "SELECT * FROM [UserPartner] WHERE @0 =@1  and id =@2";
-            UserPartner model = this.FirstOrDefault(sql, field, content, id);
+            string sql = $"SELECT * FROM [UserPartner] WHERE {field} =@0  and id =@1";
+            UserPartner model = this.FirstOrDefault(sql, content, id);
             if (model != null)
                 return false;
             return true;
@@ -738,7 +739,7 @@ namespace Garletix.Content.Service
         {
             List<UserPartner> list = new List<UserPartner>();
 
-            if (!string.IsNullOrEmpty(city) && city.Contains(","))
+            if (!string.IsNullOrEmpty(city))
             {
                 var count = city.Split(',').Count();
                 if (!string.IsNullOrEmpty(carCode) && carCode.Contains(","))
@@ -826,6 +827,11 @@ namespace Garletix.Content.Service
             {
                 Log.Debug(this.GetType().ToString(), string.Format("login parameter:\r\n tel:{0},code:{1}", tel, code));
             }
+            if (string.IsNullOrEmpty(code))
+            {
+                throw new ObreliaExecptionExt("请输入验证码");
+            }
+            AppService.SmsService.CheckCode(tel, code, SendType.Login);
             UserPartner user = this.GetByTel(tel);
             if (user == null)
             {

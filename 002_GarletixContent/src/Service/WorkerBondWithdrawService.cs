@@ -240,7 +240,7 @@ namespace Garletix.Content.Service
                         default:
                             if (!String.IsNullOrEmpty(item.Value))
                             {
-                                sql += string.Format(" AND B.{0} like '%'+@{1}+'%' ", item.Key, index);
+                                sql += string.Format(" AND B.[{0}] like '%'+@{1}+'%' ", item.Key.Replace("]", "]]"), index);
                                 index++;
                                 parms.Add(item.Value);
                             }
@@ -314,7 +314,7 @@ namespace Garletix.Content.Service
                         default:
                             if (!String.IsNullOrEmpty(item.Value))
                             {
-                                sql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                                sql += string.Format(" AND [{0}] like '%'+@{1}+'%' ", item.Key.Replace("]", "]]"), index);
                                 index++;
                                 parms.Add(item.Value);
                             }
@@ -343,7 +343,7 @@ namespace Garletix.Content.Service
             }
             catch (Exception)
             {
-                return decimal.One;
+                return default(decimal);
             }
         }
 
@@ -362,7 +362,7 @@ namespace Garletix.Content.Service
             }
             catch (Exception)
             {
-                return decimal.One;
+                return default(decimal);
             }
         }
 
