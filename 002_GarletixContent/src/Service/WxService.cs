@@ -129,10 +129,10 @@ namespace Garletix.Content.Service
                         // Shippers are linked through UserOpenIds, while workers and drivers keep
                         // the open id on their own row.
                         BindPublicNumber(userId, ConfigService.ShipperH5WxPay_APPID, msg.FromUserName);
-                        var user = DbHelper.CurrentDb.FirstOrDefault<UserShipper>("select name from UserShipper where Id=@Id", new { Id = userId });
+                        var user = DbHelper.CurrentDb.FirstOrDefault<UserShipper>("select Id,name from UserShipper where Id=@Id", new { Id = userId });
 
-                        userid = user.id.ToString();
-                        name = user.name;
+                        userid = user?.id.ToString() ?? userId;
+                        name = user?.name ?? string.Empty;
                     }
 
 
