@@ -73,16 +73,25 @@ namespace Garletix.Tests
             Func<OrderTransactionLog> read = () => DbHelper.CurrentDb.FirstOrDefault<OrderTransactionLog>("where id=@0", payment.id);
 
             b.Post(Handler + "refund", "transactionId", payment.id.ToString());
-            Assert.Equal(0, (int)Json(b)["code"]);
+            Assert.Equal(1, (int)Json(b)["code"]);
             Assert.False(read().isRefund);
             Assert.Null(read().refundTime);
 
             // the Douyin stand-in accepts a refund only when the test names it
-            using (var client = new HttpClient())
-                client.PostAsync("http://127.0.0.1:8090/douyin/accept?out_refund_no=TR" + Unique, new StringContent("")).Result.EnsureSuccessStatusCode();
+            Action accept = () =>
+            {
+                using (var client = new HttpClient())
+                    client.PostAsync("http://127.0.0.1:8090/douyin/accept?out_refund_no=TR" + Unique, new StringContent("")).Result.EnsureSuccessStatusCode();
+            };
+            accept();
             b.Post(Handler + "refund", "transactionId", payment.id.ToString());
             Assert.True(read().isRefund);
             Assert.NotNull(read().refundTime);
+
+            // a refunded payment is not refunded again, even where Douyin would accept it
+            accept();
+            b.Post(Handler + "refund", "transactionId", payment.id.ToString());
+            Assert.Equal(1, (int)Json(b)["code"]);
         }
 
         private static string Send(string xml)

@@ -335,13 +335,18 @@ namespace Garletix.Web.admin.ajax
                     transactionId = transactionId
                 });
 
+            if (log.isRefund || log.status != 1)
+            {
+                _context.Response.Write(new TableResult { data = null, code = 1, dataCount = 0, msg = "该记录不可退款" }.ToJson());
+                return;
+            }
+
             // The stored amount is converted to the smallest currency unit: 12.34 becomes 1234.
             // Convert.ToInt32 rounds half to even.
             int amount = Convert.ToInt32(log.payAmount.Value * 100);
 
             var refundResult = new DyHelper().ReFund(log.transactionNo, log.outno, amount, "取消订单", log.orderNo, "http://moving-service.example");
-            // On failure nothing is saved and the response is still code 0 "ok". The caller cannot
-            // tell success from failure here.
+            // On failure nothing is saved and the response carries a non-zero code.
             if (refundResult.state)
             {
                 // isRefund being true removes the record from the CanRefund check in List.
@@ -354,9 +359,9 @@ namespace Garletix.Web.admin.ajax
             {
 
                 data = null,
-                code = 0,
+                code = refundResult.state ? 0 : 1,
                 dataCount = 0,
-                msg = "ok"
+                msg = refundResult.state ? "ok" : "退款失败"
 
             };
             _context.Response.Write(tableResult.ToJson());
