@@ -153,6 +153,11 @@ namespace Garletix.Tests
 
             browser.Get("ajax/systembacklist.ashx?action=change&mobile=" + w.tel);
             Assert.Equal(0, listed());
+
+            // a phone that is no worker's is listed too
+            string tel = w.tel + "9";
+            Assert.Contains("\"data\":true", browser.Get("ajax/systembacklist.ashx?action=change&mobile=" + tel).Html);
+            Assert.Equal(1, DbHelper.CurrentDb.ExecuteScalar<int>("select count(1) from SystemBlackList where Mobile=@0", tel));
         }
 
         [Fact]

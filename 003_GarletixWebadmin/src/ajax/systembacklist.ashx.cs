@@ -59,14 +59,20 @@ namespace Garletix.Web.admin.ajax
                 DbHelper.CurrentDb.Insert("SystemBlackList", "Id", new Content.Model.SystemBlackList { Mobile=tel,CreateTime=DateTime.Now });
                 //司机端token失效
                 UserWorker userworker = new UserWorkerService().GetByTel(tel);
-                RedisHelper.Remove(string.Format("token_uuid:{0}_{1}", userworker.id, 3));
+                if (userworker != null)
+                {
+                    RedisHelper.Remove(string.Format("token_uuid:{0}_{1}", userworker.id, 3));
 
-                // The token record is read after the uuid key is removed. Its token value builds
-                // the remaining two cache keys.
-                LoginToken token = new LoginTokenService().GetToken(userworker.id.ToString(), 3);
+                    // The token record is read after the uuid key is removed. Its token value builds
+                    // the remaining two cache keys.
+                    LoginToken token = new LoginTokenService().GetToken(userworker.id.ToString(), 3);
 
-                RedisHelper.Remove("token_userid:" + token.token);
-                RedisHelper.Remove(string.Format("token_logintoken:{0}_{1}", token.token, token.userType));
+                    if (token != null)
+                    {
+                        RedisHelper.Remove("token_userid:" + token.token);
+                        RedisHelper.Remove(string.Format("token_logintoken:{0}_{1}", token.token, token.userType));
+                    }
+                }
             }
 
             // The response is always data true, whether the phone was added or removed.
