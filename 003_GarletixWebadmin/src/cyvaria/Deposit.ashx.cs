@@ -143,11 +143,19 @@ namespace Garletix.Web.admin.cyvaria
                 {
                     var rr = new TableResult { data = null, code = 500, msg = "保证金余额不足" };
                     _context.Response.Write(rr.ToJson());
+                    DbHelper.CurrentDb.AbortTransaction();
                     return;
                 }
 
-                DbHelper.CurrentDb.Execute("update UserWorker set DepositBalance-=@ConsumeBalance where Id=@Id and DepositBalance>=@ConsumeBalance",
+                var affected = DbHelper.CurrentDb.Execute("update UserWorker set DepositBalance-=@ConsumeBalance where Id=@Id and DepositBalance>=@ConsumeBalance",
                     new { ConsumeBalance = consumeBalance, Id = id });
+                if (affected == 0)
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                    var rr = new TableResult { data = null, code = 500, msg = "保证金余额不足" };
+                    _context.Response.Write(rr.ToJson());
+                    return;
+                }
 
                 DbHelper.CurrentDb.Execute("update UserWorker set DepositStatus=2,DepositStatusMsg=@DepositStatusMsg where Id=@Id ",
                     new { Id = id, DepositStatusMsg = reson });
@@ -176,6 +184,9 @@ namespace Garletix.Web.admin.cyvaria
             catch (Exception)
             {
                 DbHelper.CurrentDb.AbortTransaction();
+                var rr = new TableResult { data = null, code = 500, msg = "扣款失败" };
+                _context.Response.Write(rr.ToJson());
+                return;
             }
 
 
