@@ -119,7 +119,7 @@ namespace Garletix.Web.admin
 
             m = regex.Match(userAgent);
 
-            if (m.Success)
+            if (m.Success && userAgent.IndexOf("QQBrowser", StringComparison.OrdinalIgnoreCase) < 0)
             {
                 browserName = "chrome";
 
