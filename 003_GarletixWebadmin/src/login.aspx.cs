@@ -70,6 +70,8 @@ namespace Garletix.Web.admin
                 else
                 {
                     string id = uname + "_" + DTRequest.GetIP();
+                    lock (loginRole)
+                    {
                     if (loginRole.ContainsKey(id))
                     {
                         if (loginRole[id].lastErrorTime < DateTime.Now.AddMinutes(-10))
@@ -82,10 +84,13 @@ namespace Garletix.Web.admin
                             return;
                         }
                     }
+                    }
                     
                     var model = Garletix.Content.Service.AppService.ManagerService.GetModel( uname,pwd,  true);
                     if (model == null)
                     {
+                        lock (loginRole)
+                        {
                         if (loginRole.ContainsKey(id))
                         {
                             loginRole[id].errorCount++;
@@ -94,6 +99,7 @@ namespace Garletix.Web.admin
                         else
                         {
                             loginRole.Add(id, new LoginRole() { errorCount = 1, lastErrorTime = DateTime.Now });
+                        }
                         }
                         msgtip.InnerHtml = "用户名或密码有误，请重试！";
                     }
@@ -106,7 +112,8 @@ namespace Garletix.Web.admin
                         //log
                         AppService.ManagerLogService.Add(model.id, model.user_name, DTEnums.ActionEnum.Login.ToString(), "用户登录", null);
 
-                        if (!string.IsNullOrWhiteSpace(rlt))
+                        Uri target = null;
+                        if (!string.IsNullOrWhiteSpace(rlt) && Uri.TryCreate(Request.Url, rlt, out target) && string.Equals(target.Host, Request.Url.Host, StringComparison.OrdinalIgnoreCase))
                         {
                             Response.Redirect( rlt+ externalUrl  , true);
                             return;
