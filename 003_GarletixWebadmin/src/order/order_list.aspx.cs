@@ -40,25 +40,29 @@ namespace Garletix.Web.admin.order
                 isAdminControl = true;
             }
             type = DTRequest.GetString("ordertypes");
-            // Users with the SFCar role lose the car and cancel filters and the data toggle, and
-            // the page itself is hidden; BindData also limits their rows to the one car type.
+            // Users with the SFCar role lose the car and cancel filters and the data toggle;
+            // BindData also limits their rows to the one car type.
             if (ChkUserRole(pageCode, DTEnums.ActionEnum.SFCar.ToString()))
             {
                 ddlCar1.Visible = false;
                 toggleDivData.Visible = false;
                 ddlCancelStatus1.Visible = false;
-                this.Visible = false;
                 isAdminControl = true;
             }
             if (!IsPostBack)
             {
-                InitSearch();
                 BindFollowUserData();
+                Dictionary<string, string> savedSearch = Session[pageCode] as Dictionary<string, string>;
+                string initOrderTypes = DTRequest.GetString("ordertypes");
+                if (string.IsNullOrEmpty(initOrderTypes) && savedSearch != null && savedSearch.ContainsKey("ordertypes"))
+                {
+                    initOrderTypes = savedSearch["ordertypes"];
+                }
                 // Order type "3" fills the car drop-down with worker types; every other type, or
                 // none, gets car types.
-                if (!string.IsNullOrEmpty(searchDic["ordertypes"])) 
+                if (!string.IsNullOrEmpty(initOrderTypes)) 
                 {
-                    if (searchDic["ordertypes"] == "3")
+                    if (initOrderTypes == "3")
                     {
                         BindWorkerDropData();
                     }
@@ -68,10 +72,11 @@ namespace Garletix.Web.admin.order
                 }
                 else
                 {
-                    // This runs after InitSearch has bound data, so the selected values restored
-                    // there refer to items that aren't yet in the car and cancel-reason lists.
+                    // The lists are filled before InitSearch, so the selected values restored
+                    // there match items in the car and cancel-reason lists.
                     BindCarDropData();
                 }
+                InitSearch();
             }
             
         }
@@ -116,11 +121,11 @@ namespace Garletix.Web.admin.order
                 string reviews = DTRequest.GetString("reviews");
                 if (!string.IsNullOrEmpty(reviews))
                 {
-                    // Review status and channel fall back to "-1" (no filter) whenever the query
-                    // string omits them, while other query values keep their session value.
+                    // Review status and channel keep their session value when the query string
+                    // omits them, falling back to "-1" (no filter) if none is saved.
                     searchDic["reviewStatus"] = reviews;
                 }
-                else {
+                else if (!searchDic.ContainsKey("reviewStatus")) {
                     searchDic["reviewStatus"] = "-1";
                 }
                 string channeltype = DTRequest.GetString("channeltype");
@@ -128,7 +133,7 @@ namespace Garletix.Web.admin.order
                 {
                     searchDic["channelType"] = channeltype;
                 }
-                else {
+                else if (!searchDic.ContainsKey("channelType")) {
                     searchDic["channelType"] = "-1";
                 }
                 string amount = DTRequest.GetString("amount");
