@@ -191,14 +191,14 @@ namespace Garletix.Tests
         }
 
         [Fact]
-        public void InvoicesExportAsAnExcelFileOfEveryInvoice()
+        public void InvoicesExportAsAnExcelFileOfTheInvoicesInTheDates()
         {
             var (tag, _, tel) = NewInvoices();
             var b = SearchInvoices(tag, "2026-03-11", "2026-03-12").Post("other/followuser_list.aspx", "txtStar", "2026-03-11", "txtEnd", "2026-03-12", "btnExport", "导出Excel");
             Assert.DoesNotContain("<html", b.Html);
-            // the export does not filter: the invoice outside the dates is there too
+            // the end day is included whole; the invoice before the start is not: its phone is only in the other's
             Assert.Contains(tag + "B", b.Html);
-            Assert.Contains(tel, b.Html);
+            Assert.Equal(1, Regex.Matches(b.Html, tel).Count);
         }
 
         [Fact]

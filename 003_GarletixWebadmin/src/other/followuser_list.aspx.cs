@@ -165,7 +165,10 @@ namespace Garletix.Web.admin.other
             }
             if (!string.IsNullOrEmpty(searchDic["end"]))
             {
-                param.Add("end", searchDic["end"]);
+                // As in the list, the whole end day is included.
+                DateTime end;
+                DateTime.TryParse(searchDic["end"], out end);
+                param.Add("end", end.AddDays(1).ToString());
             }
             DataTable dt = new DataTable();
             dt.Columns.Add("发票抬头");
@@ -181,9 +184,8 @@ namespace Garletix.Web.admin.other
             dt.Columns.Add("状态");
             dt.Columns.Add("备注");
 
-            // GetList is called with no arguments, so the export holds every invoice and ignores
-            // the date filters collected in param.
-            var invoices = new InvoiceService().GetList();
+            // All invoices matching the date filters collected in param are read as one page.
+            var invoices = new InvoiceService().Page(1, int.MaxValue, param, " order by createtime desc").Items;
             foreach (var item in invoices)
             {
                 DataRow dr = dt.NewRow();
