@@ -323,6 +323,10 @@ namespace Garletix.Web.admin.other.memberCenter
 
             // 绑定工种下拉框
             DropDownListBind();
+            if (searchDic.ContainsKey("WorkerType"))
+            {
+                ddlOpenCar.SelectedIndex = ddlOpenCar.Items.IndexOf(ddlOpenCar.Items.FindByValue(searchDic["WorkerType"]));
+            }
         }
 
         /// <summary>
