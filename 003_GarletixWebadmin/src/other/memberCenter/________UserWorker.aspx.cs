@@ -459,7 +459,11 @@ namespace Garletix.Web.admin.other.memberCenter
                 DateTime.TryParse(searchDic["end"], out _end);
                 dic.Add("end", _end.AddDays(1).ToString());
             }
-            // Unlike BindData, no freetype filter is built in this method.
+            // As in BindData, "-1" in freetype means no filter.
+            if (!string.IsNullOrEmpty(searchDic["freetype"]) && !searchDic["freetype"].Equals("-1"))
+            {
+                dic.Add("freetype", searchDic["freetype"].ToString());
+            }
             if (searchDic.ContainsKey("WorkerType") && !searchDic["WorkerType"].Equals("") && !searchDic["WorkerType"].Equals(Guid.Empty.ToString()))
             {
 
@@ -495,7 +499,7 @@ namespace Garletix.Web.admin.other.memberCenter
             foreach (var item in _pagelist.Items)
             {
                 DataRow dr = table.NewRow();
-                dr[0] = new UserBusinessService().GetById(item.userId.ToString()).name;
+                dr[0] = GetDeviceNameByUserid(item.userId.ToString());
                 dr[3] = item.serviceDays;
                 dr[4] = item.amount;
 
