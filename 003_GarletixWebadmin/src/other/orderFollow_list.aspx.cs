@@ -53,13 +53,16 @@ namespace Garletix.Web.admin.other
             }
             if (!IsPostBack)
             {
-                InitSearch();
                 BindFollowUserData();
+                string ordertypes = type;
+                Dictionary<string, string> savedDic = Session[pageCode] as Dictionary<string, string>;
+                if (string.IsNullOrEmpty(ordertypes) && savedDic != null)
+                    savedDic.TryGetValue("ordertypes", out ordertypes);
                 // Order type "3" fills ddlCar with worker types instead of car types; any other or
                 // empty type uses car types.
-                if (!string.IsNullOrEmpty(searchDic["ordertypes"]))
+                if (!string.IsNullOrEmpty(ordertypes))
                 {
-                    if (searchDic["ordertypes"] == "3")
+                    if (ordertypes == "3")
                     {
                         BindWorkerDropData();
                     }
@@ -72,6 +75,7 @@ namespace Garletix.Web.admin.other
                 {
                     BindCarDropData();
                 }
+                InitSearch();
             }
         }
 
@@ -449,7 +453,7 @@ namespace Garletix.Web.admin.other
             // they can cover more rows than the list.
             totalAmount = new OrderService().getTotalAmount(param);
             totalPayAmount = new OrderService().getTotalPayAmount(param);
-            this.ddltxtPageNum.SelectedValue = pageSize.ToString();
+            this.ddltxtPageNum.SelectedIndex = ddltxtPageNum.Items.IndexOf(this.ddltxtPageNum.Items.FindByValue(pageSize.ToString()));
             this.orderList = pageInfo.Items;
             this.ordercount = pageInfo.TotalItems;
             string ordertypes = DTRequest.GetString("ordertypes");
