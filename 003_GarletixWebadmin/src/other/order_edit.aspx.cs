@@ -137,6 +137,8 @@ namespace Garletix.Web.admin.other
                         this.RefuseList.ForEach((Action<OrderRefuseLog>) (item =>
             {
               UserBusiness userBusiness = refuseDriverList.Where<UserBusiness>((Func<UserBusiness, bool>) (t => t.id == Guid.Parse(item.UserId))).FirstOrDefault<UserBusiness>();
+              if (userBusiness == null)
+                return;
               item.Name = userBusiness.name;
               item.Tel = userBusiness.tel;
               item.BaseInfoStatus = userBusiness.baseInfoStatus;
@@ -313,6 +315,7 @@ namespace Garletix.Web.admin.other
         {
           this.OrderModel = new Order();
           this.OrderModel.Packages = new List<OrderPackage>();
+          this.ClientScript.RegisterStartupScript(this.GetType(), "orderLoadError", "alert('订单数据加载失败！');", true);
         }
       }
       this.GetOrderMapData(no);
@@ -359,7 +362,7 @@ namespace Garletix.Web.admin.other
       return orderListData;
     }
 
-        public static string OrderLocationJsonData = string.Empty;
+        public string OrderLocationJsonData = string.Empty;
 
         private void GetOrderMapData(string no)
     {
@@ -429,7 +432,8 @@ namespace Garletix.Web.admin.other
         else
         {
           decimal num = decimal.Parse(this.txtPayAmount.Text);
-          if ((this.OrderModel.status == 20601 || this.OrderModel.status == 30601 || this.OrderModel.status == 10901) && num > this.OrderModel.payAmount)
+          bool isPriceChange = (this.OrderModel.status == 20601 || this.OrderModel.status == 30601 || this.OrderModel.status == 10901) && num > this.OrderModel.payAmount;
+          if (isPriceChange)
             this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,将价格{4}改为{5}原因:{6}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), (object) this.OrderModel.payAmount, (object) num, (object) str1), this.OrderModel.orderNo, 2);
           else
             this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,原因:{4}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), (object) str1), this.OrderModel.orderNo, 2);
@@ -460,7 +464,7 @@ namespace Garletix.Web.admin.other
               this.OrderModel.status = status;
             }
           }
-          if ((this.OrderModel.status == 20601 || this.OrderModel.status == 30601 || this.OrderModel.status == 10901) && num > this.OrderModel.payAmount)
+          if (isPriceChange)
           {
             this.OrderModel.payAmount = num;
             this.OrderModel.totalAmount = num + this.OrderModel.discountAmount;
