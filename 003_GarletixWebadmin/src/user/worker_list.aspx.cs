@@ -74,10 +74,10 @@ namespace Garletix.Web.admin.user
 
 
 
-                InitSearch();
                 BindCarDropData();
                 BindWorkerLeavel();
                 BindWorktype();
+                InitSearch();
             }
 
         }
@@ -559,6 +559,7 @@ namespace Garletix.Web.admin.user
                 searchDic["city"] = hfCity.Value;
                 searchDic["village"] = hfVillage.Value;
             }else{
+                searchDic["province"] = selProvince.Value;
                 searchDic["village"] = selVil.Value;
                 searchDic["city"] = selCity.Value;
             }
