@@ -41,14 +41,12 @@ namespace Garletix.Web.admin.other
                 isAdminControl = true;
             }
             type = DTRequest.GetString("ordertypes");
-            // B_S-role users get the car-type, data-toggle and cancel-status areas hidden, plus
-            // the page itself.
+            // B_S-role users get the car-type, data-toggle and cancel-status areas hidden.
             if (ChkUserRole(pageCode, DTEnums.ActionEnum.B_S.ToString()))
             {
                 ddlCar1.Visible = false;  //如果角色为微商用户，屏蔽车辆类型
                 toggleDivData.Visible = false;
                 ddlCancelStatus1.Visible = false;
-                this.Visible = false;
                 isAdminControl = true;
             }
             if (!IsPostBack)
