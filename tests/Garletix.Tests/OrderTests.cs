@@ -137,6 +137,19 @@ namespace Garletix.Tests
         }
 
         [Fact]
+        public void UsersOfTheCarLimitedRolesSeeTheOrderLists()
+        {
+            // the SFCar role on order_list and B_S on orderFollow_list hide the car filters, not the page
+            string name = Unique("t"), salt = Common.Utils.GetCheckCode(8);
+            int role = 1000 + (int)(DateTime.Now.Ticks % 1000000);
+            DbHelper.CurrentDb.Execute("insert into RoleValue (role_id,nav_name,action_type) values (@0,'order_list','SFCar'),(@0,'orderFollow_list','B_S')", role);
+            new ManagerService().Add(new Manager { user_name = name, real_name = "测试" + name, salt = salt, password = Common.DESEncrypt.Encrypt("pw", salt), role_id = role });
+            var b = new Browser().SignIn(name, "pw", "测试" + name);
+            Assert.Contains("<title>订单列表</title>", b.Get("order/order_list.aspx").Html);
+            Assert.Contains("<title>跟进订单列表</title>", b.Get("other/orderFollow_list.aspx").Html);
+        }
+
+        [Fact]
         public void ViewingAnOrderShowsItsStopsEstimateRefusalsCallsTrackAndNearbyWorkers()
         {
             string no = Unique("V"), worker = Unique("工人");
