@@ -41,25 +41,26 @@ namespace Garletix.Web.admin.other
                 isAdminControl = true;
             }
             type = DTRequest.GetString("ordertypes");
-            // B_S-role users get the car-type, data-toggle and cancel-status areas hidden, plus
-            // the page itself.
+            // B_S-role users get the car-type, data-toggle and cancel-status areas hidden.
             if (ChkUserRole(pageCode, DTEnums.ActionEnum.B_S.ToString()))
             {
                 ddlCar1.Visible = false;  //如果角色为微商用户，屏蔽车辆类型
                 toggleDivData.Visible = false;
                 ddlCancelStatus1.Visible = false;
-                this.Visible = false;
                 isAdminControl = true;
             }
             if (!IsPostBack)
             {
-                InitSearch();
                 BindFollowUserData();
+                string ordertypes = type;
+                Dictionary<string, string> savedDic = Session[pageCode] as Dictionary<string, string>;
+                if (string.IsNullOrEmpty(ordertypes) && savedDic != null)
+                    savedDic.TryGetValue("ordertypes", out ordertypes);
                 // Order type "3" fills ddlCar with worker types instead of car types; any other or
                 // empty type uses car types.
-                if (!string.IsNullOrEmpty(searchDic["ordertypes"]))
+                if (!string.IsNullOrEmpty(ordertypes))
                 {
-                    if (searchDic["ordertypes"] == "3")
+                    if (ordertypes == "3")
                     {
                         BindWorkerDropData();
                     }
@@ -72,6 +73,7 @@ namespace Garletix.Web.admin.other
                 {
                     BindCarDropData();
                 }
+                InitSearch();
             }
         }
 
@@ -449,7 +451,7 @@ namespace Garletix.Web.admin.other
             // they can cover more rows than the list.
             totalAmount = new OrderService().getTotalAmount(param);
             totalPayAmount = new OrderService().getTotalPayAmount(param);
-            this.ddltxtPageNum.SelectedValue = pageSize.ToString();
+            this.ddltxtPageNum.SelectedIndex = ddltxtPageNum.Items.IndexOf(this.ddltxtPageNum.Items.FindByValue(pageSize.ToString()));
             this.orderList = pageInfo.Items;
             this.ordercount = pageInfo.TotalItems;
             string ordertypes = DTRequest.GetString("ordertypes");
