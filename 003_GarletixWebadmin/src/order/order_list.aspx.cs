@@ -52,12 +52,10 @@ namespace Garletix.Web.admin.order
             if (!IsPostBack)
             {
                 BindFollowUserData();
+                string initOrderTypes = type;
                 Dictionary<string, string> savedSearch = Session[pageCode] as Dictionary<string, string>;
-                string initOrderTypes = DTRequest.GetString("ordertypes");
-                if (string.IsNullOrEmpty(initOrderTypes) && savedSearch != null && savedSearch.ContainsKey("ordertypes"))
-                {
-                    initOrderTypes = savedSearch["ordertypes"];
-                }
+                if (string.IsNullOrEmpty(initOrderTypes) && savedSearch != null)
+                    savedSearch.TryGetValue("ordertypes", out initOrderTypes);
                 // Order type "3" fills the car drop-down with worker types; every other type, or
                 // none, gets car types.
                 if (!string.IsNullOrEmpty(initOrderTypes)) 

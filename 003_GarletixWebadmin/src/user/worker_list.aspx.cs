@@ -554,8 +554,8 @@ namespace Garletix.Web.admin.user
             searchDic["cbvip"] = cbvip.Checked ? "1" : "";
             searchDic["workerOrderCounts"] = ddlWorkerOrderCounts.SelectedValue;
             searchDic["workType"] = ddlWorkertype.SelectedValue;
-            searchDic["province"] = hfProvince.Value;
             if(isCheckArea.Checked){
+                searchDic["province"] = hfProvince.Value;
                 searchDic["city"] = hfCity.Value;
                 searchDic["village"] = hfVillage.Value;
             }else{
