@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="________UserWorker.aspx.cs" Inherits="Garletix.Web.admin.other.memberCenter.UserVipSnapBuyMember_list" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="UserVipSnapBuyMember_list.aspx.cs" Inherits="Garletix.Web.admin.other.memberCenter.UserVipSnapBuyMember_list" %>
 <%@ Import Namespace="System.Linq" %>
 <%@ Import Namespace="Garletix.Common" %>
 <!DOCTYPE html>
