@@ -100,16 +100,13 @@ namespace Garletix.Common
             switch (orderDistanceStrategy)
             {
                 case DTEnum.orderDistanceStrategy.DistanceFirst:
-                    string distance0 = new GaodePointHelper().GetDriverDistanceByGaoDe(lngF, latF, lngT, latT);
-                    distance = distance0;
+                    distance = new GaodePointHelper().GetDriverDistanceByGaoDe(lngF, latF, lngT, latT);
                     break;
                 case DTEnum.orderDistanceStrategy.TimeFirst:
-                    string distance2 = new GaodePointHelper().GetDistanceByGaoDe(lngF, latF, lngT, latT);
-                    distance = distance2;
+                    distance = new GaodePointHelper().GetDistanceByGaoDe(lngF, latF, lngT, latT);
                     break;
                 case DTEnum.orderDistanceStrategy.TruckFirst:
-                    string distance1 = new GaodePointHelper().GetTruckDistanceByGaoDe(lngF, latF, lngT, latT);
-                    distance = distance1;
+                    distance = new GaodePointHelper().GetTruckDistanceByGaoDe(lngF, latF, lngT, latT);
                     break;
             }
 
