@@ -247,8 +247,7 @@ namespace Garletix.Common.AliPay.h5
             obj.Add("timeout_express","10m");
             // Newtonsoft writes the decimal amount as a JSON number. This order gives the shopper
             // 10 minutes to pay, while the mobile page order gives 20.
-            var xx=JsonConvert.SerializeObject(obj);
-            request2.BizContent = xx;
+            request2.BizContent = JsonConvert.SerializeObject(obj);
 
             var response2 = aop.Execute(request2);
             return response2.Body;
