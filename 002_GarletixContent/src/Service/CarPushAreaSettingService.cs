@@ -56,7 +56,7 @@ namespace Garletix.Content.Service
             // carTypeId is compared with the dictionary's code column, not with CA.carTypeId, so
             // callers pass the car type code.
             string strSql = @"  SELECT CA.* FROM [CarTypeDictionary] AS CD,dbo.CarPushAreaSetting AS CA WHERE CD.id = CA.carTypeId AND CD.code = @0 AND CA.areaId = @1";
-            return (CarPushAreaSetting)this.FirstOrDefault(strSql, carTypeId, areaId);
+            return this.FirstOrDefault(strSql, carTypeId, areaId);
         }
         /// <summary>
         /// 围绕车型、定位cityId开启敏感电话隐藏
@@ -91,7 +91,7 @@ namespace Garletix.Content.Service
             var area = new AreaService().GetAreaByName(areaId);
             areaId = area?.cityId.ToString();
             string strSql = @"  SELECT CA.* FROM [CarTypeDictionary] AS CD,dbo.CarPushAreaSetting AS CA WHERE CD.id = CA.carTypeId AND CD.code = @0 AND CA.areaId = @1";
-            var model = (CarPushAreaSetting)this.FirstOrDefault(strSql, carTypeId, areaId);
+            var model = this.FirstOrDefault(strSql, carTypeId, areaId);
             // Returns 1 when only order-phone privacy is on and 2 when only move-phone privacy is
             // on. It returns 0 when both are on, neither is on, or no row is found.
             if (model?.isPrivacyOrderTel == true && model?.isMovePrivacyOrderTel == false)
@@ -144,7 +144,7 @@ namespace Garletix.Content.Service
             {
                 // Upsert keyed by carTypeId plus areaId. An existing row keeps its id, and
                 // updateTime is set only on that update path.
-                var spu = (CarPushAreaSetting)this.FirstOrDefault(@" SELECT * FROM [CarPushAreaSetting] WHERE carTypeId =@0 AND areaId =@1", model.carTypeId, model.areaId);
+                var spu = this.FirstOrDefault(@" SELECT * FROM [CarPushAreaSetting] WHERE carTypeId =@0 AND areaId =@1", model.carTypeId, model.areaId);
 
                 if (spu == null)
                 {
