@@ -198,10 +198,8 @@ namespace Garletix.Content.Service
         
         public void UpdateInvoicetbl(string userId, InvoiceHeadAddInput input)
         {
-            decimal totalamount = 0;
             
             var model = GetModel(input.invoiceId);
-            totalamount = Convert.ToDecimal(model.amount);
             model.type = 1;//代表后台录入的发票
             if (string.IsNullOrEmpty(input.taxCode))
             {
