@@ -73,7 +73,7 @@ namespace Garletix.Content.Service
         {
             var driver = new UserBusinessService().GetById(driverId);
             Order order = GetOrderInfo(orderNo);
-            SetSnap(order, driver.id, driver.tel, driver.name, order.OrderTypes == 1 ? 10100 : 20100, distance, snapOrderLng, snapOrderLat);
+            SetSnap(order, driver.id, driver.tel, driver.name, order.OrderTypes == (int)DTEnum.OrderType.壹平快送 ? 10100 : 20100, distance, snapOrderLng, snapOrderLat);
         }
 
         /// <summary>

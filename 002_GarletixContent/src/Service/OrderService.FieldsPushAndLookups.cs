@@ -67,7 +67,7 @@ namespace Garletix.Content.Service
             {
                 throw new BybExecptionExt("订单已取消！", "2002");
             }
-            if (order.reviewStatus > 1 || order.status != 0 || order.bookTime.AddHours(2) < DateTime.Now)
+            if (order.reviewStatus > 1 || order.status != (int)OrderStatus.待抢单 || order.bookTime.AddHours(2) < DateTime.Now)
             {
                 return;
             }
@@ -157,7 +157,7 @@ namespace Garletix.Content.Service
                     createTime = DateTime.Now,
                     getType = (int)getType,
                     sendType = (int)MsgSendType.App,
-                    messageType = 2,
+                    messageType = (int)MessageType.Order,
                     link = path
                 });
                 // The app is chosen by the table the user is found in: 1 shipper, 2 driver, 3 worker.
@@ -305,8 +305,8 @@ namespace Garletix.Content.Service
             {
                 result.Add(driver.carType);
             }
-            result.AddRange(driverAllJobList.Where(t => t.status == 1 && acceptCarTypeCodeList.Contains(t.code)
-                && (order.OrderTypes == 2 ? t.isVipUser2 && t.endtime2 > DateTime.Now : t.isVipUser && t.endtime > DateTime.Now)).Select(t => t.code));
+            result.AddRange(driverAllJobList.Where(t => t.status == (int)JobCheckStatus.CheckSuccess && acceptCarTypeCodeList.Contains(t.code)
+                && (order.OrderTypes == (int)OrderType.壹平物流 ? t.isVipUser2 && t.endtime2 > DateTime.Now : t.isVipUser && t.endtime > DateTime.Now)).Select(t => t.code));
             return result.Distinct().ToList();
         }
 
@@ -316,12 +316,12 @@ namespace Garletix.Content.Service
         public List<int> GetNumMenberCarList(Order order, UserBusiness driver, SortedSet<int> acceptCarTypeCodeList, IEnumerable<UserDriverJobCheck> driverAllJobList)
         {
             var result = new List<int>();
-            if (acceptCarTypeCodeList.Contains(driver.carType) && (order.OrderTypes == 2 ? driver.FreeSnapCount2 : driver.FreeSnapCount) > 0)
+            if (acceptCarTypeCodeList.Contains(driver.carType) && (order.OrderTypes == (int)OrderType.壹平物流 ? driver.FreeSnapCount2 : driver.FreeSnapCount) > 0)
             {
                 result.Add(driver.carType);
             }
-            result.AddRange(driverAllJobList.Where(t => t.status == 1 && acceptCarTypeCodeList.Contains(t.code)
-                && (order.OrderTypes == 2 ? t.freeSnapCount2 : t.freeSnapCount) > 0).Select(t => t.code));
+            result.AddRange(driverAllJobList.Where(t => t.status == (int)JobCheckStatus.CheckSuccess && acceptCarTypeCodeList.Contains(t.code)
+                && (order.OrderTypes == (int)OrderType.壹平物流 ? t.freeSnapCount2 : t.freeSnapCount) > 0).Select(t => t.code));
             return result.Distinct().ToList();
         }
 
