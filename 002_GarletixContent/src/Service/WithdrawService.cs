@@ -315,13 +315,13 @@ namespace Garletix.Content.Service
                 {
                     var wxList = new UserBankService().GetWxList(user.id.ToString(), UserTypeEnum.司机.GetHashCode());
                     
-                    bank = wxList.Where(s => (int)s.type == 1).First();
+                    bank = wxList.Where(s => s.type == 1).First();
                 }
                 else
                 {
                     var aliplayList = new UserBankService().GetAliPayList(user.id.ToString(), UserTypeEnum.司机.GetHashCode());
 
-                    bank = aliplayList.Where(s => (int)s.type == 2).First();
+                    bank = aliplayList.Where(s => s.type == 2).First();
                 }
             }
             else
