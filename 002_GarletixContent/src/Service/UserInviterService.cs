@@ -913,26 +913,22 @@ namespace Garletix.Content.Service
           string disId28, string disId48, string disId98, string date)
         {
             //8 元
-            var mystr8 = disId8;
             for (int i = 0; i < 11; i++)
             {
-                new UserDiscountService().SendRegDiscount(userId, mystr8, "全国", false);
+                new UserDiscountService().SendRegDiscount(userId, disId8, "全国", false);
             }
-            var mystr28 = disId28;
             for (int i = 0; i < 7; i++)
             {
-                new UserDiscountService().SendRegDiscount(userId, mystr28, "全国", false);
+                new UserDiscountService().SendRegDiscount(userId, disId28, "全国", false);
             }
             //48 元
-            var mystr48 = disId48;
             for (int i = 0; i < 5; i++)
             {
-                new UserDiscountService().SendRegDiscount(userId, mystr48, "全国", false);
+                new UserDiscountService().SendRegDiscount(userId, disId48, "全国", false);
             }
-            var mystr98 = disId98;
             for (int i = 0; i < 3; i++)
             {
-                new UserDiscountService().SendRegDiscount(userId, mystr98, "全国", false);
+                new UserDiscountService().SendRegDiscount(userId, disId98, "全国", false);
             }
             return true;
         }
