@@ -133,8 +133,7 @@ namespace Garletix.Content.Service
         int pos1 = content.IndexOf("/upload");
         int pos2 = content.LastIndexOf("?");
         if (pos2 < 0) pos2 = content.Length;
-        var aa = content.Substring(pos1, pos2 - pos1);
-        return aa;
+        return content.Substring(pos1, pos2 - pos1);
             }
             catch
             {
