@@ -85,8 +85,8 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public decimal GetPlatformDriverUserVipIncome(Dictionary<string, string> query)
         {
-            // SUM over no matching rows yields NULL in SQL Server, so this total has no rows to
-            // count when the filters exclude everything.
+            // SUM over no matching rows yields NULL in SQL Server; ISNULL turns that into 0 when the
+            // filters exclude everything.
             var sql = " SELECT ISNULL(SUM(amount),0) FROM WorkerVIPAccountLog  WHERE 1=1 ";
             var args = new List<object>();
             if (query.Count > 0)
