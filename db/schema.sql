@@ -1,4 +1,4 @@
--- Tables and columns that the jobs use, in SQL Server's dialect. start.sh loads this file on the
+-- Tables and columns that the site uses, in SQL Server's dialect. start.sh loads this file on the
 -- first start through the SQL Server stand-in (stubs/SqlServer), which rewrites it for MariaDB.
 
 -- 设置 (SettingService: key/value rows, cached against the 'update-time' row)
@@ -622,7 +622,7 @@ BEGIN
 END
 GO
 
--- issue 14: car-type package groups, ad-channel users, chat (cyvaria/carpackage, gdt, im)
+-- car-type package groups, ad-channel users, chat (cyvaria/carpackage, gdt, im)
 CREATE TABLE [CarTypeDictionary] (
     [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     [code] int NOT NULL DEFAULT 0,
@@ -799,7 +799,7 @@ CREATE TABLE [Im_ReportReasons] (
 )
 GO
 
--- leads, feedback and review lists (ajax/*.ashx of issue 13)
+-- leads, feedback and review lists (ajax/*.ashx)
 CREATE TABLE [BigMoveLog] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [UserId] nvarchar(max) NULL,
@@ -1182,7 +1182,7 @@ CREATE TABLE [BusinessDistrict] (
     [Lat] decimal(18,2) NOT NULL DEFAULT 0
 )
 GO
--- workers, members and deposits (issue 11)
+-- workers, members and deposits
 CREATE TABLE [SystemBlackList] (
     [Id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [Mobile] nvarchar(max) NULL,
