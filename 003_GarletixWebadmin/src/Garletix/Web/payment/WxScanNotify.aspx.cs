@@ -50,7 +50,7 @@ namespace Garletix.Web.payment
                         Response.End();
                     }
                 }
-                catch (System.Threading.ThreadAbortException) { throw; } // Response.End: Mono's first request after a start did not raise it again, and FAIL followed the SUCCESS reply
+                catch (System.Threading.ThreadAbortException) { throw; } // Response.End's abort is passed on, so no FAIL reply follows the SUCCESS one
                 catch (Exception ex)
                 {
                     errMsg=ex.Message;
