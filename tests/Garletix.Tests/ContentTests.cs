@@ -7,7 +7,7 @@ using Xunit;
 namespace Garletix.Tests
 {
     /// <summary>
-    /// Rules of the services that the Content part was completed with.
+    /// Rules of Content's services, checked on the database directly.
     /// </summary>
     public class ContentTests
     {
