@@ -447,8 +447,7 @@ namespace Garletix.Web.admin.other.memberCenter
             // by the database clock; getdate()-30 subtracts days. The city name is passed as
             // parameter @0, not concatenated into the SQL.
             string sql = " select count(1) from [Order] where  areaname=@0 and createtime>getdate()-30";
-            int ccount = DbHelper.CurrentDb.ExecuteScalar<int>(sql, new object[] { city });
-            return ccount;
+            return DbHelper.CurrentDb.ExecuteScalar<int>(sql, new object[] { city });
         }
 
         public void DropDownListBind()
