@@ -115,7 +115,7 @@ namespace Garletix.Web.admin.ajax
                     JobName = jobTypeDicList.Where(j => j.code == item.carType).Select(j => j.name).FirstOrDefault()
                 };
 
-                if (item.OrderTypes == 1)
+                if (item.OrderTypes == (int)DTEnums.OrderTypeEnum.LocalCommon)
                 {
                     if (item.MoveHomeType == 0)
                     {
@@ -130,7 +130,7 @@ namespace Garletix.Web.admin.ajax
                         model.amountType = "客户出价";
                     }
                 }
-                else if (item.OrderTypes == 2)
+                else if (item.OrderTypes == (int)DTEnums.OrderTypeEnum.CityTwoCommon)
                 {
                     if (item.MoveHomeType == 0)
                     {
@@ -141,7 +141,7 @@ namespace Garletix.Web.admin.ajax
                         model.amountType = "客户出价";
                     }
                 }
-                else if (item.OrderTypes == 3)
+                else if (item.OrderTypes == (int)DTEnums.OrderTypeEnum.Convey)
                 {
                     if (item.MoveHomeType == 0)
                     {

@@ -108,9 +108,9 @@ namespace Garletix.Web.admin.other
           PhotoRecord photoRecord = new PhotoRecordService().GetModelByOrderno(no);
           this.OrderPhoto = photoRecord == null ? (string) null : photoRecord.PictureId.ToString();
           this.OrderModel = new OrderService().GetOrderInfo(no);
-          if (this.OrderModel.OrderTypes < 3)
+          if (this.OrderModel.OrderTypes < (int)OrderTypeEnum.Convey)
             this.driverList = new UserBusinessService().GetNearDriverList(this.OrderModel.areaName, this.OrderModel.carType, this.OrderModel.bookType, this.OrderModel.lng, this.OrderModel.lat, 50M, this.OrderModel.bookTime, this.OrderModel.needManual, 0, this.OrderModel.orderNo, false);
-          else if (this.OrderModel.OrderTypes == 3)
+          else if (this.OrderModel.OrderTypes == (int)OrderTypeEnum.Convey)
             this.workerList = new UserWorkerService().GetNearWorkerList(this.OrderModel.areaName, this.OrderModel.carType, this.OrderModel.bookType, this.OrderModel.lng,
                         this.OrderModel.lat, 50000M, this.OrderModel.bookTime, this.OrderModel.needManual, 0, this.OrderModel.orderNo, false);
           this.OrderStopAddressInfoModel = new OrderStopAddressInfoService().GetOrderLocationList(no);
@@ -161,7 +161,7 @@ namespace Garletix.Web.admin.other
           this.paidCheck = this.OrderModel.paidCheck.ToString();
           if (this.OrderModel.businessId.HasValue)
           {
-            if (this.OrderModel.OrderTypes == 3)
+            if (this.OrderModel.OrderTypes == (int)OrderTypeEnum.Convey)
             {
               WorkerPoint workerPoint = new WorkerPointService().GetWorkerPoint(this.OrderModel.businessId.ToString());
               if (workerPoint != null)
@@ -484,7 +484,7 @@ namespace Garletix.Web.admin.other
                     new OrderService().Save(this.OrderModel);
           if (this.txtSpecialTel.Text.Trim() != "")
           {
-            if (this.OrderModel.OrderTypes == 3)
+            if (this.OrderModel.OrderTypes == (int)OrderTypeEnum.Convey)
             {
               UserWorker byTel =new UserWorkerService().GetByTel(this.txtSpecialTel.Text.Trim());
               if (byTel != null)
