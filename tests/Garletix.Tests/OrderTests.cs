@@ -90,7 +90,7 @@ namespace Garletix.Tests
 
             var page1 = service.Page(1, 2, new Dictionary<string, string> { { "city", city } }, " order by createTime desc", "", -1);
             var page3 = service.Page(3, 2, new Dictionary<string, string> { { "city", city } }, " order by createTime desc", "", -1);
-            Assert.Equal(5, (int)page1.TotalItems);
+            Assert.Equal(5, page1.TotalItems);
             Assert.Equal(new[] { 500M, 400M }, page1.Items.Select(o => o.totalAmount));
             Assert.Equal(new[] { 100M }, page3.Items.Select(o => o.totalAmount));
         }
