@@ -106,7 +106,7 @@ namespace Garletix.Web.admin.other
             this.txtPackageCount.ReadOnly = true;
           }
           PhotoRecord photoRecord = new PhotoRecordService().GetModelByOrderno(no);
-          this.OrderPhoto = photoRecord == null ? (string) null : photoRecord.PictureId.ToString();
+          this.OrderPhoto = photoRecord == null ? null : photoRecord.PictureId.ToString();
           this.OrderModel = new OrderService().GetOrderInfo(no);
           if (this.OrderModel.OrderTypes < (int)OrderTypeEnum.Convey)
             this.driverList = new UserBusinessService().GetNearDriverList(this.OrderModel.areaName, this.OrderModel.carType, this.OrderModel.bookType, this.OrderModel.lng, this.OrderModel.lat, 50M, this.OrderModel.bookTime, this.OrderModel.needManual, 0, this.OrderModel.orderNo, false);
@@ -119,32 +119,32 @@ namespace Garletix.Web.admin.other
             this.OrderEstimateModel = new OrderEstimate();
           this.enterSnapList = new EnterSnapRecordService().GetListByno(no);
           this.orderBargainList = new OrderBargainPriceService().GetListByOrderNo(no);
-          this.RefuseList = DbHelper.CurrentDb.Query<OrderRefuseLog>("select * from OrderRefuseLog where OrderNo=@OrderNo order by Id desc", (object) new
+          this.RefuseList = DbHelper.CurrentDb.Query<OrderRefuseLog>("select * from OrderRefuseLog where OrderNo=@OrderNo order by Id desc", new
           {
             OrderNo = no
           }).ToList<OrderRefuseLog>();
           if (this.RefuseList.Count > 0)
           {
             List<UserBusiness> refuseDriverList = DbHelper.CurrentDb.Query<UserBusiness>(
-                        "select * from UserBusiness where id in (@ids)", (object) new
+                        "select * from UserBusiness where id in (@ids)", new
             {
-              ids = this.RefuseList.Select<OrderRefuseLog, string>((Func<OrderRefuseLog, string>) (t => t.UserId)).ToArray<string>()
+              ids = this.RefuseList.Select<OrderRefuseLog, string>(t => t.UserId).ToArray<string>()
             }).ToList<UserBusiness>();
             List<OrderRefuseReason> refuseResonList =
                             DbHelper.CurrentDb.Query<OrderRefuseReason>("select * from OrderRefuseReason where Id in (@Ids)", new {
-                Ids = this.RefuseList.Select<OrderRefuseLog, int>((Func<OrderRefuseLog, int>) (t => t.RefuseId)).Distinct<int>().ToList<int>()
+                Ids = this.RefuseList.Select<OrderRefuseLog, int>(t => t.RefuseId).Distinct<int>().ToList<int>()
             }).ToList<OrderRefuseReason>();
-                        this.RefuseList.ForEach((Action<OrderRefuseLog>) (item =>
+                        this.RefuseList.ForEach(item =>
             {
-              UserBusiness userBusiness = refuseDriverList.Where<UserBusiness>((Func<UserBusiness, bool>) (t => t.id == Guid.Parse(item.UserId))).FirstOrDefault<UserBusiness>();
+              UserBusiness userBusiness = refuseDriverList.Where<UserBusiness>(t => t.id == Guid.Parse(item.UserId)).FirstOrDefault<UserBusiness>();
               if (userBusiness == null)
                 return;
               item.Name = userBusiness.name;
               item.Tel = userBusiness.tel;
               item.BaseInfoStatus = userBusiness.baseInfoStatus;
               item.IsVipUser = userBusiness.isVIPUser;
-              item.RefuseContent = item.RefuseId > 0 ? refuseResonList.Where<OrderRefuseReason>((Func<OrderRefuseReason, bool>) (r => r.Id == item.RefuseId)).Select<OrderRefuseReason, string>((Func<OrderRefuseReason, string>) (r => r.Content)).FirstOrDefault<string>() : item.RefuseContent;
-            }));
+              item.RefuseContent = item.RefuseId > 0 ? refuseResonList.Where<OrderRefuseReason>(r => r.Id == item.RefuseId).Select<OrderRefuseReason, string>(r => r.Content).FirstOrDefault<string>() : item.RefuseContent;
+            });
           }
           if (this.OrderModel.cancelStatus.Equals(1))
             this.ddlStatus.SelectedIndex = 18;
@@ -328,7 +328,7 @@ namespace Garletix.Web.admin.other
     {
       string str = " WHERE 1=1 AND action_type='Edit' AND contnet_category=2 AND content_key=@0";
       string sql = str + orderby;
-      return DbHelper.CurrentDb.Query<ManagerLog>(sql, (object) type).ToList<ManagerLog>();
+      return DbHelper.CurrentDb.Query<ManagerLog>(sql, type).ToList<ManagerLog>();
     }
 
     private void RoleControlCheck()
@@ -370,7 +370,7 @@ namespace Garletix.Web.admin.other
         return;
       OrderLocationJsonData = "";
       Order order = new OrderService().GetOrderInfo(no);
-                this.locations = new OrderLocationService().GetLocationListByTime(order.serviceTime.ToString(), order.serviceCompletedTime.ToString()).OrderBy<OrderLocation, DateTime>((Func<OrderLocation, DateTime>) (s => s.insertTime)).ToList<OrderLocation>();
+                this.locations = new OrderLocationService().GetLocationListByTime(order.serviceTime.ToString(), order.serviceCompletedTime.ToString()).OrderBy<OrderLocation, DateTime>(s => s.insertTime).ToList<OrderLocation>();
                 List<OrderItem> listByOrderNo = new OrderItemService().GetListByOrderNo(no);
       StringBuilder stringBuilder = new StringBuilder();
       foreach (OrderItem orderItem in listByOrderNo)
