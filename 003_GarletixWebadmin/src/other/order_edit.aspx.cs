@@ -306,7 +306,7 @@ namespace Garletix.Web.admin.other
           this.txtFollowTag.Text = this.OrderModel.channelPos;
           this.txtPayAmount.Text = this.OrderModel.payAmount.ToString();
           this.txtBookTime.Text = this.OrderModel.bookTime.ToString();
-          if (this.OrderModel.Packages != null && ((IEnumerable<OrderPackage>) this.OrderModel.Packages).Count<OrderPackage>() > 0)
+          if (this.OrderModel.Packages != null && this.OrderModel.Packages.Count<OrderPackage>() > 0)
             this.txtPackageCount.Text = this.OrderModel.Packages[0].count.ToString();
           if (this.OrderModel == null)
             this.OrderModel = new Order();
@@ -434,9 +434,9 @@ namespace Garletix.Web.admin.other
           decimal num = decimal.Parse(this.txtPayAmount.Text);
           bool isPriceChange = (this.OrderModel.status == 20601 || this.OrderModel.status == 30601 || this.OrderModel.status == 10901) && num > this.OrderModel.payAmount;
           if (isPriceChange)
-            this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,将价格{4}改为{5}原因:{6}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), (object) this.OrderModel.payAmount, (object) num, (object) str1), this.OrderModel.orderNo, 2);
+            this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,将价格{4}改为{5}原因:{6}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), this.OrderModel.payAmount, num, str1), this.OrderModel.orderNo, 2);
           else
-            this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,原因:{4}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), (object) str1), this.OrderModel.orderNo, 2);
+            this.AddAdminLog(ActionEnum.Edit.ToString(), string.Format("用户:{0} 将订单 {1} 的 {2} 状态修改为: {3} 状态,原因:{4}",  this.GetAdminInfo().user_name, this.OrderModel.orderNo, this.GetOrderStatusName(this.OrderModel.status, this.OrderModel.cancelStatus), this.GetOrderStatusNameFinish(Convert.ToInt32(this.ddlStatus.SelectedValue), this.OrderModel.cancelStatus, this.OrderModel.status), str1), this.OrderModel.orderNo, 2);
           if (this.OrderModel.isPay != 1)
             this.OrderModel.FollowUser =GetAdminInfo().user_name;
           this.OrderModel.channel = this.txtChannel.Text;
@@ -545,7 +545,7 @@ namespace Garletix.Web.admin.other
     {
       AliyunOSSHelper aliyunOssHelper = new AliyunOSSHelper(ConfigService.IsDev);
       string str = Path.Combine("upload/orderVoice/", orderNo, i.ToString() + ".mp3").Replace('\\', '/');
-      if (!aliyunOssHelper.PutObject((Stream) this.DownLoadFielToMemoryStream(voiceResource.downloadUrl), str))
+      if (!aliyunOssHelper.PutObject(this.DownLoadFielToMemoryStream(voiceResource.downloadUrl), str))
         return;
       voiceResource.saveUrl = str;
       voiceResource.isDownload = true;
@@ -560,7 +560,7 @@ namespace Garletix.Web.admin.other
     {
       AliyunOSSHelper aliyunOssHelper = new AliyunOSSHelper(ConfigService.IsDev);
       string str = Path.Combine("upload/orderVoice/", orderNo, i.ToString() + ".mp3").Replace('\\', '/');
-      if (!aliyunOssHelper.PutObject((Stream) this.DownLoadFielToMemoryStream(voiceResource.downloadUrl), str))
+      if (!aliyunOssHelper.PutObject(this.DownLoadFielToMemoryStream(voiceResource.downloadUrl), str))
         return;
       voiceResource.saveUrl = str;
       voiceResource.isDownload = true;
@@ -604,7 +604,7 @@ namespace Garletix.Web.admin.other
     {
       HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
       HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-      MemoryStream memoryStream = (MemoryStream) null;
+      MemoryStream memoryStream = null;
       using (Stream responseStream = response.GetResponseStream())
       {
         byte[] buffer = new byte[response.ContentLength];
