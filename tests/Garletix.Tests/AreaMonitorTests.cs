@@ -4,6 +4,8 @@ using Garletix.Common.Extensions;
 using Garletix.Common.Redis;
 using Garletix.Content.Model;
 using Garletix.Content.Model.AreaMonitor;
+using Garletix.Content.Service;
+using Garletix.Content.Service.Ext.AreaMonitor;
 using Garletix.Repository;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -100,6 +102,18 @@ namespace Garletix.Tests
 
             Assert.Equal(0, (int)Call("remark", "userId", unpaid.UserId, "remark", "已电话沟通")["code"]);
             Assert.Equal("已电话沟通", Row(unpaid).Remark);
+        }
+
+        [Fact]
+        public void AnApplicationPassesOnlyOnceItIsApproved()
+        {
+            var service = new AreaMonitorService();
+            var userId = Guid.NewGuid().ToString();
+            Assert.True(service.Apply(new ApplyRequestModel { City = city, Area = "区", Name = "申请人", Mobile = "13700000000" }, userId).Data);
+            Assert.False(service.IsPassAreaMonitorUser(userId));
+
+            Assert.Equal(0, (int)Call("changestatus", "userId", userId, "status", "2")["code"]);
+            Assert.True(service.IsPassAreaMonitorUser(userId));
         }
 
         [Fact]

@@ -522,8 +522,9 @@ namespace Garletix.Content.Service
                     DisableWithdraw = true
                 };
                 var id = Convert.ToInt32(Database.Insert("AreaMonitor_User", "Id", entity)) > 0;
-                // The cached flag is the insert result, read later by IsPassAreaMonitorUser.
-                RedisHelper.Set<string>("AreaMonitor_User:IsApply:" + userId, id.ToString(), TimeSpan.FromMinutes(60));
+                // The application waits at status 0, so the cached approval is dropped and
+                // IsPassAreaMonitorUser reads the status from the database.
+                RedisHelper.Remove("AreaMonitor_User:IsApply:" + userId);
                 return new OtherResponseModel<bool> { Data = id, Msg = id ? "提交成功" : "提交失败" };
             }
             else if (entity.Status == 0)
@@ -545,7 +546,7 @@ namespace Garletix.Content.Service
                 entity.DistributionRange = config.DefaultRange;
                 entity.DisableWithdraw = true;
                 var id = Database.Update("AreaMonitor_User", "Id", entity) > 0;
-                RedisHelper.Set<string>("AreaMonitor_User:IsApply:" + userId, id.ToString(), TimeSpan.FromMinutes(60));
+                RedisHelper.Remove("AreaMonitor_User:IsApply:" + userId);
                 return new OtherResponseModel<bool> { Data = id, Msg = id ? "提交成功" : "提交失败" };
             }
             else if (entity.Status == 1)
