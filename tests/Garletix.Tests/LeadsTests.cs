@@ -84,14 +84,15 @@ namespace Garletix.Tests
         }
 
         [Fact]
-        public void PushHtmlGivesTheLatestLeadOfAPhoneWithoutSigningIn()
+        public void PushHtmlGivesTheLatestLeadOfAPhoneToASignedInAdminOnly()
         {
             string tel = Tel();
             DbHelper.CurrentDb.Insert(new BigMoveLog { Mobile = tel, Content = "旧", CreateDate = DateTime.Today, CreateTime = DateTime.Now });
             DbHelper.CurrentDb.Insert(new BigMoveLog { Mobile = tel, Content = "新", CreateDate = DateTime.Today, CreateTime = DateTime.Now });
             DbHelper.CurrentDb.Insert(new BusinessCooperation { Mobile = tel, Type = "广告", CreateDate = DateTime.Today, CreateTime = DateTime.Now });
 
-            var browser = new Browser();
+            Assert.DoesNotContain("新", new Browser().Get("ajax/pushhtml.ashx?action=bigmovelog&mobile=" + tel).Html);
+            var browser = admin.Value;
             Assert.Equal("新", (string)JObject.Parse(browser.Get("ajax/pushhtml.ashx?action=bigmovelog&mobile=" + tel).Html)["data"]["Content"]);
             Assert.Equal("广告", (string)JObject.Parse(browser.Get("ajax/pushhtml.ashx?action=businesscooperation&mobile=" + tel).Html)["data"]["Type"]);
             Assert.Equal(JTokenType.Null, JObject.Parse(browser.Get("ajax/pushhtml.ashx?action=bigmovelog&mobile=" + Tel()).Html)["data"].Type);
@@ -194,7 +195,8 @@ namespace Garletix.Tests
         [Fact]
         public void ReviewOrderInfoCountsOrdersUnderReviewThatAreNotCancelled()
         {
-            Func<JToken> info = () => JObject.Parse(new Browser().Get("ajax/wgorder.ashx?action=getrevieworder").Html)["data"];
+            Assert.DoesNotContain("count", new Browser().Get("ajax/wgorder.ashx?action=getrevieworder").Html);
+            Func<JToken> info = () => JObject.Parse(admin.Value.Get("ajax/wgorder.ashx?action=getrevieworder").Html)["data"];
             int before = (int)info()["count"];
             var order = NewOrder();
             DbHelper.CurrentDb.Execute("update [Order] set reviewStatus=2, reviewStatusMsg='定价过低', createTime=@0 where orderNo=@1", DateTime.Now.AddYears(50), order.orderNo);

@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using Garletix.Common;
+using Garletix.Content;
 using Garletix.Content.Principal;
 using Garletix.Content.Service;
 
@@ -15,6 +16,12 @@ namespace Garletix.Web.admin.ajax
 
         public void ProcessRequest(HttpContext context)
         {
+            if (ManagerUtils.GetCurrentUser() == null)
+            {
+                context.Response.Write("<script>parent.location.href='/admin/login.aspx'</script>");
+                context.Response.End();
+                return;
+            }
             context.Response.ContentType = "text/plain";
 
             this._context = context;

@@ -19,6 +19,12 @@ namespace Garletix.Web.admin.ajax
 
         public void ProcessRequest(HttpContext context)
         {
+            if (ManagerUtils.GetCurrentUser() == null)
+            {
+                context.Response.Write("<script>parent.location.href='/admin/login.aspx'</script>");
+                context.Response.End();
+                return;
+            }
             context.Response.ContentType = "text/plain";
 
             this._context = context;
