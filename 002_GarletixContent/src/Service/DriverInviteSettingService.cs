@@ -2,6 +2,7 @@ using Garletix.Repository;
 using System.Collections.Generic;
 using Garletix.Common;
 using Garletix.Content.Model;
+using System.Text.RegularExpressions;
 //司机邀请设置数据服务类
 namespace Garletix.Content.Service
 {
@@ -40,7 +41,7 @@ namespace Garletix.Content.Service
 							param.Add(item.Value);
 							break;
 						default:
-							if (!string.IsNullOrEmpty(item.Value))
+							if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
 							{
 								sql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
 								index += 1;
@@ -50,7 +51,10 @@ namespace Garletix.Content.Service
 					}
 				}
 			}
-			sql += orderby;
+			if (!string.IsNullOrEmpty(orderby) && Regex.IsMatch(orderby, @"^[\w\s,\.\[\]]+$"))
+			{
+				sql += orderby;
+			}
 			return DbHelper.CurrentDb.Page<Model.DriverInviteSetting>(page, pageSize, sql, param.ToArray());
 		}
 		/// <summary>

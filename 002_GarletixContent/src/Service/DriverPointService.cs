@@ -8,6 +8,7 @@ using Garletix.Repository;
 using Garletix.Common;
 using Garletix.Content.Model;
 using Newtonsoft.Json;
+using System.Text.RegularExpressions;
 
 namespace Garletix.Content.Service
 {
@@ -65,7 +66,10 @@ namespace Garletix.Content.Service
 					}
 				}
 			}
-			strSql += orderby;
+			if (!string.IsNullOrEmpty(orderby) && Regex.IsMatch(orderby, @"^[\w\s,\.\[\]]+$"))
+			{
+				strSql += orderby;
+			}
 			var result = DbHelper.CurrentDb.Page<Model.DriverPoint>(pageIndex, pageSize, strSql, values.ToArray());
 			return result;
 		}

@@ -3,6 +3,7 @@ using System.Linq;
 using Garletix.Content.Model.Ext;
 using Garletix.Common;
 using Garletix.Repository;
+using System.Text.RegularExpressions;
 
 namespace Garletix.Content.Service
 {
@@ -87,7 +88,7 @@ namespace Garletix.Content.Service
                     {
                         default:
                             {
-                                if (!string.IsNullOrEmpty(item.Value))
+                                if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
                                 {
                                     where += $" AND {item.Key} like '%'+@{index}+'%' ";
                                     index++;

@@ -7,6 +7,7 @@ using Garletix.Content.Dto;
 using Garletix.Content.Model;
 using Garletix.Repository;
 using WxPayAPI;
+using System.Text.RegularExpressions;
 
 namespace Garletix.Content.Service
 {
@@ -250,7 +251,10 @@ namespace Garletix.Content.Service
                 }
 
             }
-            sql += orderby;
+            if (!string.IsNullOrEmpty(orderby) && Regex.IsMatch(orderby, @"^[\w\s,\.\[\]]+$"))
+            {
+                sql += orderby;
+            }
 
             return DbHelper.CurrentDb.Page<WorkerBondWithdraw>(page, pageSize, sql, parms.ToArray());
         }
