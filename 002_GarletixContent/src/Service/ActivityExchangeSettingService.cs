@@ -4,6 +4,7 @@ using System.Linq;
 using Garletix.Content.Model;
 using Garletix.Content.Model.Ext;
 using Garletix.Repository;
+using System.Text.RegularExpressions;
 
 namespace Garletix.Content.Service
 {
@@ -26,6 +27,20 @@ namespace Garletix.Content.Service
             string strWhere = " WHERE 1=1 ";
 
             var args = new List<object>();
+
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        strWhere += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        args.Add(item.Value);
+                    }
+                }
+            }
 
             strWhere += orderby;
 

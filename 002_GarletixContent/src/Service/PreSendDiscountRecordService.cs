@@ -26,10 +26,21 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public Page<PreSendDiscountRecord> Page(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
         {
-            // Conditions are accepted but never added, so every record is paged and only the
-            // ordering applies.
             string sql = " WHERE 1=1 ";
             List<object> parms = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        sql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        parms.Add(item.Value);
+                    }
+                }
+            }
 
             sql = sql + CheckOrderBy(orderby);
             return DbHelper.CurrentDb.Page<PreSendDiscountRecord>(pageIndex, pageSize, sql, parms.ToArray());
