@@ -34,7 +34,7 @@ namespace Garletix.Content.Model.Ext.CarManageMent
         /// joined tables.
         /// </summary>
         public DateTime C_CarInfo_createTime { get; set; }
-        public DateTime C_CarInfo_updateTime { get; set; }
+        public DateTime? C_CarInfo_updateTime { get; set; }
         public string typeName { get; set; }
         public int typeCode { get; set; }
         public string chineseName { get; set; }

@@ -31,10 +31,9 @@ namespace Garletix.Content.Model.Ext.CarManageMent
         public int status { get; set; }
         public DateTime createTime { get; set; }
         /// <summary>
-        /// Plain DateTime here, although C_CarInfo.updateTime is nullable, so a row without an
-        /// update time cannot carry null through this type.
+        /// Nullable as C_CarInfo.updateTime is, so a car never modified reads null.
         /// </summary>
-        public DateTime updateTime { get; set; }
+        public DateTime? updateTime { get; set; }
         public string typeName { get; set; }
         public int typeCode { get; set; }
         public string CarType_remorks { get; set; }
