@@ -249,7 +249,7 @@ namespace Garletix.Content.Service
                 }
                 else
                 {
-
+                    Insert(new UsedDriver { tel = tel, createTime = DateTime.Now });
                 }
                 model = GetByTel(tel);
             }

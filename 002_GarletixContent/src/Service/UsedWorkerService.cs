@@ -306,6 +306,7 @@ namespace Garletix.Content.Service
                 }
                 else
                 {
+                    Insert(new Model.UsedWorker { tel = tel, createTime = DateTime.Now });
                 }
 
                 shipper = GetByTel(tel);
