@@ -140,6 +140,8 @@ namespace Garletix.Content.Service
             //添加申请记录
             var videoRecord = new VideoRecord();
 
+            videoRecord.UserType = businessType;
+            videoRecord.BusinessId = Guid.Parse(userId);
             videoRecord.CreateTime = DateTime.Now;
    
             videoRecord.Remark = remark;
