@@ -124,7 +124,7 @@ namespace Garletix.Content.Service
                 VirtualMobileBindLog top1 = DbHelper.CurrentDb.FirstOrDefault<VirtualMobileBindLog>("select top 1 * from VirtualMobileBindLog where OrderNo=@OrderNo and ExpireTime > getdate() and (Caller=@Caller or Called=@Called) order by Id desc", new { OrderNo = recuitOrderNo, Caller = called, Called = called });
                 if (top1 != null && top1.ExpireTime > now)
                 {
-                    if ((top1.Caller == caller || top1.Called == caller) && (top1.Caller == called && top1.Called == called))
+                    if ((top1.Caller == caller || top1.Called == caller) && (top1.Caller == called || top1.Called == called))
                     {
                         phoneReturn = top1.BindPhone;
                     }
