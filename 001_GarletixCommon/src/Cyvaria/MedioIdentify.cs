@@ -211,7 +211,7 @@ namespace Garletix.Common.Cyvaria
                     var dic = new Dictionary<int, string>();
                     var names = new string[] { "A", "B", "C", "D", "E", "F", "G" };
                     // Labels come from channel_id used as an index, so channel 0 is "A". Any
-                    // failure here, including a channel past 6, leaves the content empty.
+                    // failure here, including a channel past 6, reaches the caller.
                     objs.Select(t => t.channel_id).Distinct().ToList().ForEach(item =>
                     {
                         dic.Add(item, names[item]);
@@ -220,7 +220,7 @@ namespace Garletix.Common.Cyvaria
                 }
                 catch (Exception ex)
                 {
-                    medioContent = string.Empty;
+                    throw;
                 }
             }
             var res = CheckContent(medioContent, keywords);

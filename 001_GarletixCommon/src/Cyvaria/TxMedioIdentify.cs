@@ -159,7 +159,8 @@ namespace Garletix.Common.Cyvaria
                     var dic = new Dictionary<int, string>();
                     var names = new string[] { "A", "B", "C", "D", "E", "F", "G" };
                     // The speaker id indexes the label array, so id 0 is "A" and 1 is "B". Any
-                    // exception in this block, including an id past 6, leaves the content empty.
+                    // exception in this block, including an id past 6, reaches the caller, so a
+                    // failed recognition is not taken for audio without keywords.
                     objs.Select(t => t.speaker_id).Distinct().ToList().ForEach(item =>
                     {
                         dic.Add(item, names[item]);
@@ -170,7 +171,7 @@ namespace Garletix.Common.Cyvaria
                 }
                 catch (Exception ex)
                 {
-                    medioContent = string.Empty;
+                    throw;
                 }
             }
             var res = CheckContent(medioContent, keywords);

@@ -74,7 +74,7 @@ namespace Garletix.Common.Cyvaria
                     // The token goes on the content headers, because the header value must stay
                     // unvalidated text alongside the JSON body.
                     requestContent.Headers.Add("X-AKSK", "UsernameToken Username=\"" + APP_KEY + "\",PasswordDigest=\"" + PasswordDigest + "\",Nonce=\"" + Nonce + "\",Created=\"" + Created + "\"");
-                    var response= client2.PostAsync("https://rtcpns.cn-north-1.myhuaweicloud.com",requestContent).Result;
+                    var response= client2.PostAsync("https://rtcpns.cn-north-1.myhuaweicloud.com/rest/caas/relationnumber/partners/v1.0",requestContent).Result;
                     var responseContent = response.Content.ReadAsStringAsync().Result;
                     var result = JsonConvert.DeserializeObject<BindRequestResult>(responseContent);
                     // IsSuccess means only that an answer was received and parsed. The provider's
