@@ -302,7 +302,7 @@ namespace Garletix.Content.Service
                     //派单金额
                     DistributeOrderAmount = distributeOrderCountEntity?.Amount ?? 0,
                     //派单办结率
-                    DistributeOrderCompleteRate = completeOrderCountEntity == null ? 0 : Math.Round((decimal)completeOrderCountEntity.Count * 100 / (decimal)distributeOrderCountEntity.Count,2),
+                    DistributeOrderCompleteRate = completeOrderCountEntity == null || distributeOrderCountEntity == null ? 0 : Math.Round((decimal)completeOrderCountEntity.Count * 100 / (decimal)distributeOrderCountEntity.Count,2),
                     //派单办结额
                     DistributeOrderCompleteAmount = completeOrderCountEntity?.Amount ?? 0,
                     //团队成员数
@@ -728,7 +728,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 Last30CompleteRate = last30CompleteRate.ToString("0.00"),
                 DisableWithdraw = model.DisableWithdraw,
                 Balance = model.Balance,
-                CanWithdranAmount = userTotalAreaAmoyut - userTotalMoveAmoyut
+                CanWithdranAmount = userTotalAreaAmoyut + userTotalMoveAmoyut
             };
         }
 
@@ -801,8 +801,8 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
             }
 
             // The withdrawable amount is the sum of Type 1 and 2 logs created before 00:00 on the
-            // first day of this month. From it the code subtracts the Type 3 logs created since
-            // that moment. Earnings from the current month cannot be moved until the month has
+            // first day of this month. The Type 3 logs hold each move as a negative amount, so
+            // adding those created since that moment takes them off. Earnings from the current month cannot be moved until the month has
             // ended. StartTime is passed but not referenced by the SQL.
             var currentAmount = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type] in (1,2) and  CreateTime < @EndTime",new
             {
@@ -817,7 +817,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 StartTime = DateTime.Today.AddDays(-DateTime.Today.Day + 1)
             });
 
-            if (currentAmount - totalMove < amount)
+            if (currentAmount + totalMove < amount)
             {
                 throw new ObreliaExecptionExt("可提现余额不足");
             }
@@ -971,7 +971,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
             }).ToList();
 
             orderList.ForEach(delegate (Order item) {
-                var picList = item.OrderFeatureDic.Split(new string[] { "," },StringSplitOptions.RemoveEmptyEntries);
+                var picList = item.OrderFeatureDic?.Split(new string[] { "," },StringSplitOptions.RemoveEmptyEntries);
 
                 var entity = new OrderItemResponseModel
                 {
@@ -1176,7 +1176,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             if(memberList.Count > 0)
             {
-                var userWorkerList = Database.Fetch<UserWorker>("select id,name,tel,sex,idcard,workerType,isVIPUser from UserWorker where Id in (@Ids)", new 
+                var userWorkerList = Database.Fetch<UserWorker>("select id,name,tel,sex,idcard,workerType,isVIPUser,isBlock from UserWorker where Id in (@Ids)", new 
                 {
                     Ids = memberList.Select(t => t.UserId).ToArray()
                 });
@@ -1467,6 +1467,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 }
 
                 Database.BeginTransaction();
+                var committed = false;
 
                 try
                 {
@@ -1544,6 +1545,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                     // The commit comes before the conversation, push and refresh notifications.
                     // Those calls run after the order is already assigned.
                     Database.CompleteTransaction();
+                    committed = true;
 
                     new ImService().CreateCov(order);
 
@@ -1565,6 +1567,10 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 {
                     WxPayAPI.Log.Error("区域班长派发订单异常", ex.Message + "\r\n" + ex.StackTrace);
                     Database.AbortTransaction();
+                    if (!committed)
+                    {
+                        return false;
+                    }
                 }
             }
 
