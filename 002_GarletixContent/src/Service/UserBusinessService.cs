@@ -2946,7 +2946,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
             if (carType == 3)
             {
                 strWhere.Append(" and [id] not in(select [businessId] from [Order] where (([status]>0 and [status]<10901) or ([status]>20099 and [status]<20601)) and cancelStatus=0 and [businessId] is not null and carType =@0 and ");
-                strWhere.Append(" (DATEADD(HOUR,3,bookTime) >= @1 and DATEADD(HOUR,-3,bookTime) <= @1)");
+                strWhere.Append(" (DATEADD(HOUR,3,bookTime) >= @1 and DATEADD(HOUR,-3,bookTime) <= @1))");
             }
 
             if (orderType == 1)
