@@ -242,6 +242,11 @@ namespace Garletix.Tests
             Assert.Equal(200m, (decimal)range["QrCompleteOrderAmount"]);
             Assert.Equal(50m, (decimal)range["DistributeOrderRate"]);
             Assert.Equal(200m, (decimal)range["DistributeOrderCompleteAmount"]);
+
+            // a leader whose completed order was never dispatched to the team has a complete rate of 0
+            var undispatched = Leader(2, 3, east: 0.5m);
+            AreaOrder(undispatched, 80, 30700, 1, DateTime.Today);
+            Assert.Equal(0m, (decimal)Call("staticlist", "city", city)["data"].Single(s => (string)s["UserId"] == undispatched.UserId)["DistributeOrderCompleteRate"]);
         }
     }
 }

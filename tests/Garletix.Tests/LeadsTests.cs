@@ -118,7 +118,7 @@ namespace Garletix.Tests
             var worker = new UserWorker { tel = Tel(), name = "老王", isBlock = true, statusMsg = "违规", createTime = DateTime.Now };
             var driver = NewDriver("司机乙");
             DbHelper.CurrentDb.Insert(worker);
-            Order workerOrder = NewOrder(orderTypes: 3), driverOrder = NewOrder(cancelStatus: 1);
+            Order workerOrder = NewOrder(orderTypes: 3), driverOrder = NewOrder(cancelStatus: 2);
             string vid = Guid.NewGuid().ToString("N");
             DbHelper.CurrentDb.Insert(new Order_Violation_Log { VId = vid, OrderNo = workerOrder.orderNo, OId = worker.id.ToString(), ViolationMessage = "私下交易", CreateTime = DateTime.Now });
             DbHelper.CurrentDb.Insert(new Order_Violation_Log { VId = Guid.NewGuid().ToString("N"), OrderNo = driverOrder.orderNo, OId = driver.id.ToString(), CreateTime = DateTime.Now });

@@ -260,10 +260,10 @@ namespace Garletix.Content.Service
 
         public string Bind(string caller, string called, string outNo, string areaName)
         {
-            // A 10-minute binding that is neither logged nor cached, and the provider result is
-            // read without checking IsSuccess.
+            // A 10-minute binding that is neither logged nor cached. When binding fails, the other
+            // party's real number is returned.
             var result = VirtualMobileAli.Bind(caller, called, DateTime.Now.AddMinutes(10), outNo, areaName.Replace("市", ""));
-            return result.Result.SecretNo;
+            return result.IsSuccess ? result.Result.SecretNo : called;
         }
 
         public void UnBindByOrder(string orderNo)
@@ -703,7 +703,7 @@ namespace Garletix.Content.Service
                 if (bool.Parse(orderCancelStatus))
                 {
                     // Only orders created after the fixed cut-off date are matched.
-                    wheres.Add("OrderNo in (select orderNo from [Order] where cancelStatus =1 and createTime > '2024-04-01')");
+                    wheres.Add("OrderNo in (select orderNo from [Order] where cancelStatus>0 and createTime > '2024-04-01')");
                 }
                 else
                 {
