@@ -657,7 +657,7 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public Page<UserPartner> GetAllInviteUserList(string userId, int page, int pageSize)
         {
-            var sql = " where firstParent is not null  order by createtime desc";
+            var sql = " where firstParent is not null and firstParent!='00000000-0000-0000-0000-000000000000' order by createtime desc";
             var query = DbHelper.CurrentDb.Page<UserPartner>(page, pageSize, sql);
             return query;
         }
@@ -1193,6 +1193,7 @@ namespace Garletix.Content.Service
                 model.openid_zfb = thirdPartyId.ToGuid();
             }
             model.createTime = DateTime.Now;
+            model.serviceInviteTime = DateTime.Now;
             var userId = this.Insert(model);
 
             LoginToken token = AppService.LoginTokenService.AddToken(userId.ToString(), (int)MAppType.SeekingUser);

@@ -858,7 +858,7 @@ namespace Garletix.Content.Service {
                     model.areaName = "天津市-天津市-";
                 }
                 model.channelType = channelType;
-                model.channelPos = channel;
+                model.channelPos = channelPos;
                 if (!string.IsNullOrEmpty(parentUid)) {
                 }
                 try {
