@@ -149,6 +149,12 @@ namespace Garletix.Tests
             Assert.DoesNotContain(other, b.Html);
             // the list opens again with the search that the export kept
             Assert.Equal(4, Count(Admin.Get("other/withdraw_list.aspx").Html, name + "no"));
+
+            // from the list's second page, with an apply status and an end day: the rows of that status up to the end of that day
+            b = SearchWithdrawals(name, apply: "1", end: "2026-03-11").Post("other/withdraw_list.aspx?page=2", "txtKey", name, "ddlbankName", "0", "ddlApplyStatus", "1",
+                "txtStar", "", "txtEnd", "2026-03-11", "btnExport", "导出Excel");
+            Assert.Contains("23:30:00", b.Html);
+            Assert.DoesNotContain("10:00:00", b.Html);
         }
 
         /// <summary>Two invoices of the test's own: one titled with a city's name, one plain; returns the tag both carry and the city's id.</summary>

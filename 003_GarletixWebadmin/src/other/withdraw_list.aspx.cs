@@ -206,8 +206,7 @@ namespace Garletix.Web.admin.other
             }
         }
         /// <summary>
-        /// Exports the filtered rows without the 10-row paging: the size comes from the cookie,
-        /// with 10000 used only when the cookie holds no valid size.
+        /// Exports the filtered rows without the list's paging, up to 10000 of them.
         /// </summary>
         protected void btnExport_Click(object sender, EventArgs e)
         {
@@ -217,29 +216,31 @@ namespace Garletix.Web.admin.other
             searchDic["bankName"] = ddlbankName.SelectedValue;
             searchDic["applyStatus"] = ddlApplyStatus.SelectedValue;
             Session[pageCode] = searchDic;
-            int _pageIndex = StringExt.ToInt(DTRequest.GetString("page"), 1);
-            int _pageSize = GetPageSize(10000);
+            int _pageIndex = 1;
+            int _pageSize = 10000;
             Dictionary<string, string> cdic = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(searchDic["key"]))
             {
                 cdic.Add("name", searchDic["key"]);
             }
-            // Unlike BindData, the dates go through as typed, with no parsing and no extra day on
-            // the end date, and the apply status is not filtered at all.
+            // As in BindData, the end date moves forward one day so the whole end day is included.
             if (!string.IsNullOrEmpty(searchDic["star"]))
             {
                 cdic.Add("star", searchDic["star"]);
             }
-            if (!string.IsNullOrEmpty(searchDic["end"]))
+            DateTime end;
+            if (DateTime.TryParse(searchDic["end"], out end))
             {
-                cdic.Add("end", searchDic["end"]);
+                cdic.Add("end", end.AddDays(1).ToString());
             }
             if (!string.IsNullOrEmpty(searchDic["bankName"]) && searchDic["bankName"] != "0")
             {
                 cdic.Add("bankName", searchDic["bankName"]);
             }
-            // The page index still comes from the query string, so an export from a later page
-            // skips the earlier rows.
+            if (!string.IsNullOrEmpty(searchDic["applyStatus"]) && searchDic["applyStatus"] != "0")
+            {
+                cdic.Add("applyStatus", searchDic["applyStatus"]);
+            }
             Page<V_Withdraw> _page = new WithdrawService().Search(_pageIndex, _pageSize, cdic, " order by createtime desc");
             DataTable dt = new System.Data.DataTable();
             dt.Columns.Add("姓名");
