@@ -802,8 +802,9 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             // The withdrawable amount is the sum of Type 1 and 2 logs created before 00:00 on the
             // first day of this month. The Type 3 logs hold each move as a negative amount, so
-            // adding those created since that moment takes them off. Earnings from the current month cannot be moved until the month has
-            // ended. StartTime is passed but not referenced by the SQL.
+            // adding those created since that moment takes them off. Earnings from the current
+            // month cannot be moved until the month has ended. StartTime is passed but not
+            // referenced by the SQL.
             var currentAmount = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type] in (1,2) and  CreateTime < @EndTime",new
             {
                 UserId = userId,
