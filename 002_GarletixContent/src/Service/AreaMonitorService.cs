@@ -705,7 +705,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 ) tb", new { AreaUserId = userId, StartTime = DateTime.Today.AddDays(-30) });
 
             // The same withdrawable formula as in MoveToBanlance. The earned total ends at 00:00
-            // on the 1st of the current month, and the moved total starts there.
+            // on the 1st of the current month, and the moved total covers every move.
             var userTotalAreaAmoyut =  Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type] in (1,2) and  CreateTime < @EndTime", new
             {
                 UserId = userId,
@@ -713,10 +713,9 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 EndTime = DateTime.Today.AddDays(-DateTime.Today.Day + 1)
             });
 
-            var userTotalMoveAmoyut = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type]  = 3 and  CreateTime > @StartTime", new
+            var userTotalMoveAmoyut = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type]  = 3", new
             {
-                UserId = userId,
-                StartTime = DateTime.Today.AddDays(-DateTime.Today.Day + 1)
+                UserId = userId
             });
 
             return new AreaPanelResponseModel
@@ -802,7 +801,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             // The withdrawable amount is the sum of Type 1 and 2 logs created before 00:00 on the
             // first day of this month. The Type 3 logs hold each move as a negative amount, so
-            // adding those created since that moment takes them off. Earnings from the current
+            // adding all of them takes every earlier move off. Earnings from the current
             // month cannot be moved until the month has ended. StartTime is passed but not
             // referenced by the SQL.
             var currentAmount = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type] in (1,2) and  CreateTime < @EndTime",new
@@ -812,10 +811,9 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 EndTime = DateTime.Today.AddDays(-DateTime.Today.Day + 1)
             });
 
-            var totalMove = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type]  = 3 and  CreateTime > @StartTime", new
+            var totalMove = Database.ExecuteScalar<decimal>("select sum(Amount) from AreaMonitor_AccountLog where UserId=@UserId and [Type]  = 3", new
             {
-                UserId = userId,
-                StartTime = DateTime.Today.AddDays(-DateTime.Today.Day + 1)
+                UserId = userId
             });
 
             if (currentAmount + totalMove < amount)
