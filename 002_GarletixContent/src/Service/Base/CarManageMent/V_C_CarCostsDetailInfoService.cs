@@ -128,14 +128,14 @@ namespace Garletix.Content.Service.Base.CarManageMent
         /// <param name="where"></param>
         /// <param name="orderBy"></param>
         /// <returns></returns>
-        public List<V_CarInfoService> GetTopList(int count, string where, string orderBy)
+        public List<V_C_CarCostsDetailInfo> GetTopList(int count, string where, string orderBy)
         {
             where = string.IsNullOrEmpty(where) ? " 1=1 " : where;
             orderBy = string.IsNullOrEmpty(orderBy) ? " id desc " : orderBy;
             #region SQL
-            var sql = $@"select top {count} * from [C_V_CarInfo] where {where} order by {orderBy}";
+            var sql = $@"select top {count} * from [V_C_CarCostsDetailInfo] where {where} order by {orderBy}";
             #endregion
-            var data = Query<V_CarInfoService>(sql).ToList();
+            var data = Query<V_C_CarCostsDetailInfo>(sql).ToList();
             return data;
         }
     }
