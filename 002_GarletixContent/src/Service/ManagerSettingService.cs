@@ -66,6 +66,10 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public ManagerSetting GetModel(string userName, string userPwd, bool is_des = false)
         {
+            if (is_des)
+            {
+                userPwd = Common.DESEncrypt.Encrypt(userPwd, AppService.ManagerService.GetSalt(userName));
+            }
             var result = Garletix.Repository.DbHelper.CurrentDb.FirstOrDefault<ManagerSetting>(" where is_lock=0 and user_name=@0 and password=@1", userName,userPwd);
             return result;
         }
