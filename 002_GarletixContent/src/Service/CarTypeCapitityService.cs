@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Garletix.Common;
 using Garletix.Common.Redis;
@@ -85,6 +86,19 @@ namespace Garletix.Content.Service
         {
             string where = " WHERE 1=1 ";
             List<object> obj = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        where += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        obj.Add(item.Value);
+                    }
+                }
+            }
             where += orderby;
             return DbHelper.CurrentDb.Page<CarTypeCapitity>(pageIndex, pageSize, where, obj.ToArray());
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Garletix.Repository;
 using Garletix.Content.Model;
@@ -72,6 +73,19 @@ namespace Garletix.Content.Service
         {
             var where = " WHERE 1=1 ";
             var args = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        where += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        args.Add(item.Value);
+                    }
+                }
+            }
             where += orderby;
             return DbHelper.CurrentDb.Page<CarTypeGroup>(pageIndex, pageSize, where, args.ToArray());
         }

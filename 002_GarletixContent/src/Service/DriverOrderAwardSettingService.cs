@@ -24,10 +24,22 @@ namespace Garletix.Content.Service
         /// <returns></returns>
         public Page<DriverOrderAwardSetting> Page(int pageIndex, int pageSize, Dictionary<string, string> conditions, string orderby)
         {
-            // The conditions dictionary is never read, so every page covers the whole table,
-            // filtered only by the sort clause.
+            // Each condition with a value is matched with like, as a parameter.
             string whereBuilder = string.Format(@" WHERE 1=1 ");
             List<object> lstArgs = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        whereBuilder += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        lstArgs.Add(item.Value);
+                    }
+                }
+            }
 
             // A null or blank orderby passes through unchanged and leaves the page in whatever
             // order the database returns.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Garletix.Common;
 using Garletix.Content.Model;
 using Garletix.Repository;
@@ -109,6 +110,19 @@ namespace Garletix.Content.Service
         {
             var wheresql = @" WHERE 1=1 ";
             var parmsList = new List<object>();
+            if (conditions.Count > 0)
+            {
+                int index = 0;
+                foreach (KeyValuePair<string, string> item in conditions)
+                {
+                    if (!string.IsNullOrEmpty(item.Value) && Regex.IsMatch(item.Key, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
+                    {
+                        wheresql += string.Format(" AND {0} like '%'+@{1}+'%' ", item.Key, index);
+                        index++;
+                        parmsList.Add(item.Value);
+                    }
+                }
+            }
             wheresql += orderby;
             return DbHelper.CurrentDb.Page<ZWorkerTypeDictionary>(pageIndex, pageSize, wheresql, parmsList.ToArray());
         }
