@@ -61,7 +61,11 @@ namespace Garletix.Web.admin.cyvaria
 
             var OSSHelper = new AliyunOSSHelper(ConfigService.IsDev);
             var result = OSSHelper.PutObject(upfile.InputStream, serverpath);
-            return result ? serverpath : string.Empty;
+            if (!result)
+            {
+                throw new ObreliaExecptionExt("上传失败");
+            }
+            return serverpath;
         }
 
         public bool IsReusable
