@@ -112,7 +112,8 @@ namespace Garletix.Common.Cyvaria
         /// 解绑隐私号
         /// </summary>
         /// <param name="bindid"></param>
-        public static void UnBind(string bindid, string bindPhone)
+        /// <param name="poolKey">号池Key，与绑定时相同</param>
+        public static void UnBind(string bindid, string bindPhone, string poolKey = "")
         {
             // A call without a binding id or virtual number does nothing. This covers the
             // same-number case from Bind, which has no binding.
@@ -124,7 +125,7 @@ namespace Garletix.Common.Cyvaria
             var apiParams = CreateApiInfo("UnbindSubscription");
             var body = new Dictionary<string, object>()
             {
-                {"PoolKey","YOUR_POOL_KEY" },
+                {"PoolKey", string.IsNullOrWhiteSpace(poolKey)?"YOUR_POOL_KEY":poolKey},
                 {"SubsId",bindid},
                 {"SecretNo",bindPhone}
             };
@@ -150,8 +151,9 @@ namespace Garletix.Common.Cyvaria
         /// <param name="bindid">绑定关系ID</param>
         /// <param name="bindPhone">隐私号</param>
         /// <param name="expireTime">新的过期时间</param>
+        /// <param name="poolKey">号池Key，与绑定时相同</param>
         /// <returns>是否成功</returns>
-        public static bool DelayBind(string bindid, string bindPhone, DateTime expireTime)
+        public static bool DelayBind(string bindid, string bindPhone, DateTime expireTime, string poolKey = "")
         {
             // An empty id or number returns true, since there is no binding to extend. This keeps
             // the same-number case from looking like a failure.
@@ -163,7 +165,7 @@ namespace Garletix.Common.Cyvaria
             var apiParams = CreateApiInfo("UpdateSubscription");
             var body = new Dictionary<string, object>()
             {
-                {"PoolKey","YOUR_POOL_KEY" },
+                {"PoolKey", string.IsNullOrWhiteSpace(poolKey)?"YOUR_POOL_KEY":poolKey},
                 {"SubsId",bindid},
                 {"PhoneNoX",bindPhone },
                 {"Expiration",expireTime.ToString("yyyy-MM-dd HH:mm:ss")},
