@@ -241,10 +241,10 @@ namespace Garletix.Content.Service
             return modelist;
         }
 
-        public List<UserCorrelationByEndrserId> GetTotalCount(Guid endorserId)
+        public int GetTotalCount(Guid endorserId)
         {
             string sql = @"SELECT COUNT(DISTINCT(EC.userId)) FROM [EndorserCorrelation] AS EC,[UserShipper] AS E WHERE EC.userId=E.id AND EC.endorserId=@0";
-            return Query<UserCorrelationByEndrserId>(sql,endorserId).ToList();
+            return ExecuteScalar<int>(sql,endorserId);
         }
 
         private static string QuoteIdentifier(string name)
