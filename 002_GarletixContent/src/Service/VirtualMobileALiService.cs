@@ -305,7 +305,7 @@ namespace Garletix.Content.Service
                 virtualMobileBindLog = DbHelper.CurrentDb.FirstOrDefault<VirtualMobileBindLog>("select top 1 * from VirtualMobileBindLog where BindId=@BindId", new { BindId = requestEntity.sub_id });
             }
 
-            Garletix.Content.Model.Order orderEntity = DbHelper.CurrentDb.FirstOrDefault<Garletix.Content.Model.Order>("select top 1 shipperTel,businessTel,orderTypes from [Order] where orderNo=@orderNo", new { orderNo = virtualMobileBindLog.OrderNo });
+            Garletix.Content.Model.Order orderEntity = DbHelper.CurrentDb.FirstOrDefault<Garletix.Content.Model.Order>("select top 1 shipperTel,businessTel,orderTypes from [Order] where orderNo=@orderNo", new { orderNo = virtualMobileBindLog?.OrderNo });
 
             // Keyed by CallId, so a repeated start event updates the existing row instead of
             // adding a duplicate.
@@ -360,19 +360,20 @@ namespace Garletix.Content.Service
                 virtualMobileBindLog = DbHelper.CurrentDb.FirstOrDefault<VirtualMobileBindLog>("select top 1 * from VirtualMobileBindLog where BindId=@BindId", new { BindId = requestEntity.sub_id });
             }
 
-            Garletix.Content.Model.Order orderEntity = DbHelper.CurrentDb.FirstOrDefault<Garletix.Content.Model.Order>("select top 1 shipperTel,businessTel,orderTypes from [Order] where orderNo=@orderNo", new { orderNo = virtualMobileBindLog.OrderNo });
+            Garletix.Content.Model.Order orderEntity = DbHelper.CurrentDb.FirstOrDefault<Garletix.Content.Model.Order>("select top 1 shipperTel,businessTel,orderTypes from [Order] where orderNo=@orderNo", new { orderNo = virtualMobileBindLog?.OrderNo });
 
             string callType = "";
 
             //拨打类型，包括0（主叫打被叫）和1（被叫打主叫），其他情况属于异常上报
-            if (requestEntity.call_type == 0)
+            if (orderEntity != null && requestEntity.call_type == 0)
             {
                 // For call_type 0 the dialing party is phone_no, for 1 it is peer_no. A match with
                 // shipperTel means the user, otherwise OrderTypes 3 means a worker and anything
-                // else a driver. Any other call_type leaves the type empty.
+                // else a driver. Any other call_type, or a call without a known binding or order,
+                // leaves the type empty.
                 callType = requestEntity.phone_no == orderEntity.shipperTel ? "用户" : orderEntity.OrderTypes == 3 ? "工人" : "司机";
             }
-            else if (requestEntity.call_type == 1)
+            else if (orderEntity != null && requestEntity.call_type == 1)
             {
                 callType = requestEntity.peer_no == orderEntity.shipperTel ? "用户" : orderEntity.OrderTypes == 3 ? "工人" : "司机";
             }
@@ -422,7 +423,7 @@ namespace Garletix.Content.Service
 
             // A notification is sent only when exactly one call is logged for this binding and it
             // lasted 0 seconds, i.e. the first call on a binding.
-            List<int> topThree = DbHelper.CurrentDb.Fetch<int>("select top 3 Duration from VirtualMobileCallLog where BindId=@BindId order by Id desc", new { BindId = virtualMobileBindLog.BindId });
+            List<int> topThree = DbHelper.CurrentDb.Fetch<int>("select top 3 Duration from VirtualMobileCallLog where BindId=@BindId order by Id desc", new { BindId = virtualMobileBindLog?.BindId });
             if (topThree.Count == 1 && topThree[0] == 0)
             {
                 DH3THelper.SendCallNotify(virtualMobileBindLog.Called, virtualMobileBindLog.BindPhone);
