@@ -208,11 +208,7 @@ namespace Garletix.Web.admin.cyvaria.gdt
             public int OrderCount { get; set; }
             public decimal OrderAmount { get; set; }
             public int CompleteOrderCount { get; set; }
-            /// <summary>
-            /// Declared as int while OrderAmount is decimal, so completed amounts map to whole
-            /// numbers.
-            /// </summary>
-            public int CompleteOrderAmount { get; set; }
+            public decimal CompleteOrderAmount { get; set; }
         }
     }
 }
