@@ -190,8 +190,13 @@ namespace Garletix.Content.Service
                 //复制区域
                 aread.name = cityName;
                 //复制文章
-                article.title = aread.name + "计价规则";
-                article.key = cityCode;
+                if (article != null)
+                {
+                    article.id = Guid.NewGuid();
+                    article.title = aread.name + "计价规则";
+                    article.key = cityCode;
+                    new ArticleService().Insert(article);
+                }
                 // cityId is overwritten only after every source query above has used the old
                 // value.
                 aread.cityId = cityCode.ToInt();
