@@ -309,6 +309,7 @@ namespace Garletix.Content.Service
 		public void DoWithdraw(Guid id, int apply, int deal, string c)
 		{
 			bool inTransaction = false;
+			bool transferred = false;
 			try
 			{
 				lock (_lockobj)
@@ -357,6 +358,7 @@ namespace Garletix.Content.Service
 					if (deal == (int)DTEnums.TradRecordDealStatus.Finish)
 					{
 						TodoExecute(model);
+						transferred = true;
 						BargainLog taccount = new BargainLog();
 						taccount.bargainNo = string.IsNullOrEmpty(bargainNo) ? "" : bargainNo;
 						taccount.orderNo = "";
@@ -445,7 +447,14 @@ namespace Garletix.Content.Service
 			catch (Exception e)
 			{
 				Log.Error(this.GetType().ToString(), "保证金转账错误：" + e.Message);
-				if (inTransaction)
+				if (inTransaction && transferred)
+				{
+					// The money has gone out: what was saved stays and the request is marked
+					// done, so processing it again does not pay a second time.
+					DbHelper.CurrentDb.Execute("update [BondWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+					DbHelper.CurrentDb.CompleteTransaction();
+				}
+				else if (inTransaction)
 				{
 					DbHelper.CurrentDb.AbortTransaction();
 				}

@@ -591,6 +591,7 @@ namespace Garletix.Content.Service
         /// <param name="r"></param>
         public void DoWithdrawSelf(Guid id, int apply, int deal, string r)
         {
+            bool transferred = false;
             try
             {
                 lock(_lockobj) {
@@ -636,6 +637,7 @@ namespace Garletix.Content.Service
 
                         //执行操作
                         TodoExecute(accountLog, ll);
+                        transferred = true;
 
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(user.tel, user.name, ll.amount.ToString());
@@ -653,6 +655,16 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so it is not paid a second time. The failed step is only logged, since
+                    // the calling withdrawal would roll the payout's records back on an exception.
+                    WxPayAPI.Log.Error(this.GetType().ToString(), "提现转账后异常：" + ex.Message);
+                    DbHelper.CurrentDb.Execute("update [PartnerWithdrawInviter] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                    return;
+                }
                 DbHelper.CurrentDb.AbortTransaction();
                 throw ex;
             }
@@ -660,6 +672,7 @@ namespace Garletix.Content.Service
 
         public void DoWithdraw(Guid id, int apply, int deal, string r)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobj)
@@ -735,6 +748,7 @@ namespace Garletix.Content.Service
 
                         //执行操作
                         TodoExecute(accountLog, ll);
+                        transferred = true;
 
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(user.tel, user.name, ll.amount.ToString());
@@ -768,7 +782,17 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-                DbHelper.CurrentDb.AbortTransaction();
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so processing it again does not pay a second time.
+                    DbHelper.CurrentDb.Execute("update [PartnerWithdrawInviter] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                }
+                else
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
                 throw ex;
             }
         }

@@ -702,6 +702,7 @@ namespace Garletix.Content.Service
         /// <param name="id"></param>
         public void DoWithdrawSelf(Guid id, Int32 apply, Int32 deal, string str)
         {
+            bool transferred = false;
             //申请状态修改
             try
             {
@@ -750,6 +751,7 @@ namespace Garletix.Content.Service
                         DbHelper.CurrentDb.Save(account);
 
                         TodoExecute(account, model);
+                        transferred = true;
 
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(wf.tel, wf.name, model.amount.ToString());
@@ -763,6 +765,16 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so it is not paid a second time. The failed step is only logged, since
+                    // the calling withdrawal would roll the payout's records back on an exception.
+                    WxPayAPI.Log.Error(this.GetType().ToString(), "提现转账后异常：" + ex.Message);
+                    DbHelper.CurrentDb.Execute("update [PartnerWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                    return;
+                }
                 DbHelper.CurrentDb.AbortTransaction();
                 throw ex;
             }
@@ -774,6 +786,7 @@ namespace Garletix.Content.Service
         /// <param name="id"></param>
         public void DoWithdraw(Guid id, Int32 apply, Int32 deal, string str)
         {
+            bool transferred = false;
             //申请状态修改
             try
             {
@@ -844,6 +857,7 @@ namespace Garletix.Content.Service
                         DbHelper.CurrentDb.Save(account);
 
                         TodoExecute(account, model);
+                        transferred = true;
 
                         //发送短信通知
                         Garletix.Common.Sms.Aliyu.SendMsg(wf.tel, wf.name, model.amount.ToString());
@@ -871,7 +885,17 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-                DbHelper.CurrentDb.AbortTransaction();
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so processing it again does not pay a second time.
+                    DbHelper.CurrentDb.Execute("update [PartnerWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                }
+                else
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
                 throw ex;
             }
         }

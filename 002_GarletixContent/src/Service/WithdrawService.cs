@@ -544,6 +544,7 @@ namespace Garletix.Content.Service
         /// <param name="bankType"></param>
         public void DoWithdrawSelf(Guid id, int apply, int deal,string c, int bankType =2)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobjOnAnyTime)
@@ -593,6 +594,7 @@ namespace Garletix.Content.Service
                         accountLog1.userType = (int)UserTypeEnum.司机;
                         DbHelper.CurrentDb.Save(accountLog1);
                         TodoExecuteOnAnyTime(accountLog1, model);
+                        transferred = true;
                         new MessageService().AddMsg(new AddMsgInput
                         {
                             Content = "您的提现款项已到" + model.bankName + "账户，请注意查收.",
@@ -614,6 +616,16 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so it is not paid a second time. The failed step is only logged, since
+                    // the calling withdrawal would roll the payout's records back on an exception.
+                    WxPayAPI.Log.Error(this.GetType().ToString(), "提现转账后异常：" + ex.Message);
+                    DbHelper.CurrentDb.Execute("update [Withdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                    return;
+                }
                 DbHelper.CurrentDb.AbortTransaction();
                 throw ex;
             }
@@ -654,6 +666,7 @@ namespace Garletix.Content.Service
         /// <param name="c"></param>
         public void DoWithdraw(Guid id, int apply, int deal,string c)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobj)
@@ -732,6 +745,7 @@ namespace Garletix.Content.Service
                         accountLog.userType = (int)UserTypeEnum.司机;
                         DbHelper.CurrentDb.Save(accountLog);
                         TodoExecute(accountLog, model);
+                        transferred = true;
                         try
                         {
                         new MessageService().AddMsg(new AddMsgInput
@@ -796,7 +810,17 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-                DbHelper.CurrentDb.AbortTransaction();
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so processing it again does not pay a second time.
+                    DbHelper.CurrentDb.Execute("update [Withdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                }
+                else
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
                 throw ex;
             }
 

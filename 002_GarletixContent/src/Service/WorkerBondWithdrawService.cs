@@ -374,6 +374,7 @@ namespace Garletix.Content.Service
 
         public void DoWithdraw(System.Guid id, int apply, int deal, string c)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobj)
@@ -434,6 +435,7 @@ namespace Garletix.Content.Service
                     if (deal == (int)BondDealWithdrawStatusEnum.Success)
                     {
                         this.TodoExecute(model);
+                        transferred = true;
 
                         //3.1 写入余额流水
 
@@ -551,7 +553,17 @@ namespace Garletix.Content.Service
             {
                 WxPayAPI.Log.Error(this.GetType().ToString(), $"保证金转账错误：{ex.Message}");
 
-                DbHelper.CurrentDb.AbortTransaction();
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the request is marked
+                    // done, so processing it again does not pay a second time.
+                    DbHelper.CurrentDb.Execute("update [WorkerBondWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                }
+                else
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
                 throw ex;
 
             }

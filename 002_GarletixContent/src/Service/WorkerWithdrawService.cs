@@ -576,6 +576,7 @@ namespace Garletix.Content.Service
         /// <param name="id"></param>
         public void DoWithdrawSelf(Guid id, int apply, int deal, string c,int bankType = 2)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobj)
@@ -621,6 +622,7 @@ namespace Garletix.Content.Service
 
 
                         TodoExecute(accountLog, withdraw);
+                        transferred = true;
 
 
 
@@ -649,6 +651,16 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so it is not paid a second time. The failed step is only logged, since
+                    // the calling withdrawal would roll the payout's records back on an exception.
+                    WxPayAPI.Log.Error(this.GetType().ToString(), "工人提现转账后异常：" + ex.Message);
+                    DbHelper.CurrentDb.Execute("update [WorkerWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                    return;
+                }
                 DbHelper.CurrentDb.AbortTransaction();
                 //将异常抛出到表现层
                 throw ex;
@@ -661,6 +673,7 @@ namespace Garletix.Content.Service
         /// <param name="id"></param>
         public void DoWithdraw(Guid id, int apply, int deal, string c)
         {
+            bool transferred = false;
             try
             {
                 lock (_lockobj)
@@ -736,6 +749,7 @@ namespace Garletix.Content.Service
 
 
                         TodoExecute(accountLog, withdraw);
+                        transferred = true;
 
 
 
@@ -806,7 +820,17 @@ namespace Garletix.Content.Service
             }
             catch (Exception ex)
             {
-                DbHelper.CurrentDb.AbortTransaction();
+                if (transferred)
+                {
+                    // The money has gone out: what was saved stays and the withdrawal is marked
+                    // done, so processing it again does not pay a second time.
+                    DbHelper.CurrentDb.Execute("update [WorkerWithdraw] set applyStatus=@0,dealStatus=@1,dealTime=@2 where id=@3", apply, deal, DateTime.Now, id);
+                    DbHelper.CurrentDb.CompleteTransaction();
+                }
+                else
+                {
+                    DbHelper.CurrentDb.AbortTransaction();
+                }
                 //将异常抛出到表现层
                 throw ex;
             }
