@@ -182,6 +182,21 @@ namespace Garletix.Tests
         }
 
         [Fact]
+        public void ACallWithoutAKnownBindingIsLoggedFromStartToEnd()
+        {
+            string call = Unique("C");
+            var service = new VirtualMobileALiService();
+            service.CallStart(new CallStartALiRequest { sub_id = "", call_id = call, phone_no = Tel(), peer_no = Tel(), call_time = "2030-01-01 10:00:00" });
+            service.CallEnd(new CallEndALiRequest { sub_id = "unknown" + call, call_id = call, start_time = "2030-01-01 10:00:05", release_time = "2030-01-01 10:01:05", release_dir = 1 });
+
+            var log = DbHelper.CurrentDb.FirstOrDefault<VirtualMobileCallLog>("select * from VirtualMobileCallLog where CallId=@0", call);
+            Assert.Equal("通话结束", log.StatusMessage);
+            Assert.Equal(60, log.Duration);
+            Assert.Equal("正常通话-主叫挂断", log.FinishState);
+            Assert.Equal("", log.CallerType);
+        }
+
+        [Fact]
         public void EditingAnOrderSavesLogsAndHandsItToAWorkerByPhone()
         {
             string no = Unique("E");

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using Garletix.Common.Cyvaria;
@@ -72,6 +73,24 @@ namespace Garletix.Tests
             reply = Upload(client, "notes.txt", image);
             Assert.Equal(500, (int)reply["code"]);
             Assert.Equal("上传格式不支持", (string)reply["msg"]);
+
+            // a store that cannot take the file: a plain file stands where the upload folder was
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            string folder = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(dir, "003_GarletixWebadmin", "src", "oss"), link.Substring(link.LastIndexOf('/') + 1), SearchOption.AllDirectories).Single());
+            Directory.Move(folder, folder + ".away");
+            try
+            {
+                File.WriteAllText(folder, "");
+                reply = Upload(client, "photo.png", image);
+                Assert.Equal(500, (int)reply["code"]);
+                Assert.Equal("上传失败", (string)reply["msg"]);
+            }
+            finally
+            {
+                File.Delete(folder);
+                Directory.Move(folder + ".away", folder);
+            }
         }
 
         private static UserShipper NewShipper(DateTime createTime)
@@ -97,7 +116,7 @@ namespace Garletix.Tests
             DbHelper.CurrentDb.Insert(new GdtUser { UserId = first.id.ToString(), CreateTime = first.createTime, IsNewUser = true });
             DbHelper.CurrentDb.Insert(new GdtUser { UserId = last.id.ToString(), CreateTime = last.createTime, IsNewUser = false });
             DbHelper.CurrentDb.Insert(new GdtUser { UserId = after.id.ToString(), CreateTime = after.createTime, IsNewUser = true });
-            NewOrder(first, 100, 11000);
+            NewOrder(first, 100.5m, 11000);
             NewOrder(first, 40, 100);
             NewOrder(last, 30, 30700);
             NewOrder(after, 500, 11000);
@@ -109,17 +128,18 @@ namespace Garletix.Tests
             Assert.Equal(new[] { last.tel, first.tel }, users["data"].Select(u => (string)u["UserMobile"]));
             var row = users["data"][1];
             Assert.Equal(2, (int)row["OrderCount"]);
-            Assert.Equal(140m, (decimal)row["OrderAmount"]);
+            Assert.Equal(140.5m, (decimal)row["OrderAmount"]);
             Assert.Equal(1, (int)row["CompleteOrderCount"]);
-            Assert.Equal(100, (int)row["CompleteOrderAmount"]);
+            Assert.Equal(100.5m, (decimal)row["CompleteOrderAmount"]);
 
             users = Json(b.Get("cyvaria/gdt/gdt.ashx?action=userlist&page=1&limit=10&isNewUser=1" + range));
             Assert.Equal(first.tel, (string)users["data"].Single()["UserMobile"]);
 
             var totals = Json(b.Get("cyvaria/gdt/gdt.ashx?action=statics" + range))["data"];
             Assert.Equal(3, (int)totals["OrderCount"]);
-            Assert.Equal(170m, (decimal)totals["OrderAmount"]);
+            Assert.Equal(170.5m, (decimal)totals["OrderAmount"]);
             Assert.Equal(2, (int)totals["CompleteOrderCount"]);
+            Assert.Equal(130.5m, (decimal)totals["CompleteOrderAmount"]);
 
             var orders = Json(b.Get("cyvaria/gdt/gdt.ashx?action=orderlist&page=1&limit=10&userMobile=" + first.tel));
             Assert.Equal(2, (int)orders["dataCount"]);
