@@ -134,9 +134,7 @@ namespace Garletix.Tests
             notice.SetValue("total_fee", "5000");
             notice.SetValue("sign", notice.MakeSign(key));
 
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-            string local = Path.Combine(dir, "003_GarletixWebadmin", "src", "App_Data", "local.config");
+            string local = Path.Combine(Browser.SiteFolder, "App_Data", "local.config");
             string before = File.Exists(local) ? File.ReadAllText(local) : null;
             if (before != null && before.Contains("DouyinTests")) SetLocalConfig(local, before = null, key, a => a.Contains("WxPayKey")); // left by a killed run
             string probeBefore = Probe(key);

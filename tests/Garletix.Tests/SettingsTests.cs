@@ -51,9 +51,7 @@ namespace Garletix.Tests
         [Fact]
         public void SensitiveWordsAreReadFromAndSavedToTheFileThatTheSettingNames()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-            string file = Path.Combine(dir, "003_GarletixWebadmin", "src", "App_Data", "sensitive.txt"), original = File.ReadAllText(file);
+            string file = Path.Combine(Browser.SiteFolder, "App_Data", "sensitive.txt"), original = File.ReadAllText(file);
             string word = Tag("词");
             try
             {

@@ -66,12 +66,21 @@ namespace Garletix.Tests
         public Browser Login(string userName, string password, string code) =>
             Post("login.aspx", "txtUserName", userName, "txtPassword", password, "txtCode", code, "btnSubmit", "登录");
 
+        /// <summary>The site's folder in this checkout (003_GarletixWebadmin/src).</summary>
+        public static string SiteFolder
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+                return Path.Combine(dir, "003_GarletixWebadmin", "src");
+            }
+        }
+
         /// <summary>The newest code sent by the DingTalk robot for this manager (real_name), as a person reads it.</summary>
         public static string LastCode(string realName)
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-            string outbox = Path.Combine(dir, "003_GarletixWebadmin", "src", "App_Data", "outbox", "dingtalk.log");
+            string outbox = Path.Combine(SiteFolder, "App_Data", "outbox", "dingtalk.log");
             for (int i = 0; i < 50; i++)
             {
                 var line = File.Exists(outbox) ? File.ReadAllLines(outbox).LastOrDefault(l => l.Contains("操作用户：" + realName + " ")) : null;

@@ -75,9 +75,7 @@ namespace Garletix.Tests
             Assert.Equal("上传格式不支持", (string)reply["msg"]);
 
             // a store that cannot take the file: a plain file stands where the upload folder was
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Garletix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-            string folder = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(dir, "003_GarletixWebadmin", "src", "oss"), link.Substring(link.LastIndexOf('/') + 1), SearchOption.AllDirectories).Single());
+            string folder = Path.GetDirectoryName(Directory.GetFiles(Path.Combine(Browser.SiteFolder, "oss"), link.Substring(link.LastIndexOf('/') + 1), SearchOption.AllDirectories).Single());
             Directory.Move(folder, folder + ".away");
             try
             {
