@@ -447,7 +447,7 @@ namespace Garletix.Content.Service
 			catch (Exception e)
 			{
 				Log.Error(this.GetType().ToString(), "保证金转账错误：" + e.Message);
-				if (inTransaction && transferred)
+				if (transferred)
 				{
 					// The money has gone out: what was saved stays and the request is marked
 					// done, so processing it again does not pay a second time.
