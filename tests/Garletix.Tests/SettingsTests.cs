@@ -127,6 +127,9 @@ namespace Garletix.Tests
                 Assert.Equal(3, Count(b.Html, name));
                 Assert.Contains("withdraw_list.aspx?page=2", b.Html);
                 Assert.Equal(1, Count(Admin.Get("other/withdraw_list.aspx?page=2").Html, name));
+                // a search from the second page opens on the first
+                Assert.Equal(3, Count(Admin.Post("other/withdraw_list.aspx?page=2", "txtKey", name, "ddlbankName", "0", "ddlApplyStatus", "0",
+                    "txtStar", "", "txtEnd", "", "btnSearch", "查询").Html, name));
             }
             finally
             {

@@ -107,9 +107,9 @@ namespace Garletix.Web.admin.other
         /// </summary>
         public void BindData()
         {
-            // The page number is read from the query string, not from searchDic, so a postback
-            // without "page" in its URL shows page 1.
-            int _pageIndex = StringExt.ToInt(DTRequest.GetString("page"), 1);
+            // A GET reads the page number from the query string; a search postback reads the page 1
+            // that LoadSearch stored, even when its URL still carries an older "page".
+            int _pageIndex = StringExt.ToInt(IsPostBack ? searchDic["page"] : DTRequest.GetString("page"), 1);
             // A positive size stored in the cookie wins over the default of 10.
             int _pageSize = GetPageSize(10);
             Dictionary<string, string> cdic = new Dictionary<string, string>();
