@@ -65,6 +65,22 @@ CREATE TABLE [UserVIPSnapBuyLog] (
 )
 GO
 
+-- 会员服务的起止时间 (UserVIPSettingCorrelationService)
+CREATE TABLE [UserVIPSettingCorrelation] (
+    [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    [userId] uniqueidentifier NULL,
+    [userVIPSettingId] uniqueidentifier NULL,
+    [userVIPGroupSettingId] uniqueidentifier NULL,
+    [startTime] datetime NOT NULL DEFAULT GETDATE(),
+    [endTime] datetime NOT NULL DEFAULT GETDATE(),
+    [serviceDays] decimal(18,2) NOT NULL DEFAULT 0,
+    [createTime] datetime NOT NULL DEFAULT GETDATE(),
+    [amount] decimal(18,2) NOT NULL DEFAULT 0,
+    [orderTypes] int NOT NULL DEFAULT 0,
+    [capatity] nvarchar(100) NULL
+)
+GO
+
 -- 工人 (UserWorkerService)
 CREATE TABLE [UserWorker] (
     [buyVipCount] int NOT NULL DEFAULT 0,
@@ -1331,8 +1347,8 @@ CREATE TABLE [WorkerVIPSettingCorrelation] (
     [id] uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     [userId] uniqueidentifier NULL,
     [userVIPGroupSettingId] uniqueidentifier NULL,
-    [startTime] datetime NULL,
-    [endTime] datetime NULL,
+    [startTime] datetime NOT NULL DEFAULT GETDATE(),
+    [endTime] datetime NOT NULL DEFAULT GETDATE(),
     [serviceDays] decimal(18,2) NOT NULL DEFAULT 0,
     [createTime] datetime NULL,
     [amount] decimal(18,2) NOT NULL DEFAULT 0

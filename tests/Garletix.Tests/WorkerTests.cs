@@ -199,7 +199,9 @@ namespace Garletix.Tests
             var driver = new UserBusiness { id = Guid.NewGuid(), name = Name(p, "1"), tel = p + "1" };
             DbHelper.CurrentDb.Execute("insert into UserBusiness(id,name,tel,city,createTime) values(@0,@1,@2,'北京市',@3)", driver.id, driver.name, driver.tel, DateTime.Now);
             new UserVIPSnapBuyLogService().Insert(new UserVIPSnapBuyLog { id = Guid.NewGuid(), userId = driver.id, amount = 300, serviceDays = 30, orderTypes = 1, createTime = DateTime.Now });
-            new UserVIPSnapBuyLogService().Insert(new UserVIPSnapBuyLog { id = Guid.NewGuid(), userId = driver.id, amount = 500, serviceDays = 60, orderTypes = 2, createTime = DateTime.Now });
+            var grant = new UserVIPSettingCorrelation { id = Guid.NewGuid(), userId = driver.id, startTime = DateTime.Parse("2026-04-01 13:15:00"), endTime = DateTime.Parse("2026-05-31 14:45:00"), createTime = DateTime.Now };
+            new UserVIPSettingCorrelationService().Insert(grant);
+            new UserVIPSnapBuyLogService().Insert(new UserVIPSnapBuyLog { id = Guid.NewGuid(), userId = driver.id, amount = 500, serviceDays = 60, orderTypes = 2, createTime = DateTime.Now, userVIPSettingCorrelationId = grant.id });
             decimal total = new UserVIPSnapBuyLogService().GetTotalAmount(null);
 
             var browser = Admin().Get("other/memberCenter/UserVipSnapBuyMember_list.aspx");
@@ -210,6 +212,9 @@ namespace Garletix.Tests
             Assert.DoesNotContain("<td>300.00</td>", browser.Html);
             browser.Post("other/memberCenter/UserVipSnapBuyMember_list.aspx", "txtKey", driver.tel, "btnExport", "导出");
             Assert.True(XlsHas(browser.Html, driver.name));
+            // the start and end of the grant that the purchase made
+            Assert.Contains("13:15:00", browser.Html);
+            Assert.Contains("14:45:00", browser.Html);
         }
 
         [Fact]

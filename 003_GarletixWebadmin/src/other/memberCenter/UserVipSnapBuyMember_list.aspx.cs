@@ -488,7 +488,8 @@ namespace Garletix.Web.admin.other.memberCenter
             Page<UserVIPSnapBuyLog> _pagelist = new UserVIPSnapBuyLogService().Page(1, 5000000, dic, " order by createtime desc");
 
             // Cells are written by column index, so the column order here must match the indexes
-            // used below: 0 is the name, 3 is the days and 4 is the amount.
+            // used below: 0 is the name, 1 and 2 are the start and end of the VIP grant, 3 is the
+            // days and 4 is the amount.
             DataTable table = new DataTable();
             table.Columns.Add("工人姓名");
             table.Columns.Add("开始时间");
@@ -500,6 +501,9 @@ namespace Garletix.Web.admin.other.memberCenter
             {
                 DataRow dr = table.NewRow();
                 dr[0] = GetDeviceNameByUserid(item.userId.ToString());
+                var vip = new UserVIPSettingCorrelationService().FirstOrDefault("where id=@0", item.userVIPSettingCorrelationId);
+                dr[1] = vip?.startTime;
+                dr[2] = vip?.endTime;
                 dr[3] = item.serviceDays;
                 dr[4] = item.amount;
 
