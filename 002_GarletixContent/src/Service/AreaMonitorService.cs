@@ -651,6 +651,7 @@ namespace Garletix.Content.Service
                 {
                     WxPayAPI.Log.Error("保障金支付异常", ex.Message + "\r\n" + ex.StackTrace);
                     Database.AbortTransaction();
+                    return false;
                 }
             }
 
@@ -780,8 +781,8 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 throw new ObreliaExecptionExt("转入金额不能小于0");
             }
 
-            // The transaction opens before the risk and balance checks. Those checks throw before
-            // the try block is reached.
+            // The transaction opens before the risk and balance checks. A check that fails
+            // aborts it and throws before the try block is reached.
             Database.BeginTransaction();
 
             var areaUser = Database.FirstOrDefault<AreaMonitor_User>("select * from AreaMonitor_User where UserId=@UserId", new
@@ -791,11 +792,13 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             if (areaUser.DisableWithdraw)
             {
+                Database.AbortTransaction();
                 throw new ObreliaExecptionExt("您的分润账户已被风控");
             }
 
             if(areaUser.Balance < amount)
             {
+                Database.AbortTransaction();
                 throw new ObreliaExecptionExt("可提现余额不足");
             }
 
@@ -818,6 +821,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             if (currentAmount + totalMove < amount)
             {
+                Database.AbortTransaction();
                 throw new ObreliaExecptionExt("可提现余额不足");
             }
 
@@ -1693,7 +1697,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                 codes = userWorkerJobList.Select(t => t.Count).ToArray()
             });
 
-            var workerWorkIngStatusList = Database.Fetch<UserCountGroupModel>("select businessId from [order] o where BusinessId in (@BusinessIds) AND o.cancelStatus = 0 AND o.status < 30700",
+            var workerWorkIngStatusList = Database.Fetch<UserCountGroupModel>("select convert(varchar(50),businessId) as Id,count(*) as [count] from [order] o where BusinessId in (@BusinessIds) AND o.cancelStatus = 0 AND o.status < 30700 group by businessId",
                 new { BusinessIds = list.Select(t => t.UserId).ToArray() });
 
             list.ForEach(delegate (AreaMonitor_User_Member member) {
@@ -1711,7 +1715,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
                     Age = GetAge(userEntity.idCard),
                     Labels = labels,
                     IsMember = userEntity.isVIPUser,
-                    IsWorking = workerWorkIngStatusList.Where(t=>t.Id==member.UserId).Select(t=>t.Count).FirstOrDefault() == 1,
+                    IsWorking = workerWorkIngStatusList.Where(t=>t.Id==member.UserId).Select(t=>t.Count).FirstOrDefault() > 0,
                     Distance = locationEntity == null ? "" : RenderDistance(new Garletix.Common.PointHelper().GetDistance(locationEntity.lat, locationEntity.lng, workerPoint.lat, workerPoint.lng)),
                     Rate = new CommentService().GetWorkerStar(Guid.Parse(member.UserId))
                 };
@@ -1953,6 +1957,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
 
             if (!orderUserList.Any())
             {
+                Database.AbortTransaction();
                 throw new ObreliaExecptionExt("还未派单服务，无法分账！");
             }
 
@@ -1962,6 +1967,7 @@ select count(*) as allCount,count(iif(status>=30700,1,null)) as completeCount fr
             // positive DistributeAmount blocks a second split.
             if (orderUserList.Any(t=>t.DistributeAmount > 0))
             {
+                Database.AbortTransaction();
                 throw new ObreliaExecptionExt("您已为成员分配收益，请勿重复分配！");
             }
 
