@@ -269,7 +269,7 @@ namespace Garletix.Common
         /// </summary>
         public enum TradRecordStatus
         {
-            Normal = 0
+            Normal = 1
         }
 
         /// <summary>

@@ -64,7 +64,8 @@ namespace Garletix.Content.Service
 
 		private decimal ValidateBondWithdrawRecord(string userid, UserBusiness user)
 		{
-			decimal amount = default(decimal);
+			//没有缴纳流水的老用户按配置的保证金金额提取
+			decimal amount = ConfigService.BondAmount;
 			var service = new BargainLogService();
 			var account = service.GetBargainLog(userid, user.bondTradeNo, 0);
 			if (account != null)

@@ -65,7 +65,8 @@ namespace Garletix.Content.Service
         /// <param name="user"></param>
         private decimal ValidateBondWithdrawRecord(string userid, UserWorker user)
         {
-            decimal amount = 0;
+            //没有缴纳流水的老用户按配置的保证金金额提取
+            decimal amount = ConfigService.BondAmount;
 
             //判断
             var bargain = new BargainLogService().GetBargainLog(userid, user.bondTradeNo, (int)Model.Enums.BargainType.bond_in);
@@ -444,7 +445,7 @@ namespace Garletix.Content.Service
                             bargainNo = string.IsNullOrEmpty(this.bargainNo) ? "" : this.bargainNo,
                             orderNo = "",
                             remark = "保证金提取",
-                            status = (int)Model.Enums.BargainLogStatus.fail,
+                            status = (int)Model.Enums.BargainLogStatus.success,
                             bargainType = (int)Model.Enums.BargainType.bond_out,
                             userId = model.userId,
                             amount = model.amount,

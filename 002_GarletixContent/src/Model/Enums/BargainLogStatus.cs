@@ -9,5 +9,10 @@ namespace Garletix.Content.Model.Enums
         /// 失败
         /// </summary>
         fail = 0,
+
+        /// <summary>
+        /// 成功
+        /// </summary>
+        success = 1,
     }
 }
