@@ -753,7 +753,7 @@ namespace Garletix.Content.Service
 
         public List<OrderPre> GetListByDate(string start, string end)
         {
-            string sql = "select  * from [Order] where createTime>=@0 and createTime<= @1";
+            string sql = "select  * from [OrderPre] where createTime>=@0 and createTime<= @1";
 
             return Query<OrderPre>(sql, start, end).ToList();
         }

@@ -2861,7 +2861,7 @@ return Query<UserBusiness>(sql,cartype,lng,lat).ToList();
                 {
                     foreach (var sitem in allowDriver)
                     {
-                        if (vipItem.Equals(sitem))
+                        if (vipItem.userId.Equals(sitem.id))
                         {
                             resultVIP.Add(sitem);
                         }
